@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DALVIVAN_OnFightEnd : Object
+{
+    public bool hardMode;
+}
