@@ -244,7 +244,7 @@ public class AchievementManager : MonoBehaviour, IListener {
         achi = GetAchievement(AchievementProgressCondition.GET_ALL_STARS_IN_CHAPTER, string.Format("{0}_{1}", chapter.Name, fight.Difficulty.ToString()));
         // Stars are set to the chapter total for that difficulty rather than added, so replaying a
         // level does not inflate them.
-        int totalStars = fight.Difficulty == FightDifficulty.NORMAL ? chapter.GetStarsInNormal() : chapter.GetStarsInHard();
+        int totalStars = fight.Difficulty == FightData.FightDifficulty.NORMAL ? chapter.GetStarsInNormal() : chapter.GetStarsInHard();
         if (achi != null)
             SetProgress(achi, totalStars);
 

@@ -177,7 +177,7 @@ public class Achievement_View : MonoBehaviour {
 
         // The reward is granted before CompleteTier moves ActiveTier on, so it uses the tier being
         // claimed.
-        if (DALVIVAN_PersistentDataManager.Instance.GetPrize(Achievement.ActiveTier.Reward, "Achievement", "Achievement"))
+        if (DALVIVAN_PersistentDataManager.Instance.GetPrize(Achievement.ActiveTier.Reward, "Achievement", "Achievement", false))
             GameObject.Find("Main Bar").GetComponent<DALVIVAN_MainBarController>().ShowLevelUpCanvas();
         DALVIVAN_QuestsManager.Instance.ClaimFX(claimButton.transform.position, this.gameObject, false);
         if (Achievement.ActiveTier.Reward.nFragments > 0) {

@@ -731,7 +731,7 @@ public class CharacterProfileMenu : MonoBehaviour
 	/// </summary>
 	private Sprite GetSpriteForKey(string key)
 	{
-		ObjectData[] objects = DALVIVAN_PersistentDataManager.Instance.GetData().Objects;
+		ObjectData[] objects = DALVIVAN_PersistentDataManager.Instance.GetData().Objects.ToArray();
 		foreach (ObjectData objectData in objects)
 		{
 			if (key == objectData.Name)
@@ -744,7 +744,7 @@ public class CharacterProfileMenu : MonoBehaviour
 
 	private Sprite GetFrameForObject(string key, PlayerData player)
 	{
-		ObjectData[] objects = DALVIVAN_PersistentDataManager.Instance.GetData().Objects;
+		ObjectData[] objects = DALVIVAN_PersistentDataManager.Instance.GetData().Objects.ToArray();
 		foreach (ObjectData objectData in objects)
 		{
 			if (key == objectData.Name)

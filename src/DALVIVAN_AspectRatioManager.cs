@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using DALVIVAN;
 
 public class DALVIVAN_AspectRatioManager : MonoBehaviour, IListener
 {

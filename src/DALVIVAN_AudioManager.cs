@@ -198,9 +198,7 @@ public class DALVIVAN_AudioManager : MonoBehaviour, IListener
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_CHARACTER_BRONZE, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_CHARACTER_SILVER, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_CHARACTER_GOLD, this);
-        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_VAULT_BRONZE, this);
-        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_VAULT_SILVER, this);
-        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_VAULT_GOLD, this);
+        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_OPEN_VAULT, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CLICK_CHARACTER_SAMPLE_MENU, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_CLICK_MAIN_BAR, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_CLICK_BUTTON_GENERIC, this);
@@ -590,8 +588,6 @@ public class DALVIVAN_AudioManager : MonoBehaviour, IListener
                 stinger_As_Aux.PlayDelayed(1.5f);
                 break;
           
-            // ON_OPEN_VAULT is not registered in Start, so this case only runs if the event
-            // reaches this listener some other way.
             case EVENT_TYPE.ON_OPEN_VAULT:
                 ui_As_Aux.clip = ui_ac[8];
                 ui_As_Aux.Play();

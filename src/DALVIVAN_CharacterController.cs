@@ -344,7 +344,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 	{
 		foreach (var hability in characterData.Habilities)
 		{
-			hability.EnergyBarsCharged += 1.0f;
+			hability.EnergyBarsCharged += 1;
 		}
 	}
 	#endregion

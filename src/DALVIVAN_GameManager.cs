@@ -1843,7 +1843,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 					if (actualHabilityProximity == Hability.Proximity.DISTANCE || actualHabilityProximity == Hability.Proximity.NONE) {
 						toMove = isEnemy ? new Vector3(6f, -0.5f, -2.22f) : new Vector3(-5f, -0.5f, -2.22f);
 						addX = isEnemy ? speedSlowMovementX * 1.5f : -speedSlowMovementX * 1.5f;
-					} else if (actualHabilityProximity == Hability.Proximity.VERY_FAR) {
+					} else if (actualHabilityProximity == Hability.Proximity.CLOSE) {
 						toMove = isEnemy ? new Vector3(8f, -0.5f, -2.22f) : new Vector3(-7f, -0.5f, -2.22f);
 						addX = isEnemy ?  -speedSlowMovementX * 8.5f : speedSlowMovementX * 8.5f;
 					} else if (actualHabilityProximity == Hability.Proximity.VERY_CLOSE) {

@@ -372,7 +372,7 @@ public class DALVIVAN_MapMenu : MonoBehaviour {
 			PlayerPrefs.SetInt ("StarsResult", 3);
 			// An earlier better result is kept. Only a level never finished is recorded as a
 			// three-star win.
-			if (DALVIVAN_PersistentDataManager.Instance.Fight.Result.Result == FightEndResultData.ResultType.NONE) {
+			if (DALVIVAN_PersistentDataManager.Instance.Fight.Result.Result == FightEndResultData.ResultType.LOSE) {
 				DALVIVAN_PersistentDataManager.Instance.Fight.Result.Result = FightEndResultData.ResultType.WIN_3;
 			}
 

@@ -94,7 +94,7 @@ public class DALVIVAN_PopUpFuelController : MonoBehaviour
         // callback runs.
         int id = GetID();
 
-        ZaldaLix.AdMobManager.AdMobManager.Instance.ShowRewardedVideo(() => { }, () =>
+        ElveviaGames.AdMobManager.AdMobManager.Instance.ShowRewardedVideo(() => { }, () =>
         {
             DALVIVAN_TimeManager.Instance.SeeVideoEnergy();
             DALVIVAN_PersistentDataManager.Instance.SetEnergyVideoEvent(id, true);

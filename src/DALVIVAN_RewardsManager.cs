@@ -1,6 +1,4 @@
-using Assets.HeroEditor.Common.Scripts.CharacterScripts;
-using Assets.Scripts.Utils;
-using ZaldaLix.AdMobManager;
+using ElveviaGames.AdMobManager;
 using DG.Tweening;
 using System;
 using System.Collections;

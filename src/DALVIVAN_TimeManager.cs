@@ -123,10 +123,9 @@ public class DALVIVAN_TimeManager : MonoBehaviour
             lastDateUpdate = System.DateTime.Now;
         }
         CancelInvoke();
-        // TimeSpan.Seconds is only the seconds part, not the total; e.g. 4 min 30 s left gives a
-        // 30 s first delay. After a refill auxTime is older than 6 minutes, giving a negative
-        // part.
-        InvokeRepeating("AddEnergy", (float)(TimeSpan.FromMinutes(6) - auxTime).Seconds, 6 * 60);
+        // The first delay is the whole time left of the current 6 minutes; e.g. 4 min 30 s left
+        // gives 270 s. After a refill auxTime is older than 6 minutes, giving a negative delay.
+        InvokeRepeating("AddEnergy", (float)(TimeSpan.FromMinutes(6) - auxTime).TotalSeconds, 6 * 60);
     }
 
     private void CheckVideo()

@@ -645,7 +645,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     {
         // Waits 1.5 seconds before the load starts. Loading is then polled every frame.
         yield return new WaitForSeconds(1.5f);
-        AsyncOperation async = SceneManager.LoadSceneAsync(sceneName);
+        UnityEngine.AsyncOperation async = SceneManager.LoadSceneAsync(sceneName);
      
         while (!async.isDone)
         {
@@ -655,7 +655,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         DoPostLoad();
     }
 
-    public void OnEvent(EVENT_TYPE Event_Type, Component Sender, UnityEngine.Object Param = null){
+    public void OnEvent(EVENT_TYPE Event_Type, UnityEngine.Component Sender, UnityEngine.Object Param = null){
         switch(Event_Type){
             case(EVENT_TYPE.CHARACTER_HABILITY_EXECUTE):
                 switch(ActualProtocol){
@@ -681,17 +681,17 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             break;
             case(EVENT_TYPE.CHARACTER_FRAME_ONCLICK):
                 DALVIVAN_CharacterFrame temp = Sender.GetComponent<DALVIVAN_CharacterFrame>();
-                // The nested ifs have no braces. Only a click on a CURRENT_FIGHTER frame advances
+                // The nested ifs have no braces. Only a click on a PARTY frame advances
                 // from B2, D1 or F4.
                 if(ActualProtocol == TutorialProtocol.B2 || ActualProtocol == TutorialProtocol.D1 || ActualProtocol == TutorialProtocol.F4)
-                if(temp.GetFrameType() == DALVIVAN_CharacterFrame.CharacterFrameType.CURRENT_FIGHTER){
+                if(temp.GetFrameType() == DALVIVAN_CharacterFrame.CharacterFrameType.PARTY){
                     AdvanceTutorial();
                     auxGameObject.transform.GetChild(1).gameObject.SetActive(false);
                     auxGameObject.transform.GetChild(2).gameObject.SetActive(true);
                 }
                 // This check reads ActualProtocol after the block above may already have advanced
                 // it to B3, D2 or F4a. The same click cannot pass both checks, because it needs a
-                // COLLECTION frame here and a CURRENT_FIGHTER frame above.
+                // COLLECTION frame here and a PARTY frame above.
                 if(ActualProtocol == TutorialProtocol.B3 || ActualProtocol == TutorialProtocol.D2 || ActualProtocol == TutorialProtocol.F4a)
                 if(temp.GetFrameType() ==  DALVIVAN_CharacterFrame.CharacterFrameType.COLLECTION){
                     auxGameObject.transform.GetChild(2).gameObject.SetActive(false);

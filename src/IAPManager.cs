@@ -143,12 +143,12 @@ public class IAPManager : MonoBehaviour, IStoreListener {
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
 
             // A consumable product has been purchased by this user.
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.GetShopRewardHardCoin(ShopItems.GetItemPackFromID(args.purchasedProduct.definition.id).Quantity);
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.SavePlayerData();
-            DALVIVAN.DALVIVAN_EventManager.Instance.PostNotification(DALVIVAN.EVENT_TYPE.UPDATE_MAIN_BAR_DATA, this, null);
+            DALVIVAN_PersistentDataManager.Instance.GetShopRewardHardCoin(ShopItems.GetItemPackFromID(args.purchasedProduct.definition.id).Quantity);
+            DALVIVAN_PersistentDataManager.Instance.SavePlayerData();
+            DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.UPDATE_MAIN_BAR_DATA, this, null);
 
-            if (DALVIVAN.DALVIVAN_ShopMenu.Instance != null)
-                DALVIVAN.DALVIVAN_ShopMenu.Instance.FXResources(1);
+            if (DALVIVAN_ShopMenu.Instance != null)
+                DALVIVAN_ShopMenu.Instance.FXResources(1);
 
 
             ShopItemPackTemplate currentPurchaseInfo = ShopItems.GetItemPackFromID(args.purchasedProduct.definition.id);
@@ -205,24 +205,24 @@ public class IAPManager : MonoBehaviour, IStoreListener {
         else if (args.purchasedProduct.definition.id == "conqueror_pack")
         {
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.AddCurrency(ShopItemBase.ShopCoin.SOFTCOIN, 3000);
+            DALVIVAN_PersistentDataManager.Instance.AddCurrency(ShopItemBase.ShopCoin.SOFTCOIN, 3000);
             GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "Softcoin", 3000, "IAP", "WelcomePack");
 
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.AddCurrency(ShopItemBase.ShopCoin.HARDCOIN, 500);
+            DALVIVAN_PersistentDataManager.Instance.AddCurrency(ShopItemBase.ShopCoin.HARDCOIN, 500);
             GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "Hardcoin", 500, "IAP", "WelcomePack");
 
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.AddObject("Mandy", 70);
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.CheckIGNAfterFragment(DALVIVAN.DALVIVAN_PersistentDataManager.Instance.GetGenericCharacterByName("Mandy"));
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.AddObject("Nantai", 70);
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.CheckIGNAfterFragment(DALVIVAN.DALVIVAN_PersistentDataManager.Instance.GetGenericCharacterByName("Nantai"));
+            DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.AddObject("Mandy", 70);
+            DALVIVAN_PersistentDataManager.Instance.CheckIGNAfterFragment(DALVIVAN_PersistentDataManager.Instance.GetGenericCharacterByName("Mandy"));
+            DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.AddObject("Nantai", 70);
+            DALVIVAN_PersistentDataManager.Instance.CheckIGNAfterFragment(DALVIVAN_PersistentDataManager.Instance.GetGenericCharacterByName("Nantai"));
 
-            DALVIVAN.DALVIVAN_PersistentDataManager.Instance.SavePlayerData();
-            DALVIVAN.DALVIVAN_EventManager.Instance.PostNotification(DALVIVAN.EVENT_TYPE.UPDATE_MAIN_BAR_DATA, this, null);
+            DALVIVAN_PersistentDataManager.Instance.SavePlayerData();
+            DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.UPDATE_MAIN_BAR_DATA, this, null);
 
-            PlayerPrefs.SetInt(DALVIVAN.DALVIVAN_OfferPopup.OFFER_BOUGHT_KEY, 1);
+            PlayerPrefs.SetInt(DALVIVAN_OfferPopup.OFFER_BOUGHT_KEY, 1);
 
-            if (DALVIVAN.DALVIVAN_ShopMenu.Instance != null)
-                DALVIVAN.DALVIVAN_ShopMenu.Instance.FXResources(1);
+            if (DALVIVAN_ShopMenu.Instance != null)
+                DALVIVAN_ShopMenu.Instance.FXResources(1);
             if (OnPurchase != null)
                 OnPurchase(args.purchasedProduct.definition.id);
 

@@ -1,0 +1,168 @@
+// The Unity player's part: registers the scenes and prefabs, loads "Loading", runs frames, and plays the game from typed commands (show, tap, hold, wait, pause, resume, quit), printing every Debug.Log.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Start();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            if (!Command(line))
+            {
+                return;
+            }
+        }
+        Command("quit");
+    }
+
+    // Registers the host's scenes and prefabs and loads the first scene, as the player does at launch.
+    public static void Start()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene("Loading");
+        Engine.Step();
+    }
+
+    // Carries out one typed command; false once the player has quit.
+    public static bool Command(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+        {
+            return true;
+        }
+        string rest = words.Length > 1 ? words[1].Trim() : "";
+        switch (words[0])
+        {
+            case "show":
+                Console.Out.Write(Show());
+                break;
+            case "tap":
+                Press(rest, 0f);
+                break;
+            case "hold":
+                int split = rest.LastIndexOf(' ');
+                Press(rest.Substring(0, split).Trim(), float.Parse(rest.Substring(split + 1), CultureInfo.InvariantCulture));
+                break;
+            case "wait":
+                Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                break;
+            case "pause":
+                Engine.Pause(true);
+                Engine.Step();
+                break;
+            case "resume":
+                Engine.Pause(false);
+                Engine.Step();
+                break;
+            case "quit":
+                Engine.Quit();
+                return false;
+            default:
+                Console.Out.WriteLine("Commands: show, tap PATH, hold PATH SECONDS, wait SECONDS, pause, resume, quit");
+                break;
+        }
+        return true;
+    }
+
+    // The active scene and each active object that shows a text or can be pressed, with its path.
+    public static string Show()
+    {
+        StringBuilder text = new StringBuilder();
+        text.AppendLine("Scene: " + SceneManager.GetActiveScene().name);
+        foreach (GameObject go in Engine.LiveObjects())
+        {
+            if (!go.activeInHierarchy)
+            {
+                continue;
+            }
+            TMP_Text label = go.GetComponent<TMP_Text>();
+            bool pressable = Pointer.CanPress(go);
+            if (label != null || pressable)
+            {
+                text.AppendLine((pressable ? "[tap] " : "      ") + PathOf(go) + (label != null ? " \"" + label.text + "\"" : ""));
+            }
+        }
+        return text.ToString();
+    }
+
+    private static void Press(string path, float seconds)
+    {
+        GameObject go = Resolve(path);
+        if (go == null)
+        {
+            return;
+        }
+        Pointer.Down(go);
+        if (seconds > 0f)
+        {
+            Engine.Run(seconds);
+        }
+        Pointer.Up(go);
+        Engine.Step();
+    }
+
+    // A path from the root, each name with [index] among same-named siblings where names repeat.
+    public static string PathOf(GameObject go)
+    {
+        List<string> parts = new List<string>();
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            parts.Insert(0, NameWithIndex(t));
+        }
+        return string.Join("/", parts);
+    }
+
+    private static string NameWithIndex(Transform t)
+    {
+        List<Transform> siblings = new List<Transform>();
+        if (t.parent != null)
+        {
+            foreach (Transform s in t.parent)
+            {
+                siblings.Add(s);
+            }
+        }
+        else
+        {
+            foreach (GameObject root in Engine.LiveObjects())
+            {
+                if (root.transform.parent == null && root.activeInHierarchy)
+                {
+                    siblings.Add(root.transform);
+                }
+            }
+        }
+        List<Transform> same = siblings.FindAll(s => s.name == t.name);
+        return same.Count > 1 ? t.name + "[" + same.IndexOf(t) + "]" : t.name;
+    }
+
+    // Finds an active object by its path, or by a bare name where only one active object has it.
+    public static GameObject Resolve(string path)
+    {
+        List<GameObject> found = new List<GameObject>();
+        foreach (GameObject go in Engine.LiveObjects())
+        {
+            if (go.activeInHierarchy && (PathOf(go) == path || (!path.Contains("/") && (go.name == path || NameWithIndex(go.transform) == path))))
+            {
+                found.Add(go);
+            }
+        }
+        if (found.Count == 1)
+        {
+            return found[0];
+        }
+        Console.Out.WriteLine(found.Count == 0 ? "Nothing active is named " + path : path + " names " + found.Count + " objects: give its path");
+        return null;
+    }
+}

@@ -1,0 +1,10 @@
+// The host's build settings: every scene name the game loads, with the code that lays out its objects, and the prefabs the scenes and data name.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static partial class Scenes
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for Spine-Unity's SkeletonAnimation component: owns the AnimationState the game sets animations on and runs it each frame.
+using System;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+    public class SkeletonAnimation : SkeletonRenderer
+    {
+        [NonSerialized]
+        private Spine.AnimationState animationState;
+
+        public Spine.AnimationState state
+        {
+            get
+            {
+                if (animationState == null)
+                {
+                    animationState = new Spine.AnimationState();
+                }
+                return animationState;
+            }
+        }
+
+        private void Update()
+        {
+            state.Update(Time.deltaTime);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for TextMeshPro's TextMeshProUGUI (TMPro): the UI text component.
+namespace TMPro
+{
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+}
