@@ -46,10 +46,12 @@ namespace UnityEngine
             JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings
             {
                 ContractResolver = new UnityFields(),
+                ObjectCreationHandling = ObjectCreationHandling.Replace,
                 Converters = { new AssetReference() }
             });
             Object asset = (Object)json.ToObject(type, serializer);
             asset.name = Path.GetFileName(path);
+            FillNulls(asset, 0);
             return asset;
         }
 
@@ -70,6 +72,69 @@ namespace UnityEngine
             return prefab;
         }
 
+        // As Unity's serializer: a serialized string, list, array or plain class field is never null.
+        private static void FillNulls(object target, int depth)
+        {
+            if (depth > 7)
+            {
+                return;
+            }
+            for (Type t = target.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))
+                    {
+                        continue;
+                    }
+                    Type type = f.FieldType;
+                    object value = f.GetValue(target);
+                    if (value == null)
+                    {
+                        if (type == typeof(string))
+                        {
+                            value = "";
+                        }
+                        else if (type.IsArray && type.GetArrayRank() == 1)
+                        {
+                            value = Array.CreateInstance(type.GetElementType(), 0);
+                        }
+                        else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                        {
+                            value = Activator.CreateInstance(type);
+                        }
+                        else if (type.IsClass && type.IsSerializable && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
+                        {
+                            value = NewObject(type);
+                        }
+                        f.SetValue(target, value);
+                    }
+                    if (value is System.Collections.IList && !(value is Array && type.GetElementType().IsPrimitive))
+                    {
+                        foreach (object item in (System.Collections.IList)value)
+                        {
+                            if (item != null && !(item is Object) && !(item is string) && item.GetType().IsClass)
+                            {
+                                FillNulls(item, depth + 1);
+                            }
+                        }
+                    }
+                    else if (value != null && type.IsClass && type.IsSerializable && !(value is Object) && !(value is string) && !(value is System.Collections.IDictionary))
+                    {
+                        FillNulls(value, depth + 1);
+                    }
+                }
+            }
+        }
+
+        // Unity builds a serialized object without calling a constructor where it has none without parameters.
+        private static object NewObject(Type type)
+        {
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+        }
+
         // Reads the fields Unity serializes (public or [SerializeField]), as an asset file holds them.
         private sealed class UnityFields : DefaultContractResolver
         {
@@ -87,6 +152,18 @@ namespace UnityEngine
                     }
                 }
                 return members;
+            }
+
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract contract = base.CreateObjectContract(objectType);
+                if (!typeof(Object).IsAssignableFrom(objectType) || typeof(ScriptableObject).IsAssignableFrom(objectType))
+                {
+                    contract.OverrideCreator = null;
+                    contract.DefaultCreator = () => NewObject(objectType);
+                    contract.DefaultCreatorNonPublic = false;
+                }
+                return contract;
             }
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
