@@ -7,5 +7,8 @@ public static partial class Scenes
     public static void Register()
     {
         RegisterPrefabs();
+        RegisterQuestPrefabs();
+        SceneManager.Register("Loading", Loading);
+        SceneManager.Register("LoadingManagers", LoadingManagers);
     }
 }

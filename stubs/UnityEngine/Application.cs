@@ -66,9 +66,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        // The player's screen, portrait; tests set other sizes.
-        public static int width = 1080;
-        public static int height = 1920;
+        // The player's screen, landscape 16:9; tests set other sizes.
+        public static int width = 1920;
+        public static int height = 1080;
         public static int sleepTimeout;
     }
 
