@@ -10,5 +10,6 @@ public static partial class Scenes
         RegisterQuestPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        SceneManager.Register("Shop", Shop);
     }
 }
