@@ -103,7 +103,7 @@ namespace UnityEngine
                         {
                             value = Activator.CreateInstance(type);
                         }
-                        else if (type.IsClass && type.IsSerializable && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
+                        else if (type.IsClass && !type.IsArray && type.IsSerializable && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
                         {
                             value = NewObject(type);
                         }
