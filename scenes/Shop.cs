@@ -22,7 +22,7 @@ public static partial class Scenes
         canvas.AddComponent<CanvasScaler>();
 
         GameObject manager = Build.Obj("MenuManager(NotSingleton)");
-        manager.AddComponent<DALVIVAN_MenuManager>();
+        DALVIVAN_MenuManager menu = manager.AddComponent<DALVIVAN_MenuManager>();
         DALVIVAN_ShopMenu shop = manager.AddComponent<DALVIVAN_ShopMenu>();
         manager.AddComponent<DALVIVAN_ShopAssistant>();
 
@@ -30,7 +30,7 @@ public static partial class Scenes
         GameObject bar = ShopBar(canvas.transform, shop);
         Build.Set(shop, "ShopBar", bar);
         Build.Set(shop, "ShopBarItems", bar.GetComponentsInChildren<DALVIVAN_ShopBarItem>());
-        Build.Set(shop, "MainBar", Build.Place("Main Bar", canvas.transform));
+        Build.Set(shop, "MainBar", PlaceMainBar(canvas.transform, menu));
         Build.Set(shop, "PopUps", ShopPopUps(canvas.transform));
         Build.Set(shop, "VaultAnimations", VaultAnimations(canvas.transform));
         Build.Set(shop, "UIAnimations", UIAnimations(canvas.transform));

@@ -124,8 +124,8 @@ public class DALVIVAN_TimeManager : MonoBehaviour
         }
         CancelInvoke();
         // The first delay is the whole time left of the current 6 minutes; e.g. 4 min 30 s left
-        // gives 270 s. After a refill auxTime is older than 6 minutes, giving a negative delay.
-        InvokeRepeating("AddEnergy", (float)(TimeSpan.FromMinutes(6) - auxTime).TotalSeconds, 6 * 60);
+        // gives 270 s. After a refill the 6 minutes start again from the refill.
+        InvokeRepeating("AddEnergy", (float)GetTimeToNextFuel().TotalSeconds, 6 * 60);
     }
 
     private void CheckVideo()
