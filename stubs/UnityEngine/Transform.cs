@@ -183,11 +183,12 @@ namespace UnityEngine
             }
         }
 
+        // Objects switched off below this one are skipped unless includeInactive; this one's own state, and its parents', is not looked at (the game's code looks up buttons inside panels it has just hidden).
         public new T GetComponentInChildren<T>(bool includeInactive = false)
         {
             foreach (Transform t in SelfAndDescendants())
             {
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (includeInactive || ActiveBelow(t))
                 {
                     T found = t.gameObject.GetComponent<T>();
                     if (found != null)
@@ -204,12 +205,24 @@ namespace UnityEngine
             List<T> list = new List<T>();
             foreach (Transform t in SelfAndDescendants())
             {
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (includeInactive || ActiveBelow(t))
                 {
                     list.AddRange(t.gameObject.GetComponents<T>());
                 }
             }
             return list.ToArray();
+        }
+
+        private bool ActiveBelow(Transform t)
+        {
+            for (; t != this; t = t.parentTransform)
+            {
+                if (!t.gameObject.active)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         public new T GetComponentInParent<T>()
