@@ -10,5 +10,9 @@ public static partial class Scenes
         RegisterQuestPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        RegisterMainBar();
+        RegisterDailyRewards();
+        SceneManager.Register("DailyRewards", DailyRewards);
+        SceneManager.Register("MainMenu", MainMenu);
     }
 }
