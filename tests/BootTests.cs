@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The start as a player meets it: launch, the daily rewards, the main menu, and a second launch
+// that finds what the first one saved.
+public class BootTests
+{
+    private static string StartFresh()
+    {
+        Engine.Reset();
+        string dir = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = dir;
+        Program.Start();
+        Program.Command("wait 5");
+        return dir;
+    }
+
+    private static PlayerData Player()
+    {
+        return DALVIVAN_PersistentDataManager.Instance.GetData().Player;
+    }
+
+    // The day's rewards of every panel with a claim pending, as the game's data gives them.
+    private static PrizeData TodaysRewards()
+    {
+        PrizeData sum = new PrizeData();
+        foreach (ScriptableRewardsPanelData panel in DALVIVAN_DailyRewardsManager.Instance.rewardPanels)
+        {
+            if (DALVIVAN_DailyRewardsManager.Instance.ClaimPending(panel))
+            {
+                PrizeData day = panel.rewards[PlayerPrefs.GetInt(panel.panelID + DALVIVAN_DailyRewardsManager.N_CLAIMS_KEY)];
+                sum.SoftCoin += day.SoftCoin;
+                sum.HardCoin += day.HardCoin;
+                sum.Energy += day.Energy;
+                sum.Tickets += day.Tickets;
+            }
+        }
+        return sum;
+    }
+
+    // Claims the day on each panel shown, until the game moves on.
+    private static void ClaimTheDay()
+    {
+        for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "DailyRewards"; i++)
+        {
+            Program.Command("tap Button Claim");
+            Program.Command("wait 3");
+        }
+    }
+
+    [Fact]
+    public void FirstStartClaimsTheDayAndReachesMainMenu()
+    {
+        StartFresh();
+        Assert.Equal("DailyRewards", SceneManager.GetActiveScene().name);
+        Assert.Contains("\"Day 1\"", Program.Show());
+        PrizeData reward = TodaysRewards();
+        int soft = Player().SoftCoin, hard = Player().HardCoin, fuel = Player().Energy, tickets = Player().Tickets;
+
+        ClaimTheDay();
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(soft + reward.SoftCoin, Player().SoftCoin);
+        Assert.Equal(hard + reward.HardCoin, Player().HardCoin);
+        Assert.Equal(fuel + reward.Energy, Player().Energy);
+        Assert.Equal(tickets + reward.Tickets, Player().Tickets);
+        string shown = Program.Show();
+        Assert.Contains("Main Bar/PlayerLevelButton/Name \"" + Player().Name + "\"", shown);
+        Assert.Contains("Main Bar/PlayerLevelButton/Level \"" + Player().Level + "\"", shown);
+        Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + Player().SoftCoin + "\"", shown);
+        Assert.Contains("Main Bar/Resources/Hard Coin/Amount \"" + Player().HardCoin + "\"", shown);
+        AssertNoErrorsButQuestRows();
+    }
+
+    [Fact]
+    public void SecondStartFindsTheClaimAndSavedCurrenciesAndGoesToMainMenu()
+    {
+        string dir = StartFresh();
+        ClaimTheDay();
+        int soft = Player().SoftCoin, hard = Player().HardCoin, fuel = Player().Energy, tickets = Player().Tickets;
+        Program.Command("quit");
+
+        Engine.Reset();
+        Application.persistentDataPath = dir;
+        Program.Start();
+        Program.Command("wait 5");
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.False(DALVIVAN_DailyRewardsManager.Instance.ClaimPending());
+        Assert.Equal(soft, Player().SoftCoin);
+        Assert.Equal(hard, Player().HardCoin);
+        Assert.Equal(fuel, Player().Energy);
+        Assert.Equal(tickets, Player().Tickets);
+        AssertNoErrorsButQuestRows();
+    }
+
+    [Fact]
+    public void AttackButtonPlaysTheSampleCharactersAttack()
+    {
+        StartFresh();
+        ClaimTheDay();
+        SkeletonAnimation avatar = Program.Resolve("Avatar(Clone)").GetComponent<SkeletonAnimation>();
+
+        Program.Command("tap Button Attack");
+
+        Assert.Equal("H1", AnimationOnTrack0(avatar));
+        AssertNoErrorsButQuestRows();
+    }
+
+    // The quests manager sets up its rows in the closed (inactive) quests panel, where their
+    // buttons can't be found: a known gap of the quests job, the only error the start may show.
+    private static void AssertNoErrorsButQuestRows()
+    {
+        Assert.All(Engine.Errors, e => Assert.Contains("DALVIVAN_QuestsManager.SetUpQuests", e.StackTrace));
+    }
+
+    // The animation the Spine state plays on track 0.
+    private static string AnimationOnTrack0(SkeletonAnimation skeleton)
+    {
+        FieldInfo tracks = typeof(Spine.AnimationState).GetField("tracks", BindingFlags.Instance | BindingFlags.NonPublic);
+        List<Spine.TrackEntry> entries = (List<Spine.TrackEntry>)tracks.GetValue(skeleton.state);
+        return entries.Count > 0 && entries[0] != null ? entries[0].AnimationName : null;
+    }
+}
