@@ -10,6 +10,10 @@ public static partial class Scenes
         RegisterQuestPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        RegisterMainBar();
+        RegisterDailyRewards();
+        SceneManager.Register("DailyRewards", DailyRewards);
+        SceneManager.Register("MainMenu", MainMenu);
         SceneManager.Register("Shop", Shop);
     }
 }
