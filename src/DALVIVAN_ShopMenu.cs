@@ -230,12 +230,12 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
         // Fixed count of 3 assumes ITEM_VAULTS and the vault popups hold at least three entries.
         for (int i = 0; i < 3; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(0).GetComponentInChildren<TMPro.TextMeshProUGUI>(true)).text = ShopItems.ITEM_VAULTS[i].SoftCoin.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(1).GetComponentInChildren<TMPro.TextMeshProUGUI>(true)).text = ShopItems.ITEM_VAULTS[i].HardCoin.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(2).GetComponentInChildren<TMPro.TextMeshProUGUI>(true)).text = ShopItems.ITEM_VAULTS[i].Energy.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(3).GetComponentInChildren<TMPro.TextMeshProUGUI>(true)).text = ShopItems.ITEM_VAULTS[i].Tickets.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Bottom Resources").GetChild(0).GetComponentInChildren<TMPro.TextMeshProUGUI>(true)).text = ShopItems.ITEM_VAULTS[i].MinFragmentQuantity.ToString() + "-" + ShopItems.ITEM_VAULTS[i].MaxFragmentQuantity.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Bottom Resources").GetChild(1).GetComponentInChildren<TMPro.TextMeshProUGUI>(true)).text = ShopItems.ITEM_VAULTS[i].ObjectQuantity.ToString();
+            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(0).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].SoftCoin.ToString();
+            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(1).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].HardCoin.ToString();
+            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(2).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].Energy.ToString();
+            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(3).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].Tickets.ToString();
+            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Bottom Resources").GetChild(0).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].MinFragmentQuantity.ToString() + "-" + ShopItems.ITEM_VAULTS[i].MaxFragmentQuantity.ToString();
+            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Bottom Resources").GetChild(1).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].ObjectQuantity.ToString();
             // The popup buy button is hidden while the vault is still locked; Tick re-enables it
             // when time runs out.
             TransformUtils.RecursiveFindChild(popups.GetChild(i), "Buy Button").gameObject.SetActive(DALVIVAN_TimeManager.Instance.CanSeeVideoVault(i));
@@ -432,7 +432,7 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
             // Only hard coin packs 3 and 4 show the advisor badge, matching the second row of the
             // panel; text is still set for all five.
             TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Advisor").gameObject.SetActive(i > 2);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>(true)).text = ShopItems.HARDCOIN_PACKS[i].GetExtraPercentage(ShopItems.HARDCOIN_PACKS[0]).ToString() + "% EXTRA";
+            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.HARDCOIN_PACKS[i].GetExtraPercentage(ShopItems.HARDCOIN_PACKS[0]).ToString() + "% EXTRA";
         }
         Transform popUps_Fuel = PopUps.transform.GetChild(4);
         for (int i = 0; i < ShopItems.ENERGY_PACKS.Length; i++)
@@ -442,7 +442,7 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
 
             // Fuel pack 0 is the baseline, so its advisor stays hidden.
             TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Advisor").gameObject.SetActive(i > 0);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>(true)).text = ShopItems.ENERGY_PACKS[i].GetExtraPercentage(ShopItems.ENERGY_PACKS[0]).ToString() + "% EXTRA";
+            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ENERGY_PACKS[i].GetExtraPercentage(ShopItems.ENERGY_PACKS[0]).ToString() + "% EXTRA";
         }
     }
     #endregion
