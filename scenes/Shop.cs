@@ -1,5 +1,4 @@
 // Scene "Shop": DALVIVAN_ShopMenu and DALVIVAN_ShopAssistant on "MenuManager(NotSingleton)" with the panels (item and character vaults, soft coin, hard coin, fuel), their info popups, the vault openings, the shop bar, the main bar and the "Car" the character vault shows.
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -221,11 +220,11 @@ public static partial class Scenes
         Build.Image("Icon", container.transform);
         Build.Text("Quantity", container.transform);
         rewards.SetActive(false);
-        FragmentResults(itemVault);
+        FragmentResults(itemVault, "Unlock");
 
         Transform characterVault = Build.Obj("Character Vault", animations.transform).transform;
         VaultOpenings(characterVault);
-        FragmentResults(characterVault);
+        FragmentResults(characterVault, "Upgrade");
         GameObject card = Build.Obj("Car Card", characterVault);
         GameObject stars = Build.Obj("Stars Subrarity Grid ", card.transform);
         for (int i = 0; i < 5; i++)
@@ -247,8 +246,8 @@ public static partial class Scenes
         }
     }
 
-    // The fragment result layouts by index: 0 an owned character short of fragments, 1 a new one short of them, 2 none here, 3 enough to unlock or upgrade.
-    private static void FragmentResults(Transform parent)
+    // The fragment result layouts by index: 0 an owned character short of fragments, 1 a new one short of them, 2 none here, 3 enough to unlock (item vault) or upgrade (character vault).
+    private static void FragmentResults(Transform parent, string ready)
     {
         Transform results = Build.Obj("Fragment Results", parent).transform;
         string[] names = { "Owned", "New", "None", "Ready" };
@@ -263,7 +262,7 @@ public static partial class Scenes
                 if (i == 3)
                 {
                     GameObject bar = Build.Obj("FragmentBar_Upgrade", result.transform);
-                    Build.Button("Button", bar.transform, null, "Upgrade");
+                    Build.Button("Button", bar.transform, null, ready);
                 }
                 else
                 {
