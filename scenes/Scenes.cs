@@ -8,7 +8,13 @@ public static partial class Scenes
     {
         RegisterPrefabs();
         RegisterQuestPrefabs();
+        RegisterMapPrefabs();
+        RegisterWorldPrefabs();
+        RegisterPartyPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        SceneManager.Register("WorldSelection", WorldSelection);
+        SceneManager.Register("Map", Map);
+        SceneManager.Register("PartySelection", PartySelection);
     }
 }
