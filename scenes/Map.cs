@@ -6,8 +6,8 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    // One map per chapter, as DALVIVAN_AspectRatioManager's limits per map index reach; level slots under each map.
-    private const int MapCount = 8, MapLevelSlots = 10;
+    // One map per chapter of the data, each with a slot per level.
+    private const int MapCount = 5, MapLevelSlots = 3;
 
     // The map's level panels: normal or fragment levels (the "Hard" fields), open or blocked, and the chapter's boss.
     private static readonly string[] MapLevelPanels =
@@ -130,7 +130,8 @@ public static partial class Scenes
             Build.Obj("Tick", attempt);
         }
         Build.Text("Attempts Text", container, "Attempts");
-        Build.Text("Counter", container);
+        // The cooldown counter and the reload buttons show only for a fragment level with its attempts used.
+        Build.Text("Counter", container).gameObject.SetActive(false);
 
         // The map menu adds their listeners; each shows its cost in its first child.
         foreach (string name in new[] { "Button Fight", "Button AutoWin" })
@@ -139,7 +140,9 @@ public static partial class Scenes
         }
         foreach (string name in new[] { "Button ReloadHard", "Button ReloadVideo", "Button ReloadHard (1)" })
         {
-            Build.Button(name, container).gameObject.AddComponent<CanvasGroup>();
+            Button reload = Build.Button(name, container);
+            reload.gameObject.AddComponent<CanvasGroup>();
+            reload.gameObject.SetActive(false);
         }
         return panel;
     }

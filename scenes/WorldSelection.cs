@@ -43,7 +43,9 @@ public static partial class Scenes
         hard.interactable = false;
         Build.Set(world, "buttons", new[] { normal, hard });
         Build.Set(world, "HardAlpha", hard.gameObject.AddComponent<CanvasGroup>());
-        Build.Set(world, "blockedPanel", Build.Obj("Blocked Panel", card.transform));
+        GameObject blocked = Build.Obj("Blocked Panel", card.transform);
+        Build.Text("Text", blocked.transform, "Locked");
+        Build.Set(world, "blockedPanel", blocked);
         return card;
     }
 }

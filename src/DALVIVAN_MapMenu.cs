@@ -283,8 +283,8 @@ public class DALVIVAN_MapMenu : MonoBehaviour {
 				attemptHolder.gameObject.SetActive(false);
 				levelInfo.transform.RecursiveFindChild("Attempts Text").gameObject.SetActive(false);
 				levelInfo.transform.RecursiveFindChild("Counter").gameObject.SetActive(true);
-				StartCoroutine(Tick(levelInfo.transform.RecursiveFindChild("Counter").GetComponent<TextMeshProUGUI>(), chapter.Levels[index]));
 				SetUpButtonsHaveNoAttempts();
+				StartCoroutine(Tick(levelInfo.transform.RecursiveFindChild("Counter").GetComponent<TextMeshProUGUI>(), chapter.Levels[index]));
 			}
 			else{
 				attemptHolder.gameObject.SetActive(true);
