@@ -167,8 +167,8 @@ public static partial class Scenes
         return panel;
     }
 
-    // The fuel popup: a full refill for hard coin, or fuel for a rewarded video while there are videos left; laid inactive-ready under parent.
-    public static GameObject FuelPopUp(Transform parent)
+    // The fuel popup (also for the other scenes that have one): a full refill for hard coin, or fuel for a rewarded video while the period has videos left.
+    private static GameObject FuelPopUp(Transform parent)
     {
         GameObject popUp = Build.Obj("PopUp Fuel", parent);
         DALVIVAN_PopUpFuelController fuel = popUp.AddComponent<DALVIVAN_PopUpFuelController>();
