@@ -8,7 +8,12 @@ public static partial class Scenes
     {
         RegisterPrefabs();
         RegisterQuestPrefabs();
+        RegisterGalleryPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        SceneManager.Register("Characters", Characters);
+        SceneManager.Register("CharacterProfile", CharacterProfile);
+        SceneManager.Register("UnlockedCharacter", UnlockedCharacter);
+        SceneManager.Register("SearchItems", SearchItems);
     }
 }

@@ -21,6 +21,11 @@ public class DALVIVAN_SearchItemsMenu : MonoBehaviour
     private LimitMap resultsScroll = null;
     [SerializeField]
     private GameObject PopUp_Fuel = null;
+    /// <summary>
+    /// Shown when no level drops what was searched.
+    /// </summary>
+    [SerializeField]
+    private GameObject noResults = null;
 
     private List<SearchLevel> results;
 
@@ -41,6 +46,7 @@ public class DALVIVAN_SearchItemsMenu : MonoBehaviour
             int index = i;
             button.onClick.AddListener(() => { ChoseLevel(index); });
         }
+        noResults.SetActive(results.Count == 0);
         PopUp_Fuel.SetActive(false);
     }
 

@@ -1,0 +1,52 @@
+// Scene "SearchItems": DALVIVAN_SearchItemsMenu on "MenuManager(NotSingleton)" lists the levels that drop what was searched ("Search Result" rows in a scroll), with the fuel popup for a level the fuel can't pay, the main bar, and "Button Nav Scene Back" to the profile the searches start from.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    private static void SearchItems()
+    {
+        DALVIVAN_MenuManager manager = GalleryScene(out Transform canvas);
+        DALVIVAN_SearchItemsMenu menu = manager.gameObject.AddComponent<DALVIVAN_SearchItemsMenu>();
+        Transform panel = GalleryPanel("Search Panel", canvas);
+        LimitMap scroll = Build.Obj<LimitMap>("Results Scroll", panel);
+        Build.Set(menu, "resultsScroll", scroll);
+        Build.Set(menu, "resultsHolder", Build.Obj("Results", scroll.transform).transform);
+        Build.Set(menu, "resultPrefab", Build.Prefab("Search Result"));
+        Build.Set(menu, "noResults", Build.Text("No Results", panel, "NO LEVEL DROPS IT").gameObject);
+        Build.Button("Button Nav Scene Back", canvas, () => manager.ChangeToScene("CharacterProfile"));
+        Build.Set(menu, "PopUp_Fuel", SearchFuelPopUp(canvas));
+        Build.Place("Main Bar", canvas);
+    }
+
+    // A found level: its chapter (marked when hard), name and fuel cost; tapping it starts it.
+    private static GameObject SearchResult()
+    {
+        GameObject row = Build.Obj("Search Result");
+        row.AddComponent<Image>();
+        row.AddComponent<Button>();
+        Build.Text("Chapter Name", row.transform);
+        Build.Text("Level Name", row.transform);
+        Build.Text("Energy Cost", row.transform);
+        return row;
+    }
+
+    // The fuel popup: the wait for the next fuel, a full refill for hard coin, a part refill for a video, and close.
+    private static GameObject SearchFuelPopUp(Transform parent)
+    {
+        GameObject popUp = Build.Obj("PopUp Fuel", parent);
+        DALVIVAN_PopUpFuelController fuel = popUp.AddComponent<DALVIVAN_PopUpFuelController>();
+        Build.Set(fuel, "timeToGetFuelText", Build.Text("Time To Fuel", popUp.transform));
+        Button hardCoin = Build.Button("Button HardCoin", popUp.transform);
+        hardCoin.gameObject.AddComponent<CanvasGroup>();
+        Build.Set(fuel, "buttonHardCoin", hardCoin);
+        Build.Set(fuel, "hardCoinValueText", Build.Text("Price", hardCoin.transform));
+        Build.Set(fuel, "fuelWithHardCoinText", Build.Text("Fuel", hardCoin.transform));
+        Transform video = Build.Obj("Video", popUp.transform).transform;
+        Button videoButton = Build.Button("Button Video", video);
+        Build.Set(fuel, "buttonVideo", videoButton);
+        Build.Set(fuel, "fuelWithVideoText", Build.Text("Fuel", videoButton.transform));
+        Build.Button("Button Close", popUp.transform, () => popUp.SetActive(false));
+        return popUp;
+    }
+}
