@@ -21,11 +21,13 @@ public static partial class Scenes
         Build.Obj<EventSystem>("EventSystem");
         Build.Obj<DALVIVAN_AspectRatioManager>("AspectRatioManager");
         Build.Obj<DALVIVAN_AudioManager>("AudioManager");
+        // Before the canvas: the menu on it starts first and hides the popups that start hidden.
+        DALVIVAN_MenuManager manager = Build.Obj<DALVIVAN_MenuManager>("MenuManager(NotSingleton)");
         GameObject canvasObject = Build.Obj("Canvas");
         canvasObject.tag = "mainCanvas";
         canvasObject.AddComponent<CanvasScaler>();
         canvas = canvasObject.transform;
-        return Build.Obj<DALVIVAN_MenuManager>("MenuManager(NotSingleton)");
+        return manager;
     }
 
     // A panel the menu manager fades in and out with the scene.

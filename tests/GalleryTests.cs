@@ -1,0 +1,327 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The gallery, a character's profile (level up, abilities, evolution, switching, tabs, searches),
+// the unlock of a character and the search of items among the levels, played as a user does; and
+// the rules they rest on.
+public class GalleryTests
+{
+    private static DALVIVAN_PersistentDataManager Data()
+    {
+        return DALVIVAN_PersistentDataManager.Instance;
+    }
+
+    private static PlayerData Player()
+    {
+        return Data().GetData().Player;
+    }
+
+    private static Character Owned(string name)
+    {
+        return Player().Characters.Find(c => c.Name == name);
+    }
+
+    // A new player at the main menu, the day's reward claimed.
+    private static void StartAtMainMenu()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "gallery-" + Guid.NewGuid().ToString("N"));
+        Program.Start();
+        Program.Command("wait 5");
+        Program.Command("tap Button Claim");
+        Program.Command("wait 3");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    private static void Tap(string path, float wait = 2f)
+    {
+        Program.Command("tap " + path);
+        Program.Command("wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+    }
+
+    private static DALVIVAN_GalleryCharacter Tile(string name)
+    {
+        return GameObject.Find("Characters Grid").GetComponentsInChildren<DALVIVAN_GalleryCharacter>().First(t => t.GetCharacter().Name == name);
+    }
+
+    private static void OpenGallery()
+    {
+        Tap("Button Nav Scene Characters");
+        Assert.Equal("Characters", SceneManager.GetActiveScene().name);
+    }
+
+    private static void OpenProfile(string name)
+    {
+        OpenGallery();
+        Tap(Program.PathOf(Tile(name).gameObject));
+        Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
+    }
+
+    private static GameObject Find(string path)
+    {
+        return Program.Resolve(path);
+    }
+
+    // Records the scene each CHANGE_SCENE asks for.
+    private class SceneAsked : MonoBehaviour, IListener
+    {
+        public List<string> names = new List<string>();
+
+        public void OnEvent(EVENT_TYPE Event_Type, Component Sender, UnityEngine.Object Param = null)
+        {
+            names.Add(((DALVIVAN_ChangeSceneSender)Param).sceneName);
+        }
+    }
+
+    [Fact]
+    public void GalleryShowsOwnedCharactersFirstAndATapOpensTheirProfile()
+    {
+        StartAtMainMenu();
+        OpenGallery();
+        DALVIVAN_GalleryCharacter[] tiles = GameObject.Find("Characters Grid").GetComponentsInChildren<DALVIVAN_GalleryCharacter>();
+        Assert.Equal(Player().Characters.Count, tiles.TakeWhile(t => !t.IsLocked).Count());
+        Assert.Contains(Program.PathOf(Tile("Tracy").gameObject) + "/Fragment Bar/Fragments \"14/15\"", Program.Show());
+
+        Tap(Program.PathOf(Tile("Betsy").gameObject));
+
+        Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
+        Assert.Same(Owned("Betsy"), Data().GalleryCharacter);
+        string shown = Program.Show();
+        Assert.Contains("Character UI/Character Name \"Betsy\"", shown);
+        Assert.Contains("Fragments/_Slider/Number \"0/25\"", shown);
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void LevelUpSpendsSoftCoinUpToThePlayersLevelThenShowsTheLevelPopup()
+    {
+        StartAtMainMenu();
+        Data().AddLevel();
+        OpenProfile("Betsy");
+        Character betsy = Owned("Betsy");
+        int coins = Player().SoftCoin, cost = betsy.MoneyToNextLevel;
+
+        Tap("Button LevelUp");
+
+        Assert.Equal(2, betsy.Level);
+        Assert.Equal(coins - cost, Player().SoftCoin);
+        Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + (coins - cost) + "\"", Program.Show());
+        Assert.Contains("Character UI/Level \"2\"", Program.Show());
+
+        Tap("Button LevelUp", 0.5f);
+
+        Assert.Equal(2, betsy.Level);
+        Assert.Equal(coins - cost, Player().SoftCoin);
+        Assert.NotNull(Find("PopUp Level"));
+        Program.Command("wait 3");
+        Assert.Null(GameObject.Find("PopUp Level"));
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void ImprovingAnAbilityTakesItsObjectsAndCoins()
+    {
+        StartAtMainMenu();
+        Player().Objects.AddObject("Spring", 2);
+        OpenProfile("Betsy");
+        Hability smash = Owned("Betsy").Habilities[0];
+        int coins = Player().SoftCoin, cost = Data().GetData().GlobalVariablesCollection.HabilityLevel[0].Money[0];
+
+        Tap("Button Improve");
+
+        Assert.Equal(1, smash.Level);
+        Assert.Equal(coins - cost, Player().SoftCoin);
+        foreach (string needed in new[] { "Spring", "Fuse", "Screw", "Gear" })
+        {
+            Assert.Equal(0, Player().Objects.QuantityOf(needed));
+        }
+        string shown = Program.Show();
+        Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + (coins - cost) + "\"", shown);
+        Assert.Contains("Content[0]/Ability[0]/Level \"2\"", shown);
+        Assert.False(Find("Button Improve").GetComponent<Button>().interactable);
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void EvolvingWithFragmentsRaisesTheSubRarityAndUnlocksTheNextAbility()
+    {
+        StartAtMainMenu();
+        Player().Fragments.AddObject("Tracy", 1);
+        OpenProfile("Tracy");
+        Character tracy = Owned("Tracy");
+        Assert.False(tracy.Habilities[1].Activated);
+
+        Tap("_Upgrade", 5f);
+
+        Assert.Equal(2, tracy.SubRarity);
+        Assert.Equal(0, Player().Fragments.QuantityOf("Tracy"));
+        Assert.True(tracy.Habilities[1].Activated);
+        Assert.True(Find("Ability[1]").GetComponent<Button>().interactable);
+        Assert.Contains("Fragments/_Slider/Number \"0/25\"", Program.Show());
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void ArrowsSwitchToTheNextAndPreviousOwnedCharacter()
+    {
+        StartAtMainMenu();
+        OpenProfile("Betsy");
+        List<Character> order = Data().GalleryCharacterAvailable;
+        Character next = order[(order.IndexOf(Owned("Betsy")) + 1) % order.Count];
+
+        Tap("Button Next Character");
+
+        Assert.Same(next, Data().GalleryCharacter);
+        Assert.Contains("Character UI/Character Name \"" + next.Name + "\"", Program.Show());
+        Assert.Equal(1, GameObject.Find("Car").transform.childCount);
+
+        Tap("Button Previous Character");
+
+        Assert.Equal("Betsy", Data().GalleryCharacter.Name);
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void TabsShowTheirOwnContent()
+    {
+        StartAtMainMenu();
+        OpenProfile("Betsy");
+
+        Tap("Tab[1]", 0.1f);
+
+        Assert.Null(GameObject.Find("Skill Info"));
+        Assert.Contains("Content[1]/Level \"LEVEL 1\"", Program.Show());
+        Tap("Tab[2]", 0.1f);
+        Assert.NotNull(GameObject.Find("Description Badge"));
+        Assert.Null(GameObject.Find("Level Next"));
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void AMissingObjectIsSearchedAndAFoundLevelIsStartedFromTheSearch()
+    {
+        StartAtMainMenu();
+        OpenProfile("Betsy");
+        Assert.Contains("Object Slot[0]/Number \"0/2\"", Program.Show());
+
+        Tap("Object Slot[0]");
+
+        Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
+        string shown = Program.Show();
+        Assert.Contains("Search Result(Clone)[0]/Chapter Name \"Desert\"", shown);
+        Assert.Contains("Search Result(Clone)[2]/Chapter Name \"Beach\"", shown);
+        Assert.DoesNotContain("Search Result(Clone)[3]", shown);
+        SceneAsked asked = new GameObject("Scene Asked").AddComponent<SceneAsked>();
+        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CHANGE_SCENE, asked);
+
+        Program.Command("tap Search Result(Clone)[0]");
+
+        Chapter desert = Data().GetData().Chapters[0];
+        Assert.Same(desert, Data().Chapter);
+        Assert.Same(desert.Levels[0], Data().Level);
+        Assert.Same(desert.Levels[0].Fights[0], Data().Fight);
+        Assert.False(Data().HardMode);
+        Assert.True(Data().levelStartedFromSearch);
+        Assert.Equal(new List<string> { "PartySelection" }, asked.names);
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void PieceFinderSearchesTheFragmentAndSaysWhenNoLevelDropsIt()
+    {
+        StartAtMainMenu();
+        OpenProfile("Betsy");
+
+        Tap("Piece Finder");
+
+        Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
+        Assert.Contains("No Results \"NO LEVEL DROPS IT\"", Program.Show());
+        Assert.Null(GameObject.Find("Search Result(Clone)"));
+        Tap("Button Nav Scene Back");
+        Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void BackFromTheProfileKeepsWhatWasDoneAndReturnsToTheGallery()
+    {
+        StartAtMainMenu();
+        Data().AddLevel();
+        OpenProfile("Betsy");
+        Tap("Button LevelUp");
+
+        Tap("Button Nav Scene Back");
+
+        Assert.Equal("Characters", SceneManager.GetActiveScene().name);
+        Assert.Equal(2, Owned("Betsy").Level);
+        Assert.Contains(Program.PathOf(Tile("Betsy").gameObject) + "/Level \"2\"", Program.Show());
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void ALockedCharacterWithItsFragmentsIsUnlockedAndShown()
+    {
+        StartAtMainMenu();
+        Character sparks = Data().GetData().GetCharacterByName("Sparks");
+        Player().Fragments.AddObject("Sparks", sparks.Rarity.FragmentsToLevelUp[0]);
+        Player().Fragments.AddObject("Rusty", 1);
+        OpenGallery();
+
+        Tap(Program.PathOf(Tile("Rusty").gameObject));
+        Assert.Equal("Characters", SceneManager.GetActiveScene().name);
+        Tap(Program.PathOf(Tile("Sparks").gameObject));
+
+        Assert.Equal("UnlockedCharacter", SceneManager.GetActiveScene().name);
+        Assert.NotNull(Owned("Sparks"));
+        Assert.Null(Owned("Rusty"));
+        Assert.Equal(0, Player().Fragments.QuantityOf("Sparks"));
+        Assert.Contains("Character Name \"Sparks\"", Program.Show());
+        Assert.NotNull(TransformUtils.RecursiveFindChild(GameObject.Find("Car").transform, "Avatar(Clone)"));
+        Tap("Button Cool");
+        Assert.Equal("Characters", SceneManager.GetActiveScene().name);
+        Assert.False(Tile("Sparks").IsLocked);
+        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+    }
+
+    [Fact]
+    public void SearchFindsTheLevelsThatDropAnObjectTheHardLevelsThatDropAFragmentAndTheFightsWithAnEnemyType()
+    {
+        StartAtMainMenu();
+        Func<List<string>> found = () => Data().GetLevelSearch().ConvertAll(r => r.Chapter.Name + " " + r.Level.Name + " " + r.Level.Fights.IndexOf(r.Fight));
+
+        Data().Search(DALVIVAN_PersistentDataManager.SearchType.OBJECT, "Spring");
+        Assert.Equal(new List<string> { "Desert 1 0", "City 2 0", "Beach 3 0" }, found());
+        Data().Search(DALVIVAN_PersistentDataManager.SearchType.FRAGMENT, "Tracy");
+        Assert.Equal(new List<string> { "Desert 1 1" }, found());
+        Data().Search(DALVIVAN_PersistentDataManager.SearchType.FRAGMENT, "Betsy");
+        Assert.Empty(found());
+        Data().Search(DALVIVAN_PersistentDataManager.SearchType.ENEMY, "HOVERCRAFT");
+        Assert.Equal(new List<string> { "City 1 0", "City 1 1", "City 3 1" }, found());
+    }
+
+    [Fact]
+    public void AbilityNeedsAllFourObjectsAndFragmentsToUpgradeFollowTheSubRarity()
+    {
+        StartAtMainMenu();
+        Character betsy = Owned("Betsy");
+        Assert.False(Data().CheckPlayerHasObjectsForHability(betsy, 0));
+        Player().Objects.AddObject("Spring", 1);
+        Assert.False(Data().CheckPlayerHasObjectsForHability(betsy, 0));
+        Player().Objects.AddObject("Spring", 1);
+        Assert.True(Data().CheckPlayerHasObjectsForHability(betsy, 0));
+        betsy.Habilities[0].Level = 5;
+        Assert.False(Data().CheckPlayerHasObjectsForHability(betsy, 0));
+
+        Assert.Equal(25, Player().FragmentsToUpgradeCharacter("Betsy"));
+        Assert.Equal(10, Data().FragmentsToUpgradeCharacter("Betsy"));
+        betsy.SubRarity = 3;
+        Assert.Equal(-1, Player().FragmentsToUpgradeCharacter("Betsy"));
+        Assert.Equal(-1, Player().FragmentsToUpgradeCharacter("Sparks"));
+    }
+}
