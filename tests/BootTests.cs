@@ -75,7 +75,7 @@ public class BootTests
         Assert.Contains("Main Bar/PlayerLevelButton/Level \"" + Player().Level + "\"", shown);
         Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + Player().SoftCoin + "\"", shown);
         Assert.Contains("Main Bar/Resources/Hard Coin/Amount \"" + Player().HardCoin + "\"", shown);
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -97,7 +97,7 @@ public class BootTests
         Assert.Equal(hard, Player().HardCoin);
         Assert.Equal(fuel, Player().Energy);
         Assert.Equal(tickets, Player().Tickets);
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -110,14 +110,7 @@ public class BootTests
         Program.Command("tap Button Attack");
 
         Assert.Equal("H1", AnimationOnTrack0(avatar));
-        AssertNoErrorsButQuestRows();
-    }
-
-    // The quests manager sets up its rows in the closed (inactive) quests panel, where their
-    // buttons can't be found: a known gap of the quests job, the only error the start may show.
-    private static void AssertNoErrorsButQuestRows()
-    {
-        Assert.All(Engine.Errors, e => Assert.Contains("DALVIVAN_QuestsManager.SetUpQuests", e.StackTrace));
+        Assert.Empty(Engine.Errors);
     }
 
     // The animation the Spine state plays on track 0.
