@@ -76,7 +76,7 @@ public static partial class Scenes
             manager.SaveGalleryData();
             manager.ChangeToScene("Characters");
         });
-        Build.Set(menu, "mainbarController", Build.Place("Main Bar", canvas).GetComponentInChildren<DALVIVAN_MainBarController>());
+        Build.Set(menu, "mainbarController", PlaceMainBar(canvas, manager).GetComponent<DALVIVAN_MainBarController>());
     }
 
     // The fragments bar: the piece, the slider with its count, the piece finder (which searches the fragment), the

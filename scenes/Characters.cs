@@ -59,7 +59,7 @@ public static partial class Scenes
         Build.Set(gallery, "CharacterRarityHolder", Build.Obj("Characters Grid", panel));
         Build.Set(gallery, "RarityPrefab", Build.Prefab("Gallery Character"));
         Build.Button("Button Nav Scene Back", canvas, () => manager.ChangeToScene("MainMenu"));
-        Build.Place("Main Bar", canvas);
+        PlaceMainBar(canvas, manager);
     }
 
     // A gallery tile: the character's frame, picture, class badge, level and stars, its fragment bar, the lock, and

@@ -11,6 +11,10 @@ public static partial class Scenes
         RegisterGalleryPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        RegisterMainBar();
+        RegisterDailyRewards();
+        SceneManager.Register("DailyRewards", DailyRewards);
+        SceneManager.Register("MainMenu", MainMenu);
         SceneManager.Register("Characters", Characters);
         SceneManager.Register("CharacterProfile", CharacterProfile);
         SceneManager.Register("UnlockedCharacter", UnlockedCharacter);

@@ -16,7 +16,7 @@ public static partial class Scenes
         Build.Set(menu, "noResults", Build.Text("No Results", panel, "NO LEVEL DROPS IT").gameObject);
         Build.Button("Button Nav Scene Back", canvas, () => manager.ChangeToScene("CharacterProfile"));
         Build.Set(menu, "PopUp_Fuel", SearchFuelPopUp(canvas));
-        Build.Place("Main Bar", canvas);
+        PlaceMainBar(canvas, manager);
     }
 
     // A found level: its chapter (marked when hard), name and fuel cost; tapping it starts it.

@@ -95,7 +95,7 @@ public class GalleryTests
         string shown = Program.Show();
         Assert.Contains("Character UI/Character Name \"Betsy\"", shown);
         Assert.Contains("Fragments/_Slider/Number \"0/25\"", shown);
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -121,7 +121,7 @@ public class GalleryTests
         Assert.NotNull(Find("PopUp Level"));
         Program.Command("wait 3");
         Assert.Null(GameObject.Find("PopUp Level"));
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -145,7 +145,7 @@ public class GalleryTests
         Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + (coins - cost) + "\"", shown);
         Assert.Contains("Content[0]/Ability[0]/Level \"2\"", shown);
         Assert.False(Find("Button Improve").GetComponent<Button>().interactable);
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -164,7 +164,7 @@ public class GalleryTests
         Assert.True(tracy.Habilities[1].Activated);
         Assert.True(Find("Ability[1]").GetComponent<Button>().interactable);
         Assert.Contains("Fragments/_Slider/Number \"0/25\"", Program.Show());
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -184,7 +184,7 @@ public class GalleryTests
         Tap("Button Previous Character");
 
         Assert.Equal("Betsy", Data().GalleryCharacter.Name);
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -200,7 +200,7 @@ public class GalleryTests
         Tap("Tab[2]", 0.1f);
         Assert.NotNull(GameObject.Find("Description Badge"));
         Assert.Null(GameObject.Find("Level Next"));
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -229,7 +229,7 @@ public class GalleryTests
         Assert.False(Data().HardMode);
         Assert.True(Data().levelStartedFromSearch);
         Assert.Equal(new List<string> { "PartySelection" }, asked.names);
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -245,7 +245,7 @@ public class GalleryTests
         Assert.Null(GameObject.Find("Search Result(Clone)"));
         Tap("Button Nav Scene Back");
         Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -261,7 +261,7 @@ public class GalleryTests
         Assert.Equal("Characters", SceneManager.GetActiveScene().name);
         Assert.Equal(2, Owned("Betsy").Level);
         Assert.Contains(Program.PathOf(Tile("Betsy").gameObject) + "/Level \"2\"", Program.Show());
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -286,7 +286,7 @@ public class GalleryTests
         Tap("Button Cool");
         Assert.Equal("Characters", SceneManager.GetActiveScene().name);
         Assert.False(Tile("Sparks").IsLocked);
-        Assert.Empty(Engine.Errors.FindAll(e => !e.StackTrace.Contains("QuestController")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
