@@ -1,7 +1,6 @@
-// Scene "Map" (a chapter's map of levels, the level's info panel, the main bar and the fuel popup), the map's level panel prefabs, the fuel popup that other scenes lay too, and the roots every menu scene of this group has.
+// Scene "Map" (a chapter's map of levels, the level's info panel, the main bar and the fuel popup), the map's level panel prefabs.
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -25,42 +24,12 @@ public static partial class Scenes
         }
     }
 
-    // The roots of a menu scene: camera, event system, the scene's copy of the audio manager, and the canvas tagged "mainCanvas".
-    private static Transform MenuSceneRoots()
-    {
-        Camera();
-        Build.Obj<EventSystem>("EventSystem");
-        // Its Awake has the session's audio manager play this scene's music, then removes itself.
-        Build.Obj<DALVIVAN_AudioManager>("AudioManager");
-        GameObject canvas = Build.Obj("Canvas");
-        canvas.tag = "mainCanvas";
-        canvas.AddComponent<CanvasScaler>();
-        return canvas.transform;
-    }
-
-    // Laid last: its Awake has the session's aspect ratio manager fit the scene, which finds the scene's objects.
-    private static void AspectRatioCopy()
-    {
-        Build.Obj<DALVIVAN_AspectRatioManager>("AspectRatioManager");
-    }
-
-    // A panel that the menu manager fades in and out.
-    private static Transform FadedPanel(string name, Transform parent)
-    {
-        GameObject panel = Build.Obj(name, parent);
-        panel.tag = "fadeWhenLevelUp";
-        panel.AddComponent<CanvasGroup>();
-        return panel.transform;
-    }
-
     private static void Map()
     {
-        Transform canvas = MenuSceneRoots();
-        GameObject manager = Build.Obj("MenuManager(NotSingleton)");
-        DALVIVAN_MenuManager menu = manager.AddComponent<DALVIVAN_MenuManager>();
-        DALVIVAN_MapMenu map = manager.AddComponent<DALVIVAN_MapMenu>();
+        DALVIVAN_MenuManager menu = GalleryScene(out Transform canvas);
+        DALVIVAN_MapMenu map = menu.gameObject.AddComponent<DALVIVAN_MapMenu>();
 
-        Transform content = FadedPanel("Content", canvas);
+        Transform content = GalleryPanel("Content", canvas);
         Transform mapsHolder = Build.Obj("Maps", content).transform;
         GameObject[] maps = new GameObject[MapCount];
         for (int i = 0; i < maps.Length; i++)
@@ -91,9 +60,8 @@ public static partial class Scenes
         map.canvasReference = canvas.gameObject;
 
         Build.Button("Button Nav Scene Back", canvas, () => menu.ChangeToScene("WorldSelection"));
-        Build.Place("Main Bar", canvas);
+        PlaceMainBar(canvas, menu);
         Build.Set(map, "PopUp_Fuel", FuelPopUp(canvas));
-        AspectRatioCopy();
     }
 
     // The level's info panel with every child the map menu looks up.

@@ -13,12 +13,10 @@ public static partial class Scenes
 
     private static void PartySelection()
     {
-        Transform canvas = MenuSceneRoots();
-        GameObject manager = Build.Obj("MenuManager(NotSingleton)");
-        manager.AddComponent<DALVIVAN_MenuManager>();
-        DALVIVAN_PartySelection party = manager.AddComponent<DALVIVAN_PartySelection>();
+        DALVIVAN_MenuManager menu = GalleryScene(out Transform canvas);
+        DALVIVAN_PartySelection party = menu.gameObject.AddComponent<DALVIVAN_PartySelection>();
 
-        Transform content = FadedPanel("Content", canvas);
+        Transform content = GalleryPanel("Content", canvas);
         Transform partySection = Build.Obj("Section Party", content).transform;
         Build.Set(party, "PartyPanel", Frames("Party", PartyFrames, partySection));
 
@@ -47,8 +45,7 @@ public static partial class Scenes
         Build.Set(party, "ButtonPlay", play.gameObject);
         Build.Set(party, "ButtonBack", Build.Button("Button Nav Scene Back", nav, party.GoBack).gameObject);
 
-        Build.Place("Main Bar", canvas);
-        AspectRatioCopy();
+        PlaceMainBar(canvas, menu);
     }
 
     // Frames laid from the prefab, named by section and place.

@@ -8,11 +8,20 @@ public static partial class Scenes
     {
         RegisterPrefabs();
         RegisterQuestPrefabs();
+        RegisterGalleryPrefabs();
         RegisterMapPrefabs();
         RegisterWorldPrefabs();
         RegisterPartyPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        RegisterMainBar();
+        RegisterDailyRewards();
+        SceneManager.Register("DailyRewards", DailyRewards);
+        SceneManager.Register("MainMenu", MainMenu);
+        SceneManager.Register("Characters", Characters);
+        SceneManager.Register("CharacterProfile", CharacterProfile);
+        SceneManager.Register("UnlockedCharacter", UnlockedCharacter);
+        SceneManager.Register("SearchItems", SearchItems);
         SceneManager.Register("WorldSelection", WorldSelection);
         SceneManager.Register("Map", Map);
         SceneManager.Register("PartySelection", PartySelection);

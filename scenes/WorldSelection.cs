@@ -11,12 +11,10 @@ public static partial class Scenes
 
     private static void WorldSelection()
     {
-        Transform canvas = MenuSceneRoots();
-        GameObject manager = Build.Obj("MenuManager(NotSingleton)");
-        DALVIVAN_MenuManager menu = manager.AddComponent<DALVIVAN_MenuManager>();
-        DALVIVAN_WorldSelectionMenu worlds = manager.AddComponent<DALVIVAN_WorldSelectionMenu>();
+        DALVIVAN_MenuManager menu = GalleryScene(out Transform canvas);
+        DALVIVAN_WorldSelectionMenu worlds = menu.gameObject.AddComponent<DALVIVAN_WorldSelectionMenu>();
 
-        Transform content = FadedPanel("Content", canvas);
+        Transform content = GalleryPanel("Content", canvas);
         GameObject scroll = Build.Obj("Scroll", content);
         scroll.AddComponent<LimitMap>();
         Transform holder = Build.Obj("Worlds", scroll.transform).transform;
@@ -24,8 +22,7 @@ public static partial class Scenes
         Build.Set(worlds, "worldPrefab", Build.Prefab("world"));
 
         Build.Button("Button Nav Scene Back", canvas, () => menu.ChangeToScene("MainMenu"));
-        Build.Place("Main Bar", canvas);
-        AspectRatioCopy();
+        PlaceMainBar(canvas, menu);
     }
 
     // A chapter card: its name, picture and stars per mode; its buttons start locked until the card is set up, and the blocked panel covers a blocked chapter.

@@ -67,13 +67,6 @@ public class MapTests
         return Child(name).GetComponent<Button>().interactable;
     }
 
-    // The quests manager sets up its rows in the closed quests panel, where their buttons can't be
-    // found: the only error these paths may show.
-    private static void AssertNoErrorsButQuestRows()
-    {
-        Assert.All(Engine.Errors, e => Assert.Contains("DALVIVAN_QuestsManager.SetUpQuests", e.StackTrace));
-    }
-
     [Fact]
     public void WorldSelectionShowsACardPerChapterAndOpensTheChosenMap()
     {
@@ -100,7 +93,7 @@ public class MapTests
         Assert.Same(Desert(), Manager().Chapter);
         Assert.False(Manager().HardMode);
         Assert.Contains("Canvas/Content/Title \"Desert\"", Program.Show());
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -137,7 +130,7 @@ public class MapTests
         Program.Command("tap Button Nav Scene Back");
         Program.Command("wait 1");
         Assert.Equal("WorldSelection", SceneManager.GetActiveScene().name);
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -179,8 +172,8 @@ public class MapTests
         Program.Command("tap Button Fight");
         Assert.True(Child("PopUp Fuel").activeSelf);
         Assert.False(Child("Video Refill").activeSelf);
-        Assert.False(Interactable("Button HardCoin"));
-        AssertNoErrorsButQuestRows();
+        Assert.Equal(Player().HardCoin >= Constants.HARDCOIN_ENERGY_VALUE, Interactable("Button HardCoin"));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -203,7 +196,7 @@ public class MapTests
         Assert.Equal(fuel - Desert().Levels[0].Fights[0].EnergyCost, Player().Energy);
         Assert.Equal(3, PlayerPrefs.GetInt("StarsResult"));
         Assert.True(Manager().UsedTickets);
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -238,7 +231,7 @@ public class MapTests
         Assert.Equal(0, fight.Attempts);
         Assert.Equal(hardCoin - Constants.HARDCOIN_ENERGY_VALUE, Player().HardCoin);
         Assert.True(Child("Button Fight").activeSelf);
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -256,7 +249,7 @@ public class MapTests
         Assert.True(Child("Button Fight").activeSelf);
         Assert.False(Child("Counter").activeSelf);
         Assert.False(Child("Button ReloadHard").activeSelf);
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -291,7 +284,7 @@ public class MapTests
         Assert.Equal("Fight", SceneManager.GetActiveScene().name);
         Assert.Equal(new[] { characters[1], characters[2] }, Manager().Squad.ToArray());
         Assert.Equal(0, Player().Energy);
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -321,7 +314,7 @@ public class MapTests
         Program.Command("tap Collection 1");
         Assert.Same(characters[6], Manager().Squad[1]);
         Assert.True(Child("Collection 2").GetComponent<DALVIVAN_CharacterFrame>().GetIsEmpty());
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
