@@ -57,7 +57,6 @@ public static partial class Scenes
         map.levelBossHard = Build.Prefab("Map Boss Fragment");
         map.levelBossBlockedHard = Build.Prefab("Map Boss Fragment Blocked");
         map.panelContainer = new[] { Build.Sprite("Level Container"), Build.Sprite("Level Container Hard") };
-        map.canvasReference = canvas.gameObject;
 
         Build.Button("Button Nav Scene Back", canvas, () => menu.ChangeToScene("WorldSelection"));
         PlaceMainBar(canvas, menu);
