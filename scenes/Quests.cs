@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    // Reward slots a row shows: fragment, tickets, experience, hard coin and soft coin.
-    private const int RewardSlots = 5;
+    // Reward slots a row shows, filled in order from fragment, tickets, experience, hard coin and soft coin: the rows light four.
+    private const int RewardSlots = 4;
 
     private static void RegisterQuestPrefabs()
     {
@@ -19,6 +19,8 @@ public static partial class Scenes
         GameObject row = Build.Obj("Quest");
         DALVIVAN_QuestController quest = row.AddComponent<DALVIVAN_QuestController>();
         Build.Set(quest, "Background", row.AddComponent<Image>());
+        // Faded out by the quests manager once claimed.
+        row.AddComponent<CanvasGroup>();
         Build.Set(quest, "Description", Build.Text("Description", row.transform));
         Build.Set(quest, "Items", RewardItems(row.transform));
         Build.Set(quest, "SearchButton", RowButton("Search", row.transform, "Search"));

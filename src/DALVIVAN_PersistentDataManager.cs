@@ -910,12 +910,12 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Fuel", levelUpPrize.Energy, "Continuity", "LevelUp");
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Softcoin", levelUpPrize.SoftCoin, "Continuity", "LevelUp");
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Hardcoin", levelUpPrize.HardCoin, "Continuity", "LevelUp");
-            DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.PLAYER_LEVEL_UP, this);
 
             data.Player.Experience -= data.Player.ExpToLevelUp;
             data.Player.Level++;
             data.Player.Energy++;
             data.Player.ExpToLevelUp = data.GlobalVariablesCollection.LevelCutTablePlayer[data.Player.Level].Experience;
+            DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.PLAYER_LEVEL_UP, this);
             levelUp = true;
         }
         return levelUp;

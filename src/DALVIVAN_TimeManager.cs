@@ -166,7 +166,7 @@ public class DALVIVAN_TimeManager : MonoBehaviour
 
     public TimeSpan GetTimeToResetQuests()
     {
-        var today = System.DateTime.Today;
+        var today = questTime.Date;
         // The reset is at local midnight.
         var auxReset = today.AddDays(1);
 

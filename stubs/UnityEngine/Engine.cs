@@ -59,6 +59,11 @@ namespace UnityEngine
         // Clears the world for a fresh start (tests): no objects, time at zero, no prefs read yet.
         public static void Reset()
         {
+            // As the closing app does, the live behaviours get OnDisable (they leave static events).
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                DisableBehaviour(mb);
+            }
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;
