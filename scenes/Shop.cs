@@ -1,6 +1,5 @@
 // Scene "Shop": DALVIVAN_ShopMenu and DALVIVAN_ShopAssistant on "MenuManager(NotSingleton)" with the panels (item and character vaults, soft coin, hard coin, fuel), their info popups, the vault openings, the shop bar, the main bar and the "Car" the character vault shows.
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -11,28 +10,18 @@ public static partial class Scenes
 
     private static void Shop()
     {
-        Camera();
-        Build.Obj<EventSystem>("EventSystem");
-        Build.Obj<DALVIVAN_AspectRatioManager>("AspectRatioManager");
-        Build.Obj<DALVIVAN_AudioManager>("AudioManager");
+        DALVIVAN_MenuManager menu = GalleryScene(out Transform canvas);
+        DALVIVAN_ShopMenu shop = menu.gameObject.AddComponent<DALVIVAN_ShopMenu>();
+        menu.gameObject.AddComponent<DALVIVAN_ShopAssistant>();
 
-        GameObject canvas = Build.Obj("Canvas");
-        canvas.tag = "mainCanvas";
-        canvas.AddComponent<CanvasScaler>();
-
-        GameObject manager = Build.Obj("MenuManager(NotSingleton)");
-        DALVIVAN_MenuManager menu = manager.AddComponent<DALVIVAN_MenuManager>();
-        DALVIVAN_ShopMenu shop = manager.AddComponent<DALVIVAN_ShopMenu>();
-        manager.AddComponent<DALVIVAN_ShopAssistant>();
-
-        Build.Set(shop, "Panels", ShopPanels(canvas.transform, shop));
-        GameObject bar = ShopBar(canvas.transform, shop);
+        Build.Set(shop, "Panels", ShopPanels(canvas, shop));
+        GameObject bar = ShopBar(canvas, shop);
         Build.Set(shop, "ShopBar", bar);
         Build.Set(shop, "ShopBarItems", bar.GetComponentsInChildren<DALVIVAN_ShopBarItem>());
-        Build.Set(shop, "MainBar", PlaceMainBar(canvas.transform, menu));
-        Build.Set(shop, "PopUps", ShopPopUps(canvas.transform));
-        Build.Set(shop, "VaultAnimations", VaultAnimations(canvas.transform));
-        Build.Set(shop, "UIAnimations", UIAnimations(canvas.transform));
+        Build.Set(shop, "MainBar", PlaceMainBar(canvas, menu));
+        Build.Set(shop, "PopUps", ShopPopUps(canvas));
+        Build.Set(shop, "VaultAnimations", VaultAnimations(canvas));
+        Build.Set(shop, "UIAnimations", UIAnimations(canvas));
         Build.Set(shop, "Car", Build.Obj("Car"));
         Build.Set(shop, "SoftCoinSprite", Build.Sprite("Soft Coin"));
         Build.Set(shop, "HardCoinSprite", Build.Sprite("Hard Coin"));
@@ -42,8 +31,7 @@ public static partial class Scenes
     // Child 0 holds the arrows; children 1-4 are the panels, each with the shop items it sells.
     private static GameObject ShopPanels(Transform canvas, DALVIVAN_ShopMenu shop)
     {
-        GameObject panels = Build.Obj("Panels", canvas);
-        Fades(panels);
+        GameObject panels = GalleryPanel("Panels", canvas).gameObject;
         GameObject arrows = Build.Obj("Arrows", panels.transform);
         Build.Button("Arrow Back", arrows.transform, shop.AdvancePanelBackward);
         Build.Button("Arrow Forward", arrows.transform, shop.AdvancePanelForward);
@@ -124,8 +112,7 @@ public static partial class Scenes
 
     private static GameObject ShopBar(Transform canvas, DALVIVAN_ShopMenu shop)
     {
-        GameObject bar = Build.Obj("Shop Bar", canvas);
-        Fades(bar);
+        GameObject bar = GalleryPanel("Shop Bar", canvas).gameObject;
         for (int i = 0; i < ShopPanelNames.Length; i++)
         {
             int panel = i;
@@ -290,12 +277,5 @@ public static partial class Scenes
         }
         gain.SetActive(false);
         return animations;
-    }
-
-    // Faded by the menu manager when the scene comes and goes.
-    private static void Fades(GameObject go)
-    {
-        go.tag = "fadeWhenLevelUp";
-        go.AddComponent<CanvasGroup>();
     }
 }
