@@ -8,7 +8,11 @@ public static partial class Scenes
     {
         RegisterPrefabs();
         RegisterQuestPrefabs();
+        RegisterFightPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        SceneManager.Register("Fight", Fight);
+        SceneManager.Register("Rewards", Rewards);
+        SceneManager.Register("LevelFailed", LevelFailed);
     }
 }
