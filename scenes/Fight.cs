@@ -9,7 +9,7 @@ public static partial class Scenes
     // Ability slots of the panel, as the character data holds at most five abilities.
     private const int HabilitySlots = 5;
     // Enemy formations: child k-1 of the enemy positions holds the slots of a wave of k enemies.
-    private const int EnemyFormations = 6;
+    private const int EnemyFormations = 4;
 
     // The buff icons by the index the game manager reads: attribute up/down pairs, then the states.
     private static readonly string[] BuffSprites =
@@ -37,6 +37,12 @@ public static partial class Scenes
         cameraObject.tag = "MainCamera";
         Camera camera = cameraObject.AddComponent<Camera>();
         Build.Obj<EventSystem>("EventSystem");
+        // The canvas comes before the game manager, so the abilities panel starts listening first
+        // and learns whose turn it is before the manager asks it to show that unit's abilities.
+        GameObject canvas = Build.Obj("Canvas");
+        canvas.tag = "mainCanvas";
+        canvas.AddComponent<CanvasScaler>();
+        canvas.AddComponent<CanvasGroup>();
 
         DALVIVAN_GameManager manager = Build.Obj<DALVIVAN_GameManager>("GameManager");
         Build.Set(manager, "characterPrefab", Build.Prefab("Character"));
@@ -47,7 +53,7 @@ public static partial class Scenes
         for (int i = 0; i < players.Length; i++)
         {
             players[i] = Build.Obj("Player Position " + (i + 1), manager.transform);
-            players[i].transform.position = new Vector3(-12f - 2f * i, -1.5f + (i % 2), 0f);
+            players[i].transform.position = new Vector3(-14f - 2f * i, -1.5f + (i % 2), 0f);
         }
         Build.Set(manager, "playerPositions", players);
         GameObject enemies = Build.Obj("Enemy Positions", manager.transform);
@@ -56,7 +62,7 @@ public static partial class Scenes
             Transform formation = Build.Obj("Formation " + count, enemies.transform).transform;
             for (int i = 0; i < count; i++)
             {
-                Build.Obj("Slot " + (i + 1), formation).transform.position = new Vector3(12f + 2f * i, -1.5f + (i % 2), 0f);
+                Build.Obj("Slot " + (i + 1), formation).transform.position = new Vector3(14f + 2f * i, -1.5f + (i % 2), 0f);
             }
         }
         Build.Set(manager, "enemyPositions", enemies);
@@ -93,10 +99,6 @@ public static partial class Scenes
         Build.Set(manager, "TurnBack", turnBack);
         Build.Set(manager, "SpecialAttackFXObject", Build.Obj("SpecialAttackFX"));
 
-        GameObject canvas = Build.Obj("Canvas");
-        canvas.tag = "mainCanvas";
-        canvas.AddComponent<CanvasScaler>();
-        canvas.AddComponent<CanvasGroup>();
         Build.Set(manager, "MainCanvas", canvas);
         Build.Set(manager, "waveText", Build.Text("Wave Text", canvas.transform));
         Button mode = Build.Button("GameModeButton", canvas.transform, manager.ChangeGameMode, "Auto");

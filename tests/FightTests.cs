@@ -1,6 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // The fight: units that drive in and take turns, the player's taps on enemies and abilities, auto
 // mode, pause, the end of a fight in Rewards or LevelFailed, and the rules a fight rests on.
@@ -46,6 +53,83 @@ public class FightTests
             DALVIVAN_EventManager.Instance.AddListener(e, recorder);
         }
         return recorder;
+    }
+
+
+    // A fresh player's game, started as the player does, past the loading screens.
+    private static DALVIVAN_PersistentDataManager StartGame()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "fight-" + Guid.NewGuid().ToString("N")) + "/";
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Program.Start();
+        Program.Command("wait 5");
+        return DALVIVAN_PersistentDataManager.Instance;
+    }
+
+    // Chooses the level and squad and starts its fight as the map and the party selection's Play do.
+    private static void GoPlay(int chapter, int level, bool hard, params int[] squad)
+    {
+        DALVIVAN_PersistentDataManager manager = DALVIVAN_PersistentDataManager.Instance;
+        DALVIVANEditorData data = manager.GetData();
+        manager.HardMode = hard;
+        manager.Chapter = data.Chapters[chapter];
+        manager.SetLevel(level);
+        manager.Squad.Clear();
+        foreach (int i in squad)
+        {
+            manager.Squad.Add(data.Player.Characters[i]);
+        }
+        manager.SetAttempt();
+        SceneManager.LoadScene("Fight");
+        Program.Command("wait 0.1");
+    }
+
+    // Lets game time pass, a tenth of a second at a time, until done or the time is up.
+    private static void WaitFor(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f)
+        {
+            Program.Command("wait 0.1");
+        }
+        Assert.True(done());
+    }
+
+    private static DALVIVAN_GameManager.GameState State()
+    {
+        return DALVIVAN_GameManager.Instance.GetGameState();
+    }
+
+    // A unit of the fight by its character's name.
+    private static DALVIVAN_CharacterController Fighter(string name)
+    {
+        foreach (Transform t in GameObject.Find("Dynamic").transform)
+        {
+            if (t.GetComponent<DALVIVAN_CharacterController>().GetCharacter().Name == name)
+            {
+                return t.GetComponent<DALVIVAN_CharacterController>();
+            }
+        }
+        return null;
+    }
+
+    private static string PathOf(DALVIVAN_CharacterController unit)
+    {
+        return Program.PathOf(unit.gameObject);
+    }
+
+    // A text of the scene, shown or not, found by its path from a root.
+    private static string Label(string root, string path)
+    {
+        return GameObject.Find(root).transform.Find(path).GetComponent<TMP_Text>().text;
+    }
+
+    private static DALVIVAN_SaveData SavedGame()
+    {
+        using (FileStream file = File.OpenRead(Application.persistentDataPath + "DALVIVAN_SaveData"))
+        {
+            return (DALVIVAN_SaveData)new BinaryFormatter().Deserialize(file);
+        }
     }
 
     [Fact]
@@ -98,6 +182,268 @@ public class FightTests
         Assert.False(unit.HasState(Hability.StatesEnum.STUN));
         Assert.Equal(unit.GetCharacter().Stats["Attack"], unit.GetCharacterCalculated().Stats["Attack"]);
         Assert.Equal(3, unit.GetTurnsForBuff(((DALVIVAN_PosturnInfo)recorder.Params[4])));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TwoManualTurnsThenAutoModeWinTheFightAndRewardsGrantThePrize()
+    {
+        DALVIVAN_PersistentDataManager manager = StartGame();
+        PlayerData player = manager.GetData().Player;
+        int softCoin = player.SoftCoin;
+        GoPlay(0, 0, false, 0, 1, 2);
+
+        // The squad and the wave drive in from the sides and wait for their bars.
+        Program.Command("wait 2");
+        Assert.InRange(Fighter("Betsy").transform.position.x, -4.5f, -3.5f);
+        Assert.InRange(Fighter("Rusty").transform.position.x, 3.5f, 4.5f);
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 2);
+
+        // Held, an ability shows what it does; the player taps an enemy other than the weakest,
+        // then the ability, which hits that enemy.
+        Program.Command("hold Hability 1 1");
+        Assert.Equal("Pistol Shot", Label("Canvas", "Skill Info/Name"));
+        Assert.False(GameObject.Find("Canvas").transform.Find("Skill Info").gameObject.activeSelf);
+        Program.Command("tap " + PathOf(Fighter("Rusty")));
+        Program.Command("tap Hability 1");
+        Assert.True(Fighter("Rusty").GetHealth() < 322);
+        Assert.Equal(292f, Fighter("Glutter").GetHealth());
+
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 5);
+        Program.Command("tap " + PathOf(Fighter("Glutter")));
+        Program.Command("tap Hability 1");
+        Assert.True(Fighter("Glutter").GetHealth() < 292);
+
+        // In auto mode the squad plays by itself until the fight is won.
+        Program.Command("tap GameModeButton");
+        WaitFor(() => SceneManager.GetActiveScene().name == "Rewards", 60);
+        Program.Command("wait 5");
+
+        Assert.Equal(FightEndResultData.ResultType.WIN_3, manager.Fight.Result.Result);
+        Assert.Equal(3, PlayerPrefs.GetInt("StarsResult"));
+        Assert.Equal("40", Label("Canvas", "Rewards Panel/Data Panel/Soft Coin/Text"));
+        int levelUpCoins = manager.GetData().GlobalVariablesCollection.PlayerLevelUpCutsTable[1].SoftCoin;
+        Assert.Equal(softCoin + 40 + levelUpCoins, player.SoftCoin);
+        Assert.Equal(2, player.Level);
+        Assert.Equal(player.SoftCoin.ToString(), Label("Canvas", "Top Panel/Main Bar/Resources/Soft Coin/Amount"));
+        DALVIVAN_SaveData saved = SavedGame();
+        Assert.Equal(player.SoftCoin, saved.player.SoftCoin);
+        Assert.Contains(saved.results, r => r.Chapter == 0 && r.Level == 0 && r.Fight == 0 && r.Result == FightEndResultData.ResultType.WIN_3);
+        Assert.Contains(saved.results, r => r.Chapter == 0 && r.Level == 1 && r.Fight == 0 && !r.Blocked);
+        Assert.All(saved.characters, c => Assert.Equal(2, c.Level));
+
+        // The player's level-up shows its panel before the map.
+        Program.Command("tap Button Continue");
+        Assert.Equal("2", Label("Canvas", "Player Level Up Panel/Level Up Icon/Text"));
+        Assert.Equal(levelUpCoins.ToString(), Label("Canvas", "Player Level Up Panel/1Soft/Text"));
+        Program.Command("tap Button Ok");
+        Program.Command("wait 1");
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ASpecialPlaysItsSequenceAndItsDebuffShowsItsTooltipWhenHeld()
+    {
+        DALVIVAN_PersistentDataManager manager = StartGame();
+        // Betsy's Ram always lowers its target's defense.
+        manager.GetData().Player.Characters[0].Habilities[1].ProbabilityToBoost[0] = 100;
+        GoPlay(0, 0, false, 0);
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 5);
+
+        Program.Command("tap Hability 2");
+        Program.Command("wait 0.3");
+        Assert.NotNull(GameObject.Find("SpecialAttackFX"));
+        Assert.True(Camera.main.orthographicSize < 5f);
+        Assert.True(Fighter("Glutter").IsUsingSpecialAttack());
+        Assert.False(Fighter("Rusty").gameObject.activeSelf);
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.IDDLE, 5);
+        Assert.Null(GameObject.Find("SpecialAttackFX"));
+        Assert.Equal(5f, Camera.main.orthographicSize);
+        Assert.True(Fighter("Rusty").gameObject.activeSelf);
+        Assert.True(Fighter("Glutter").GetHealth() < 292);
+
+        DALVIVAN_BuffController buff = Fighter("Glutter").GetComponentInChildren<DALVIVAN_BuffController>();
+        Program.Command("hold " + Program.PathOf(buff.gameObject) + " 0.5");
+        Assert.Equal("Decrease Defense by 10%", Label("Canvas", "Buff Info/Description"));
+        Assert.Equal("2 turn(s) left", Label("Canvas", "Buff Info/Turns"));
+        Assert.False(GameObject.Find("Canvas").transform.Find("Buff Info").gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PauseStopsTheFightResumeGoesOnAndTheMenuButtonLeavesForTheMap()
+    {
+        StartGame();
+        GoPlay(0, 0, false, 0, 1, 2);
+        Program.Command("wait 2.2");
+        Program.Command("tap PauseButton");
+        Assert.Equal(0f, Time.timeScale);
+        Program.Command("wait 10");
+        Assert.Equal(DALVIVAN_GameManager.GameState.IDDLE, State());
+
+        // The bars fill again, and the fastest unit's turn comes.
+        Program.Command("tap Button Resume");
+        Assert.Equal(1f, Time.timeScale);
+        Program.Command("wait 1");
+        Assert.Equal(DALVIVAN_GameManager.GameState.CHARACTER_TURN, State());
+
+        Program.Command("tap PauseButton");
+        Program.Command("tap Button Menu");
+        Program.Command("wait 1");
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AFightAgainstAStrongerWaveIsLostAndLevelFailedRetriesOrGoesBackToTheMap()
+    {
+        DALVIVAN_PersistentDataManager manager = StartGame();
+        PlayerData player = manager.GetData().Player;
+        GoPlay(3, 0, false, 0);
+        Program.Command("tap GameModeButton");
+        WaitFor(() => SceneManager.GetActiveScene().name == "LevelFailed", 60);
+        Program.Command("wait 1");
+        Assert.Equal(FightEndResultData.ResultType.LOSE, manager.Fight.Result.Result);
+        Assert.Equal("8", Label("Canvas", "Level Failed Panel/Button Retry/Fuel Cost"));
+
+        // Retry spends the fight's fuel and plays it again.
+        int fuel = player.Energy;
+        Program.Command("tap Button Retry");
+        Program.Command("wait 1");
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
+        Assert.Equal(fuel - 8, player.Energy);
+        Program.Command("tap GameModeButton");
+        WaitFor(() => SceneManager.GetActiveScene().name == "LevelFailed", 60);
+        Program.Command("wait 1");
+
+        // Without the fuel, retry opens the fuel pop-up instead.
+        player.Energy = 7;
+        Program.Command("tap Button Retry");
+        Assert.True(GameObject.Find("PopUp Fuel") != null);
+        Assert.Equal("LevelFailed", SceneManager.GetActiveScene().name);
+        Assert.Equal(7, player.Energy);
+        Program.Command("tap Button Close");
+
+        Program.Command("tap Button Map");
+        Program.Command("wait 1");
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void HardModeRewardsDoubleTheFragmentForAVideoAndRetryNeedsFuel()
+    {
+        DALVIVAN_PersistentDataManager manager = StartGame();
+        PlayerData player = manager.GetData().Player;
+        GoPlay(0, 0, true, 0, 1, 2);
+        Program.Command("tap GameModeButton");
+        WaitFor(() => SceneManager.GetActiveScene().name == "Rewards", 90);
+        Program.Command("wait 5");
+
+        // A new player always gets the fight's fragment; the video gives the same again, once.
+        int fragments = player.Fragments.QuantityOf("Tracy");
+        Assert.Same(manager.GetData().GetFragmentByName("Tracy"), manager.RewardFragment);
+        Program.Command("tap Button Fragment X2");
+        Assert.Equal(fragments + 1, player.Fragments.QuantityOf("Tracy"));
+        Assert.False(GameObject.Find("Button Fragment X2").GetComponent<Button>().interactable);
+
+        player.Energy = 9;
+        Program.Command("tap Button Retry");
+        Assert.NotNull(GameObject.Find("PopUp Fuel"));
+        Program.Command("tap Button Close");
+        player.Energy = 10;
+        Program.Command("tap Button Retry");
+        Program.Command("wait 1");
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, player.Energy);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void UnitsTakeTheirFirstTurnsFastestFirst()
+    {
+        StartGame();
+        GoPlay(0, 0, false, 0, 1, 2);
+        Recorder turns = new Recorder();
+        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CHARACTER_TURN, turns);
+        Program.Command("tap GameModeButton");
+        WaitFor(() => turns.Seen.Count >= 5, 30);
+        // Speeds: Tracy 25, Kali 20, Glutter 15, Betsy 14, Rusty 13: the bars take 0.5 s for the
+        // fastest to 0.8 s for the slowest. Betsy's bar is only 0.025 s longer than Glutter's, and
+        // the squad, laid first, still fills in the frame another unit's turn begins.
+        Assert.Equal(new[] { "Tracy", "Kali", "Betsy", "Glutter", "Rusty" },
+            turns.Seen.GetRange(0, 5).ConvertAll(t => ((DALVIVAN_CharacterController)t.Value).GetCharacter().Name).ToArray());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TauntDrawsThePlayersTargetBleedHurtsAtTheTurnsStartAndStunLosesTheTurn()
+    {
+        StartGame();
+        GoPlay(0, 0, false, 1);
+        Recorder events = new Recorder();
+        foreach (EVENT_TYPE e in new[] { EVENT_TYPE.CHARACTER_TURN, EVENT_TYPE.CHARACTER_IA_HABILITY_EXECUTE, EVENT_TYPE.CHARACTER_TURN_END })
+        {
+            DALVIVAN_EventManager.Instance.AddListener(e, events);
+        }
+        DALVIVAN_CharacterController rusty = Fighter("Rusty");
+        DALVIVAN_CharacterController glutter = Fighter("Glutter");
+        glutter.AddStatus(Hability.StatesEnum.PROVOCATION, 3, 0, false);
+        rusty.AddStatus(Hability.StatesEnum.HEMORRHAGE, 2, 0, false);
+        rusty.AddStatus(Hability.StatesEnum.STUN, 1, 0, false);
+
+        // Tracy goes first; with Glutter taunting, a tap on Rusty is not taken.
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 5);
+        Program.Command("tap " + PathOf(rusty));
+        Program.Command("tap Hability 1");
+        Assert.Equal(322f, rusty.GetHealth());
+        Assert.True(glutter.GetHealth() < 292);
+
+        // Glutter's turn, then Rusty's: it bleeds a tenth of its health and, stunned, does not act.
+        WaitFor(() => events.Seen.FindAll(e => e.Key == EVENT_TYPE.CHARACTER_TURN).Count == 3, 10);
+        Assert.Same(rusty, events.Seen.FindLast(e => e.Key == EVENT_TYPE.CHARACTER_TURN).Value);
+        int start = events.Seen.Count;
+        float tracy = Fighter("Tracy").GetHealth();
+        WaitFor(() => events.Seen.Count > start && events.Seen[events.Seen.Count - 1].Key == EVENT_TYPE.CHARACTER_TURN_END, 5);
+        Assert.Equal(322f - 32f, rusty.GetHealth());
+        Assert.Equal(tracy, Fighter("Tracy").GetHealth());
+        Assert.DoesNotContain(events.Seen.GetRange(start, events.Seen.Count - start), e => e.Key == EVENT_TYPE.CHARACTER_IA_HABILITY_EXECUTE);
+        Assert.False(rusty.HasState(Hability.StatesEnum.STUN));
+        Assert.True(rusty.HasState(Hability.StatesEnum.HEMORRHAGE));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void WavesFollowOneAnotherAndTheStarsCountTheSurvivors()
+    {
+        DALVIVAN_PersistentDataManager manager = StartGame();
+        // Kali starts with a single point of health and falls at the first hit.
+        manager.GetData().Player.Characters[2].Stats["Health"] = 1;
+        GoPlay(0, 2, false, 0, 1, 2);
+        Assert.Equal("1/2", Label("Canvas", "Wave Text"));
+        Assert.NotNull(Fighter("Rivet"));
+        Program.Command("tap GameModeButton");
+        WaitFor(() => Label("Canvas", "Wave Text") == "2/2", 60);
+        Assert.NotNull(Fighter("Brick"));
+        Assert.Null(Fighter("Rivet"));
+
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.PLAYER_WINS, 60);
+        int survivors = 0;
+        foreach (string name in new[] { "Betsy", "Tracy", "Kali" })
+        {
+            survivors += Fighter(name) != null ? 1 : 0;
+        }
+        Assert.InRange(survivors, 1, 2);
+        WaitFor(() => SceneManager.GetActiveScene().name == "Rewards", 5);
+        Program.Command("wait 3");
+        // Of a squad of three, each survivor is a star.
+        Assert.Equal((FightEndResultData.ResultType)survivors, manager.Fight.Result.Result);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Equal(i < survivors, GameObject.Find("Star " + (i + 1)).GetComponent<Button>().interactable);
+        }
         Assert.Empty(Engine.Errors);
     }
 }
