@@ -11,6 +11,10 @@ public static partial class Scenes
         RegisterFightPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
+        RegisterMainBar();
+        RegisterDailyRewards();
+        SceneManager.Register("DailyRewards", DailyRewards);
+        SceneManager.Register("MainMenu", MainMenu);
         SceneManager.Register("Fight", Fight);
         SceneManager.Register("Rewards", Rewards);
         SceneManager.Register("LevelFailed", LevelFailed);
