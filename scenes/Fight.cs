@@ -132,8 +132,9 @@ public static partial class Scenes
         Build.Set(manager, "BuffInfo", buffInfo);
 
         Build.Obj<DALVIVAN_MenuManager>("MenuManager");
+        // The scene's copies: each hands the scene to the surviving manager and removes itself.
         Build.Obj<DALVIVAN_AspectRatioManager>("AspectRatioManager");
-        AudioManager();
+        Build.Obj<DALVIVAN_AudioManager>("AudioManager");
     }
 
     // The abilities panel: five ability buttons, each its icon, with the number of turns it still needs.

@@ -7,20 +7,18 @@ public static partial class Scenes
 {
     private static void LevelFailed()
     {
-        GameObject cameraObject = Build.Obj("Main Camera");
-        cameraObject.tag = "MainCamera";
-        cameraObject.AddComponent<Camera>();
+        Camera();
         Build.Obj<EventSystem>("EventSystem");
 
         GameObject canvas = Build.Obj("Canvas");
         canvas.tag = "mainCanvas";
         canvas.AddComponent<CanvasScaler>();
 
-        GameObject menu = Build.Obj("MenuManager(NotSingleton)");
-        menu.AddComponent<DALVIVAN_MenuManager>();
-        DALVIVAN_LevelFailed failed = menu.AddComponent<DALVIVAN_LevelFailed>();
+        GameObject menuManager = Build.Obj("MenuManager(NotSingleton)");
+        DALVIVAN_MenuManager menu = menuManager.AddComponent<DALVIVAN_MenuManager>();
+        DALVIVAN_LevelFailed failed = menuManager.AddComponent<DALVIVAN_LevelFailed>();
 
-        Build.Place("Main Bar", canvas.transform);
+        PlaceMainBar(canvas.transform, menu);
         Transform panel = FadedPanel("Level Failed Panel", canvas.transform);
         Build.Text("Title", panel, "Level Failed");
         Button retry = Build.Button("Button Retry", panel, failed.ReStart, "Retry");
@@ -28,7 +26,8 @@ public static partial class Scenes
         Build.Button("Button Map", panel, failed.GoToMap, "Map");
         Build.Set(failed, "PopUpFuel", FuelPopUp(canvas.transform));
 
+        // The scene's copies: each hands the scene to the surviving manager and removes itself.
         Build.Obj<DALVIVAN_AspectRatioManager>("AspectRatioManager");
-        AudioManager();
+        Build.Obj<DALVIVAN_AudioManager>("AudioManager");
     }
 }

@@ -8,18 +8,16 @@ public static partial class Scenes
 {
     private static void Rewards()
     {
-        GameObject cameraObject = Build.Obj("Main Camera");
-        cameraObject.tag = "MainCamera";
-        cameraObject.AddComponent<Camera>();
+        Camera();
         Build.Obj<EventSystem>("EventSystem");
 
         GameObject canvas = Build.Obj("Canvas");
         canvas.tag = "mainCanvas";
         canvas.AddComponent<CanvasScaler>();
 
-        GameObject menu = Build.Obj("MenuManager(NotSingleton)");
-        menu.AddComponent<DALVIVAN_MenuManager>();
-        DALVIVAN_RewardsManager rewards = menu.AddComponent<DALVIVAN_RewardsManager>();
+        GameObject menuManager = Build.Obj("MenuManager(NotSingleton)");
+        DALVIVAN_MenuManager menu = menuManager.AddComponent<DALVIVAN_MenuManager>();
+        DALVIVAN_RewardsManager rewards = menuManager.AddComponent<DALVIVAN_RewardsManager>();
 
         Transform panel = FadedPanel("Rewards Panel", canvas.transform);
         Build.Set(rewards, "RewardsPanel", panel.gameObject);
@@ -80,7 +78,7 @@ public static partial class Scenes
 
         // The bar slides in from above with the buttons.
         Transform top = Build.Obj("Top Panel", canvas.transform).transform;
-        Build.Place("Main Bar", top);
+        PlaceMainBar(top, menu);
         Build.Set(rewards, "TopPanel", top);
 
         Transform nav = Build.Obj("Nav Panel", canvas.transform).transform;
@@ -101,8 +99,9 @@ public static partial class Scenes
 
         Build.Set(rewards, "PopUpFuel", FuelPopUp(canvas.transform));
 
+        // The scene's copies: each hands the scene to the surviving manager and removes itself.
         Build.Obj<DALVIVAN_AspectRatioManager>("AspectRatioManager");
-        AudioManager();
+        Build.Obj<DALVIVAN_AudioManager>("AudioManager");
     }
 
     // A panel the menu manager fades in when the scene starts and out when it leaves.
