@@ -8,6 +8,10 @@ public static partial class Scenes
     {
         RegisterPrefabs();
         RegisterQuestPrefabs();
+        RegisterGalleryPrefabs();
+        RegisterMapPrefabs();
+        RegisterWorldPrefabs();
+        RegisterPartyPrefabs();
         RegisterFightPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
@@ -15,6 +19,13 @@ public static partial class Scenes
         RegisterDailyRewards();
         SceneManager.Register("DailyRewards", DailyRewards);
         SceneManager.Register("MainMenu", MainMenu);
+        SceneManager.Register("Characters", Characters);
+        SceneManager.Register("CharacterProfile", CharacterProfile);
+        SceneManager.Register("UnlockedCharacter", UnlockedCharacter);
+        SceneManager.Register("SearchItems", SearchItems);
+        SceneManager.Register("WorldSelection", WorldSelection);
+        SceneManager.Register("Map", Map);
+        SceneManager.Register("PartySelection", PartySelection);
         SceneManager.Register("Fight", Fight);
         SceneManager.Register("Rewards", Rewards);
         SceneManager.Register("LevelFailed", LevelFailed);
