@@ -55,19 +55,21 @@ public class FightTests
         return recorder;
     }
 
-
-    // A fresh player's game, started as the player does, past the loading screens.
+    // A fresh player's game, started as the player does, up to the main menu (the day's reward claimed).
     private static DALVIVAN_PersistentDataManager StartGame()
     {
         Engine.Reset();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "fight-" + Guid.NewGuid().ToString("N")) + "/";
-        Directory.CreateDirectory(Application.persistentDataPath);
         Program.Start();
         Program.Command("wait 5");
+        Program.Command("tap Button Claim");
+        Program.Command("wait 3");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         return DALVIVAN_PersistentDataManager.Instance;
     }
 
-    // Chooses the level and squad and starts its fight as the map and the party selection's Play do.
+    // Chooses the level and squad as the map and the party selection do, and starts the fight as
+    // Play does: the attempt spends the fuel, and the scene's menu manager carries out the change.
     private static void GoPlay(int chapter, int level, bool hard, params int[] squad)
     {
         DALVIVAN_PersistentDataManager manager = DALVIVAN_PersistentDataManager.Instance;
@@ -81,8 +83,9 @@ public class FightTests
             manager.Squad.Add(data.Player.Characters[i]);
         }
         manager.SetAttempt();
-        SceneManager.LoadScene("Fight");
-        Program.Command("wait 0.1");
+        DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE, null, new DALVIVAN_ChangeSceneSender { sceneName = "Fight" });
+        Program.Command("wait 1");
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
     }
 
     // Lets game time pass, a tenth of a second at a time, until done or the time is up.
@@ -191,7 +194,19 @@ public class FightTests
         DALVIVAN_PersistentDataManager manager = StartGame();
         PlayerData player = manager.GetData().Player;
         int softCoin = player.SoftCoin;
-        GoPlay(0, 0, false, 0, 1, 2);
+        // The first level of the first chapter, with Tracy and Kali added to Betsy in the squad.
+        Program.Command("tap Button Nav Scene WorldSelection");
+        Program.Command("wait 1");
+        Program.Command("tap Canvas/Content/Scroll/Worlds/world(Clone)[0]/Button Normal");
+        Program.Command("wait 1");
+        Program.Command("tap Button Fight");
+        Program.Command("wait 1");
+        Program.Command("tap Collection 2");
+        Program.Command("tap Collection 3");
+        Program.Command("tap Button Close Collection");
+        Program.Command("tap Button Play");
+        Program.Command("wait 0.5");
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
 
         // The squad and the wave drive in from the sides and wait for their bars.
         Program.Command("wait 2");
@@ -225,9 +240,17 @@ public class FightTests
         int levelUpCoins = manager.GetData().GlobalVariablesCollection.PlayerLevelUpCutsTable[1].SoftCoin;
         Assert.Equal(softCoin + 40 + levelUpCoins, player.SoftCoin);
         Assert.Equal(2, player.Level);
+        Assert.Equal(player.Experience + "/" + player.ExpToLevelUp + " EXP", Label("Canvas", "Rewards Panel/Data Panel/Player Level/Text"));
         Assert.Equal(player.SoftCoin.ToString(), Label("Canvas", "Top Panel/Main Bar/Resources/Soft Coin/Amount"));
+        Assert.Equal("2", Label("Canvas", "Top Panel/Main Bar/PlayerLevelButton/Level"));
         DALVIVAN_SaveData saved = SavedGame();
         Assert.Equal(player.SoftCoin, saved.player.SoftCoin);
+        Assert.Equal(player.Experience, saved.player.Experience);
+        Assert.NotEmpty(manager.RewardObjects);
+        foreach (ObjectData item in manager.RewardObjects)
+        {
+            Assert.Equal(1, saved.player.Objects.QuantityOf(item.Name));
+        }
         Assert.Contains(saved.results, r => r.Chapter == 0 && r.Level == 0 && r.Fight == 0 && r.Result == FightEndResultData.ResultType.WIN_3);
         Assert.Contains(saved.results, r => r.Chapter == 0 && r.Level == 1 && r.Fight == 0 && !r.Blocked);
         Assert.All(saved.characters, c => Assert.Equal(2, c.Level));
@@ -276,16 +299,18 @@ public class FightTests
     {
         StartGame();
         GoPlay(0, 0, false, 0, 1, 2);
-        Program.Command("wait 2.2");
+        // Paused while the units drive in, nothing moves.
         Program.Command("tap PauseButton");
         Assert.Equal(0f, Time.timeScale);
+        float x = Fighter("Tracy").transform.position.x;
         Program.Command("wait 10");
+        Assert.Equal(x, Fighter("Tracy").transform.position.x);
         Assert.Equal(DALVIVAN_GameManager.GameState.IDDLE, State());
 
-        // The bars fill again, and the fastest unit's turn comes.
+        // Resumed, they drive on, their bars fill and the fastest unit's turn comes.
         Program.Command("tap Button Resume");
         Assert.Equal(1f, Time.timeScale);
-        Program.Command("wait 1");
+        Program.Command("wait 3");
         Assert.Equal(DALVIVAN_GameManager.GameState.CHARACTER_TURN, State());
 
         Program.Command("tap PauseButton");
