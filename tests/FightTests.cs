@@ -127,6 +127,14 @@ public class FightTests
         return GameObject.Find(root).transform.Find(path).GetComponent<TMP_Text>().text;
     }
 
+    // The Spine animation a unit's avatar plays, as its Animator's states set it.
+    private static string Animation(DALVIVAN_CharacterController unit)
+    {
+        Spine.AnimationState state = unit.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().state;
+        List<Spine.TrackEntry> tracks = (List<Spine.TrackEntry>)typeof(Spine.AnimationState).GetField("tracks", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(state);
+        return tracks[0].AnimationName;
+    }
+
     private static DALVIVAN_SaveData SavedGame()
     {
         using (FileStream file = File.OpenRead(Application.persistentDataPath + "DALVIVAN_SaveData"))
@@ -223,6 +231,9 @@ public class FightTests
         Program.Command("tap Hability 1");
         Assert.True(Fighter("Rusty").GetHealth() < 322);
         Assert.Equal(292f, Fighter("Glutter").GetHealth());
+        Assert.Equal("H1", Animation(Fighter("Tracy")));
+        Program.Command("wait 0.5");
+        Assert.Equal("Hurt", Animation(Fighter("Rusty")));
 
         WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 5);
         Program.Command("tap " + PathOf(Fighter("Glutter")));
