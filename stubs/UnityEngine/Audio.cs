@@ -12,12 +12,9 @@ namespace UnityEngine
         [NonSerialized]
         private float endTime = -1f;
 
-        [NonSerialized]
-        private float startTime;
-
         public bool isPlaying
         {
-            get { return endTime >= 0f && Time.time >= startTime && (loop || Time.time < endTime); }
+            get { return endTime >= 0f && (loop || Time.time < endTime); }
         }
 
         public void Play()
@@ -32,8 +29,7 @@ namespace UnityEngine
                 return;
             }
             Debug.Log("Sound: " + clip.name + (delay > 0f ? " (in " + delay.ToString("0.##") + " s)" : ""));
-            startTime = Time.time + delay;
-            endTime = startTime + clip.length / Math.Max(Math.Abs(pitch), 0.01f);
+            endTime = Time.time + delay + clip.length / Math.Max(Math.Abs(pitch), 0.01f);
         }
 
         public void Stop()
