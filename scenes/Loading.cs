@@ -67,7 +67,7 @@ public static partial class Scenes
         Build.Obj<DALVIVAN_MemoryManager>("MemoryManager");
 
         DALVIVAN_LoadingMenu menu = Build.Obj<DALVIVAN_LoadingMenu>("LoadingMenu");
-        Build.Set(menu, "NotLoadTutorial", true);
+        Build.Set(menu, "TutorialManagerPrefab", Build.Prefab("TutorialManager"));
         Build.Set(menu, "dailyRewardsScene", "DailyRewards");
         Build.Set(menu, "mainMenuScene", "MainMenu");
     }

@@ -9,6 +9,7 @@ public static partial class Scenes
         RegisterPrefabs();
         RegisterQuestPrefabs();
         RegisterGalleryPrefabs();
+        RegisterTutorial();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
         RegisterMainBar();
