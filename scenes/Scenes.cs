@@ -9,6 +9,9 @@ public static partial class Scenes
         RegisterPrefabs();
         RegisterQuestPrefabs();
         RegisterGalleryPrefabs();
+        RegisterMapPrefabs();
+        RegisterWorldPrefabs();
+        RegisterPartyPrefabs();
         RegisterTutorial();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
@@ -20,5 +23,8 @@ public static partial class Scenes
         SceneManager.Register("CharacterProfile", CharacterProfile);
         SceneManager.Register("UnlockedCharacter", UnlockedCharacter);
         SceneManager.Register("SearchItems", SearchItems);
+        SceneManager.Register("WorldSelection", WorldSelection);
+        SceneManager.Register("Map", Map);
+        SceneManager.Register("PartySelection", PartySelection);
     }
 }
