@@ -16,6 +16,7 @@ public class BootTests
         Engine.Reset();
         string dir = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = dir;
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
         Program.Start();
         Program.Command("wait 5");
         return dir;

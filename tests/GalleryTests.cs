@@ -32,6 +32,7 @@ public class GalleryTests
     {
         Engine.Reset();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "gallery-" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
         Program.Start();
         Program.Command("wait 5");
         Program.Command("tap Button Claim");

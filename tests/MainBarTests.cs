@@ -22,6 +22,7 @@ public class MainBarTests
         Engine.Reset();
         dir = dir ?? Path.Combine(Path.GetTempPath(), "bar-" + Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = dir;
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
         Program.Start();
         Program.Command("wait 5");
         for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "DailyRewards"; i++)

@@ -19,6 +19,7 @@ public class MapTests
     {
         Engine.Reset();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "map-" + Guid.NewGuid().ToString("N")) + "/";
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
         Program.Start();
         SceneManager.Register("Fight", () => { });
         SceneManager.Register("Rewards", () => { });
