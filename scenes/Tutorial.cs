@@ -12,14 +12,6 @@ public static partial class Scenes
         public bool Button;
         public bool Arrow;
         public bool Shown;
-
-        public TutorialPanel(int text, bool button, bool arrow, bool shown)
-        {
-            Text = text;
-            Button = button;
-            Arrow = arrow;
-            Shown = shown;
-        }
     }
 
     private const int NoText = -1, Localized = -2;
@@ -78,7 +70,7 @@ public static partial class Scenes
 
     private static TutorialPanel TPanel(int text, bool button, bool arrow, bool shown)
     {
-        return new TutorialPanel(text, button, arrow, shown);
+        return new TutorialPanel { Text = text, Button = button, Arrow = arrow, Shown = shown };
     }
 
     private static void RegisterTutorial()
