@@ -60,6 +60,7 @@ public class FightTests
     {
         Engine.Reset();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "fight-" + Guid.NewGuid().ToString("N")) + "/";
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
         Program.Start();
         Program.Command("wait 5");
         Program.Command("tap Button Claim");
