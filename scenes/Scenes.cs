@@ -12,6 +12,8 @@ public static partial class Scenes
         RegisterMapPrefabs();
         RegisterWorldPrefabs();
         RegisterPartyPrefabs();
+        RegisterFightPrefabs();
+        RegisterTutorial();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
         RegisterMainBar();
@@ -25,6 +27,9 @@ public static partial class Scenes
         SceneManager.Register("WorldSelection", WorldSelection);
         SceneManager.Register("Map", Map);
         SceneManager.Register("PartySelection", PartySelection);
+        SceneManager.Register("Fight", Fight);
+        SceneManager.Register("Rewards", Rewards);
+        SceneManager.Register("LevelFailed", LevelFailed);
         SceneManager.Register("Shop", Shop);
     }
 }
