@@ -14,12 +14,13 @@ public class ShopTests
     private const string Vaults = "Canvas/Panels/Panel Vaults/Item Vaults/";
     private const string CharacterVaults = "Canvas/Panels/Panel Vaults/Character Vaults/";
 
-    // A fresh start past the first day's reward, in the main menu.
+    // A fresh start of a player past the tutorial, past the first day's reward, in the main menu.
     private static string StartFresh()
     {
         Engine.Reset();
         string dir = Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = dir;
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
         Program.Start();
         Program.Command("wait 5");
         Program.Command("tap Button Claim");
