@@ -45,10 +45,12 @@ public static partial class Scenes
 
         OfferPopup(canvas.transform);
         Build.Text("Version", canvas.transform).gameObject.AddComponent<DALVIVAN_ShowVersion>();
+        DebugTools(canvas.transform);
 
         // The scene's copies: each hands the scene to the surviving manager and removes itself.
         Build.Obj<DALVIVAN_AspectRatioManager>("AspectRatioManager");
         Build.Obj<DALVIVAN_IGNotificationManager>("IGNotificationManager");
+        Build.Obj<DALVIVAN_AudioManager>("AudioManager");
     }
 
     private static void OfferPopup(Transform canvas)

@@ -1,10 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Facebook.Unity;
+using GameAnalyticsSDK;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // Sound, screen layouts, the moving parts and the tester's tools (cheats, ads, analytics).
 public class MiscTests
 {
+    // A fresh first start, with the day claimed, at the main menu.
+    private static void StartAtMainMenu()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "misc-" + Guid.NewGuid().ToString("N"));
+        Program.Start();
+        Program.Command("wait 5");
+        for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "DailyRewards"; i++)
+        {
+            Program.Command("tap Button Claim");
+            Program.Command("wait 3");
+        }
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    // What the game prints while the commands run.
+    private static string Output(params string[] commands)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            foreach (string command in commands)
+            {
+                Program.Command(command);
+            }
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    private static PlayerData Player()
+    {
+        return DALVIVAN_PersistentDataManager.Instance.GetData().Player;
+    }
+
+    // The quests manager's rows in the closed quests panel are a known gap of the quests job.
+    private static void AssertNoErrorsButQuestRows()
+    {
+        Assert.All(Engine.Errors, e => Assert.Contains("DALVIVAN_QuestsManager.SetUpQuests", e.StackTrace));
+    }
+
+    [Fact]
+    public void CheatPanelButtonsChangeThePlayersData()
+    {
+        StartAtMainMenu();
+        DALVIVANEditorData data = DALVIVAN_PersistentDataManager.Instance.GetData();
+        int soft = Player().SoftCoin, hard = Player().HardCoin, tickets = Player().Tickets, level = Player().Level;
+
+        Program.Command("tap Button Add Soft Coin");
+        Program.Command("tap Button Add Hard Coin");
+        Program.Command("tap Button Add Tickets");
+        Assert.Equal(soft + 1000, Player().SoftCoin);
+        Assert.Equal(hard + 100, Player().HardCoin);
+        Assert.Equal(tickets + 10, Player().Tickets);
+        Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + Player().SoftCoin + "\"", Program.Show());
+
+        Program.Command("tap Button Add Level");
+        Assert.Equal(level + 1, Player().Level);
+        Program.Command("tap Button Add Experience");
+        Assert.True(Player().Level > level + 1);
+        Assert.True(Player().Experience < Player().ExpToLevelUp);
+        Assert.Contains("PlayerLevelButton/Level \"" + Player().Level + "\"", Program.Show());
+
+        Program.Command("tap Button Add Objects");
+        Program.Command("tap Button Add Fragments");
+        Assert.All(data.Objects, o => Assert.True(Player().Objects.QuantityOf(o.Name) >= 50));
+        Assert.All(data.Fragments, f => Assert.True(Player().Fragments.QuantityOf(f.Name) >= 50));
+
+        Program.Command("tap Button Complete All");
+        Assert.All(data.Chapters, c => Assert.False(c.Blocked));
+        Assert.All(data.Chapters, c => c.Levels.ForEach(l => l.Fights.ForEach(f => Assert.Equal(FightEndResultData.ResultType.WIN_3, f.Result.Result))));
+
+        Player().Energy = 0;
+        Program.Command("tap Button Fill Fuel");
+        Assert.Equal(59 + Player().Level, Player().Energy);
+
+        Program.Command("tap Button New Game");
+        Assert.Equal(Constants.NG_LEVEL, Player().Level);
+        Assert.Equal(Constants.NG_SOFTCOIN, Player().SoftCoin);
+        Assert.Equal(Constants.NG_TICKETS, Player().Tickets);
+        Assert.Equal(3, Player().Characters.Count);
+        Assert.True(data.Chapters[1].Blocked);
+        Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + Constants.NG_SOFTCOIN + "\"", Program.Show());
+        AssertNoErrorsButQuestRows();
+    }
+
+    // At start the analytics and Facebook stand-ins are initialised; the main menu's sample
+    // events reach analytics, and each ad button shows its ad, the rewarded one coming back once
+    // the next video has loaded.
+    [Fact]
+    public void AdsPanelButtonsShowTheirAdsAndAnalyticsGetTheSampleEvents()
+    {
+        GameAnalytics.Events.Clear();
+        int activations = FB.AppEvents.Count;
+        StartAtMainMenu();
+        Assert.True(FB.IsInitialized);
+        Assert.True(FB.AppEvents.Count > activations);
+        Assert.Equal("Initialize", GameAnalytics.Events[0]);
+        Assert.Contains("Design Bug:IsWorking", GameAnalytics.Events);
+        Assert.Contains("Progression Start Bug:IsWorking:Hola Equipo", GameAnalytics.Events);
+        Assert.Contains("Resource Source Bug 0 IsWorking:BugFix", GameAnalytics.Events);
+
+        Button rewarded = Program.Resolve("Button Rewarded Video").GetComponent<Button>();
+        Button banner = Program.Resolve("Button Banner").GetComponent<Button>();
+        Assert.True(rewarded.interactable && banner.interactable);
+        string shown = Output("tap Button Rewarded Video", "tap Button Interstitial", "tap Button Banner");
+        Assert.Contains("[AdMob] Rewarded video shown", shown);
+        Assert.Contains("[AdMob] Interstitial shown", shown);
+        Assert.Contains("[AdMob] Banner shown", shown);
+        Assert.True(rewarded.interactable);
+        Assert.False(banner.interactable);
+        AssertNoErrorsButQuestRows();
+    }
+
+    // The menu's music, and a sound for each family of events the audio manager hears.
+    [Fact]
+    public void MusicFollowsTheSceneAndEachEventFamilyPlaysItsSound()
+    {
+        StartAtMainMenu();
+        DALVIVAN_AudioManager audio = DALVIVAN_AudioManager.Instance;
+        Assert.Equal("Music 7", audio.music_As_A.clip.name);
+        Assert.True(audio.music_As_A.isPlaying);
+
+        Hability first = DALVIVAN_MainMenuCharacterLoader.Instance.character.Habilities[0];
+        string attack = Output("tap Button Attack");
+        Assert.Contains(first.H1_FX.ToString().StartsWith("RANGED") && first.H1_FX != Hability.H1_FX_TYPE.RANGED_THROW ? "Sound: Gun " : "Sound: Woosh ", attack);
+
+        Dictionary<EVENT_TYPE, string> sounds = new Dictionary<EVENT_TYPE, string>
+        {
+            { EVENT_TYPE.ON_CLICK_MAIN_BAR, "UI 4" },
+            { EVENT_TYPE.ON_CLICK_BACK, "UI 9" },
+            { EVENT_TYPE.ON_BUY_HARDCOIN, "UI 13" },
+            { EVENT_TYPE.ON_BUY_CHARACTER_GOLD, "Music 9 (in 1.5 s)" },
+            { EVENT_TYPE.ON_OPEN_VAULT, "UI 10" },
+            { EVENT_TYPE.ON_REWARDS_STAR, "UI 0" },
+            { EVENT_TYPE.ON_REWARDS_RESOURCE, "UI 1" },
+            { EVENT_TYPE.ON_LEVEL_UP, "Music 8" },
+            { EVENT_TYPE.ON_CHARACTER_LEVEL_UP, "UI 6" },
+            { EVENT_TYPE.ON_BUFF_POSITIVE, "Status" },
+            { EVENT_TYPE.ON_BUFF_STUN, "Stun" },
+            { EVENT_TYPE.ON_CHARACTER_EXPLODES, "Explosion" },
+        };
+        foreach (KeyValuePair<EVENT_TYPE, string> sound in sounds)
+        {
+            TextWriter console = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            DALVIVAN_EventManager.Instance.PostNotification(sound.Key);
+            Console.SetOut(console);
+            Assert.Contains("Sound: " + sound.Value + "\n", output.ToString().Replace("\r", ""));
+        }
+        AssertNoErrorsButQuestRows();
+    }
     // The parts whose object the code does not name, each on an object of its own, and a
     // background layer: each moves (or fills) its object as time passes.
     [Fact]
@@ -38,7 +203,7 @@ public class MiscTests
         DALVIVAN_LookAtElement look = arrow.AddComponent<DALVIVAN_LookAtElement>();
         Build.Set(look, "target", target.transform);
         Build.Set(look, "direction", DALVIVAN_LookAtElement.DIRECTION.RIGHT);
-        GameObject layer = Object.Instantiate(Build.Prefab("BG Back"));
+        GameObject layer = UnityEngine.Object.Instantiate(Build.Prefab("BG Back"));
         Transform piece0 = layer.transform.GetChild(0);
         Transform piece1 = layer.transform.GetChild(1);
 
