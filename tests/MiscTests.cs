@@ -170,6 +170,61 @@ public class MiscTests
         }
         AssertNoErrorsButQuestRows();
     }
+    // Plays the start on a screen of that size, then puts back the player's screen.
+    private static void OnScreen(int width, int height, Action play)
+    {
+        Screen.width = width;
+        Screen.height = height;
+        try
+        {
+            play();
+        }
+        finally
+        {
+            Screen.width = 1920;
+            Screen.height = 1080;
+        }
+    }
+
+    private static DALVIVAN_LimitQuestMovement SubGrid(string name)
+    {
+        return Build.Child(Program.Resolve("Main Bar").transform, name).GetComponent<DALVIVAN_LimitQuestMovement>();
+    }
+
+    // Wider than 21:9: the camera is pillarboxed and the canvas matches the height.
+    [Fact]
+    public void LongScreenPillarboxesAndMatchesHeight()
+    {
+        OnScreen(2560, 1080, () =>
+        {
+            StartAtMainMenu();
+            Assert.Equal(1f, GameObject.FindWithTag("mainCanvas").GetComponent<CanvasScaler>().matchWidthOrHeight);
+            Rect rect = Camera.main.rect;
+            Assert.Equal(0.984375f, rect.width, 4);
+            Assert.Equal(0.0078125f, rect.x, 4);
+            Assert.Equal(1f, rect.height);
+            Assert.Equal(0f, SubGrid("Quests-SubGrid").LimitUp);
+            AssertNoErrorsButQuestRows();
+        });
+    }
+
+    // 4:3: the canvas matches the width and the main bar's lists may scroll further.
+    [Fact]
+    public void FourThreeScreenMatchesWidthAndLetsTheListsScrollFurther()
+    {
+        OnScreen(1024, 768, () =>
+        {
+            StartAtMainMenu();
+            Assert.Equal(0f, GameObject.FindWithTag("mainCanvas").GetComponent<CanvasScaler>().matchWidthOrHeight);
+            Assert.Equal(1f, Camera.main.rect.width);
+            Assert.Equal(-0.63f, SubGrid("Quests-SubGrid").LimitUp);
+            Assert.Equal(0.69f, SubGrid("Quests-SubGrid").LimitDown);
+            Assert.Equal(-0.82f, SubGrid("Achievements-SubGrid").LimitUp);
+            Assert.Equal(3.33f, SubGrid("Achievements-SubGrid").LimitDown);
+            AssertNoErrorsButQuestRows();
+        });
+    }
+
     // The parts whose object the code does not name, each on an object of its own, and a
     // background layer: each moves (or fills) its object as time passes.
     [Fact]
