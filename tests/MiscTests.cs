@@ -47,15 +47,15 @@ public class MiscTests
         return output.ToString();
     }
 
+    private static void Tap(string path)
+    {
+        Program.Command("tap " + path);
+        Program.Command("wait 2");
+    }
+
     private static PlayerData Player()
     {
         return DALVIVAN_PersistentDataManager.Instance.GetData().Player;
-    }
-
-    // The quests manager's rows in the closed quests panel are a known gap of the quests job.
-    private static void AssertNoErrorsButQuestRows()
-    {
-        Assert.All(Engine.Errors, e => Assert.Contains("DALVIVAN_QuestsManager.SetUpQuests", e.StackTrace));
     }
 
     [Fact]
@@ -100,7 +100,7 @@ public class MiscTests
         Assert.Equal(3, Player().Characters.Count);
         Assert.True(data.Chapters[1].Blocked);
         Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + Constants.NG_SOFTCOIN + "\"", Program.Show());
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     // At start the analytics and Facebook stand-ins are initialised; the main menu's sample
@@ -128,7 +128,7 @@ public class MiscTests
         Assert.Contains("[AdMob] Banner shown", shown);
         Assert.True(rewarded.interactable);
         Assert.False(banner.interactable);
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
 
     // The menu's music, and a sound for each family of events the audio manager hears.
@@ -168,7 +168,7 @@ public class MiscTests
             Console.SetOut(console);
             Assert.Contains("Sound: " + sound.Value + "\n", output.ToString().Replace("\r", ""));
         }
-        AssertNoErrorsButQuestRows();
+        Assert.Empty(Engine.Errors);
     }
     // Plays the start on a screen of that size, then puts back the player's screen.
     private static void OnScreen(int width, int height, Action play)
@@ -204,7 +204,15 @@ public class MiscTests
             Assert.Equal(0.0078125f, rect.x, 4);
             Assert.Equal(1f, rect.height);
             Assert.Equal(0f, SubGrid("Quests-SubGrid").LimitUp);
-            AssertNoErrorsButQuestRows();
+
+            Tap("Button Nav Scene Characters");
+            Assert.Equal(1f, GameObject.Find("Characters Panel").GetComponent<DALVIVAN_LimitQuestMovement>().LimitDown);
+            Tap("Gallery Character(Clone)[0]");
+            Assert.Equal(Vector3.one, GameObject.Find("Car").transform.localScale);
+            Tap("Piece Finder");
+            Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
+            Assert.Equal(0.15f, GameObject.Find("Results Scroll").GetComponent<LimitMap>().LimitLeft);
+            Assert.Empty(Engine.Errors);
         });
     }
 
@@ -221,7 +229,16 @@ public class MiscTests
             Assert.Equal(0.69f, SubGrid("Quests-SubGrid").LimitDown);
             Assert.Equal(-0.82f, SubGrid("Achievements-SubGrid").LimitUp);
             Assert.Equal(3.33f, SubGrid("Achievements-SubGrid").LimitDown);
-            AssertNoErrorsButQuestRows();
+
+            Tap("Button Nav Scene Characters");
+            Assert.Equal(1.23f, GameObject.Find("Characters Panel").GetComponent<DALVIVAN_LimitQuestMovement>().LimitDown);
+            Tap("Gallery Character(Clone)[0]");
+            Transform car = GameObject.Find("Car").transform;
+            Assert.Equal(Vector3.one * 0.85f, car.localScale);
+            Assert.Equal(1.5f, car.position.x, 3);
+            Tap("Piece Finder");
+            Assert.Equal(0f, GameObject.Find("Results Scroll").GetComponent<LimitMap>().LimitLeft);
+            Assert.Empty(Engine.Errors);
         });
     }
 
