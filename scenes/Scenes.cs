@@ -9,6 +9,10 @@ public static partial class Scenes
         RegisterPrefabs();
         RegisterQuestPrefabs();
         RegisterGalleryPrefabs();
+        RegisterMapPrefabs();
+        RegisterWorldPrefabs();
+        RegisterPartyPrefabs();
+        RegisterFightPrefabs();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
         RegisterMainBar();
@@ -19,5 +23,11 @@ public static partial class Scenes
         SceneManager.Register("CharacterProfile", CharacterProfile);
         SceneManager.Register("UnlockedCharacter", UnlockedCharacter);
         SceneManager.Register("SearchItems", SearchItems);
+        SceneManager.Register("WorldSelection", WorldSelection);
+        SceneManager.Register("Map", Map);
+        SceneManager.Register("PartySelection", PartySelection);
+        SceneManager.Register("Fight", Fight);
+        SceneManager.Register("Rewards", Rewards);
+        SceneManager.Register("LevelFailed", LevelFailed);
     }
 }
