@@ -83,6 +83,11 @@ public static partial class Scenes
         audio.hit_ac = Clips("Hit", HitClips);
         audio.ui_ac = Clips("UI", UiClips);
         audio.music_ac = Clips("Music", MusicClips);
+        // Tracks last as long as a song; a fight's track then plays through instead of changing every second.
+        foreach (AudioClip track in audio.music_ac)
+        {
+            track.length = 120f;
+        }
         audio.guns_As = Source(audio, "Guns");
         audio.special_As = Source(audio, "Special");
         audio.explosions = Source(audio, "Explosions");

@@ -131,15 +131,53 @@ public class MiscTests
         Assert.Empty(Engine.Errors);
     }
 
-    // The menu's music, and a sound for each family of events the audio manager hears.
+    // Menu music from the main menu on, kept (not restarted) on the map; the fight's opening
+    // stinger, ambience and delayed track, its shots and hits, and its analytics; the results
+    // stinger in Rewards, where the fight's music stops.
     [Fact]
-    public void MusicFollowsTheSceneAndEachEventFamilyPlaysItsSound()
+    public void MusicFollowsTheScenesFromTheMenuThroughTheMapToAFightAndItsRewards()
     {
+        GameAnalytics.Events.Clear();
         StartAtMainMenu();
         DALVIVAN_AudioManager audio = DALVIVAN_AudioManager.Instance;
         Assert.Equal("Music 7", audio.music_As_A.clip.name);
         Assert.True(audio.music_As_A.isPlaying);
 
+        string map = Output("tap Button Nav Scene Map", "wait 1");
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Assert.DoesNotContain("Sound: Music", map);
+        Assert.True(audio.music_As_A.isPlaying);
+
+        string fight = Output("tap Button Fight", "wait 1", "tap Collection 2", "tap Collection 3", "tap Button Close Collection", "tap Button Play", "wait 0.5");
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
+        Assert.Contains("Sound: Ambience", fight);
+        Assert.Contains("Sound: Music 0\n", fight.Replace("\r", ""));
+        Assert.Matches("Sound: Music [345] \\(in 2.14 s\\)", fight);
+        Assert.Contains("[GameAnalytics] Progression Start Desert:Normal:1", fight);
+        Assert.Contains("[GameAnalytics] Design Fight:Start", fight);
+
+        fight = Output("tap GameModeButton");
+        for (int i = 0; i < 600 && SceneManager.GetActiveScene().name == "Fight"; i++)
+        {
+            fight += Output("wait 0.1");
+        }
+        Assert.Equal("Rewards", SceneManager.GetActiveScene().name);
+        Assert.Contains("[GameAnalytics] Design Fight:Auto", fight);
+        Assert.Matches("Sound: (Gun|Woosh) ", fight);
+        Assert.Contains("Sound: Hit ", fight);
+        Assert.Contains("Sound: Music 1\n", fight.Replace("\r", ""));
+        Assert.Contains("[GameAnalytics] Progression Complete Desert:Normal:1", fight);
+        Assert.False(audio.music_As_A.isPlaying);
+        Assert.False(audio.ambience_As.isPlaying);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A sound for each family of events the audio manager hears: the sample character's attack,
+    // clicks, purchases, vaults, rewards, level-ups, buffs, stun and explosions.
+    [Fact]
+    public void EachEventFamilyPlaysItsSound()
+    {
+        StartAtMainMenu();
         Hability first = DALVIVAN_MainMenuCharacterLoader.Instance.character.Habilities[0];
         string attack = Output("tap Button Attack");
         Assert.Contains(first.H1_FX.ToString().StartsWith("RANGED") && first.H1_FX != Hability.H1_FX_TYPE.RANGED_THROW ? "Sound: Gun " : "Sound: Woosh ", attack);

@@ -17,7 +17,8 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return endTime >= 0f && Time.time >= startTime && (loop || Time.time < endTime); }
+            // As in Unity, a clip played with a delay counts as playing from the call.
+            get { return endTime >= 0f && (loop || Time.time < endTime); }
         }
 
         public void Play()
