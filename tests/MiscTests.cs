@@ -27,24 +27,26 @@ public class MiscTests
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 
-    // What the game prints while the commands run.
+    // What the game prints while the commands run (line ends as "\n").
     private static string Output(params string[] commands)
+    {
+        return Output(() => Array.ForEach(commands, c => Program.Command(c)));
+    }
+
+    private static string Output(Action act)
     {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            foreach (string command in commands)
-            {
-                Program.Command(command);
-            }
+            act();
         }
         finally
         {
             Console.SetOut(console);
         }
-        return output.ToString();
+        return output.ToString().Replace("\r", "");
     }
 
     private static void Tap(string path)
@@ -151,7 +153,7 @@ public class MiscTests
         string fight = Output("tap Button Fight", "wait 1", "tap Collection 2", "tap Collection 3", "tap Button Close Collection", "tap Button Play", "wait 0.5");
         Assert.Equal("Fight", SceneManager.GetActiveScene().name);
         Assert.Contains("Sound: Ambience", fight);
-        Assert.Contains("Sound: Music 0\n", fight.Replace("\r", ""));
+        Assert.Contains("Sound: Music 0\n", fight);
         Assert.Matches("Sound: Music [345] \\(in 2.14 s\\)", fight);
         Assert.Contains("[GameAnalytics] Progression Start Desert:Normal:1", fight);
         Assert.Contains("[GameAnalytics] Design Fight:Start", fight);
@@ -165,7 +167,7 @@ public class MiscTests
         Assert.Contains("[GameAnalytics] Design Fight:Auto", fight);
         Assert.Matches("Sound: (Gun|Woosh) ", fight);
         Assert.Contains("Sound: Hit ", fight);
-        Assert.Contains("Sound: Music 1\n", fight.Replace("\r", ""));
+        Assert.Contains("Sound: Music 1\n", fight);
         Assert.Contains("[GameAnalytics] Progression Complete Desert:Normal:1", fight);
         Assert.False(audio.music_As_A.isPlaying);
         Assert.False(audio.ambience_As.isPlaying);
@@ -199,15 +201,11 @@ public class MiscTests
         };
         foreach (KeyValuePair<EVENT_TYPE, string> sound in sounds)
         {
-            TextWriter console = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            DALVIVAN_EventManager.Instance.PostNotification(sound.Key);
-            Console.SetOut(console);
-            Assert.Contains("Sound: " + sound.Value + "\n", output.ToString().Replace("\r", ""));
+            Assert.Contains("Sound: " + sound.Value + "\n", Output(() => DALVIVAN_EventManager.Instance.PostNotification(sound.Key)));
         }
         Assert.Empty(Engine.Errors);
     }
+
     // Plays the start on a screen of that size, then puts back the player's screen.
     private static void OnScreen(int width, int height, Action play)
     {
@@ -229,7 +227,37 @@ public class MiscTests
         return Build.Child(Program.Resolve("Main Bar").transform, name).GetComponent<DALVIVAN_LimitQuestMovement>();
     }
 
-    // Wider than 21:9: the camera is pillarboxed and the canvas matches the height.
+    // From the search, home, then Play: the world selection.
+    private static void GoToTheWorlds()
+    {
+        Tap("Button Home");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Tap("Button Nav Scene WorldSelection");
+        Assert.Equal("WorldSelection", SceneManager.GetActiveScene().name);
+    }
+
+    private static GameObject[] Maps()
+    {
+        return GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().GetMaps();
+    }
+
+    private static void GoToTheFirstMap()
+    {
+        Tap("Canvas/Content/Scroll/Worlds/world(Clone)[0]/Button Normal");
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+    }
+
+    private static void GoToTheFight()
+    {
+        Tap("Button Fight");
+        Program.Command("tap Button Play");
+        Program.Command("wait 0.5");
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
+    }
+
+    // Wider than 21:9: the camera is pillarboxed, the canvas matches the height, the worlds'
+    // scroll, the search results and the later maps may scroll further, and the fight's back
+    // layer and special effect are set for a wide screen.
     [Fact]
     public void LongScreenPillarboxesAndMatchesHeight()
     {
@@ -250,11 +278,27 @@ public class MiscTests
             Tap("Piece Finder");
             Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
             Assert.Equal(0.15f, GameObject.Find("Results Scroll").GetComponent<LimitMap>().LimitLeft);
+
+            GoToTheWorlds();
+            Assert.Equal(0.5f, GameObject.Find("Scroll").GetComponent<LimitMap>().LimitLeft);
+            GoToTheFirstMap();
+            Assert.Equal(new[] { 0f, 0f, 0f, 0.21f, 0.42f }, Array.ConvertAll(Maps(), m => m.GetComponent<LimitMap>().LimitLeft));
+            Assert.All(Maps(), m => Assert.Equal(Vector3.one, m.transform.localScale));
+
+            GoToTheFight();
+            Assert.Equal(1, DALVIVAN_GameManager.Instance.AspectRatioFactor);
+            Assert.Equal(new Vector3(1.3f, 1f, 3f), DALVIVAN_GameManager.Instance.GetSpecialAttackFXObject().transform.localScale);
+            Transform back = GameObject.Find("Layers").transform.GetChild(0);
+            Assert.Equal(-2.75f, back.position.y, 3);
+            Assert.Equal(1.32f, back.localScale.x, 3);
+            Assert.Equal(5f, Camera.main.orthographicSize);
             Assert.Empty(Engine.Errors);
         });
     }
 
-    // 4:3: the canvas matches the width and the main bar's lists may scroll further.
+    // 4:3: the canvas matches the width, the main bar's lists and the gallery scroll further, the
+    // profile's car is smaller and to the right, the maps are larger and scroll further, and the
+    // fight's camera sees more, with its layers moved and its special effect set for a tall view.
     [Fact]
     public void FourThreeScreenMatchesWidthAndLetsTheListsScrollFurther()
     {
@@ -276,6 +320,23 @@ public class MiscTests
             Assert.Equal(1.5f, car.position.x, 3);
             Tap("Piece Finder");
             Assert.Equal(0f, GameObject.Find("Results Scroll").GetComponent<LimitMap>().LimitLeft);
+
+            GoToTheWorlds();
+            Assert.Equal(0f, GameObject.Find("Scroll").GetComponent<LimitMap>().LimitLeft);
+            GoToTheFirstMap();
+            Assert.Equal(new[] { 0.43f, 0.43f, 0.83f, 1.1f, 1.36f }, Array.ConvertAll(Maps(), m => m.GetComponent<LimitMap>().LimitLeft));
+            Assert.All(Maps(), m => Assert.Equal(Vector3.one * 1.35f, m.transform.localScale));
+
+            GoToTheFight();
+            Assert.Equal(-1, DALVIVAN_GameManager.Instance.AspectRatioFactor);
+            Assert.Equal(new Vector3(1.3f, 1.3f, 0f), DALVIVAN_GameManager.Instance.GetSpecialAttackFXObject().transform.localScale);
+            Transform layers = GameObject.Find("Layers").transform;
+            Assert.Equal(9.2f, Camera.main.orthographicSize);
+            Assert.Equal(1.1f, layers.GetChild(0).position.y, 3);
+            Assert.Equal(1.1f, layers.GetChild(0).localScale.x, 3);
+            Assert.Equal(1.15f, layers.GetChild(1).position.y, 3);
+            Assert.Equal(1.32f, layers.GetChild(2).localScale.y, 3);
+            Assert.Equal(-1.85f, layers.GetChild(3).position.y, 3);
             Assert.Empty(Engine.Errors);
         });
     }
