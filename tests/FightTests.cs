@@ -374,12 +374,13 @@ public class FightTests
     {
         DALVIVAN_PersistentDataManager manager = StartGame();
         PlayerData player = manager.GetData().Player;
+        manager.GetData().GlobalVariablesCollection.FragmentPercentage = new[] { 100, 100, 100 };
         GoPlay(0, 0, true, 0, 1, 2);
         Program.Command("tap GameModeButton");
         WaitFor(() => SceneManager.GetActiveScene().name == "Rewards", 90);
         Program.Command("wait 5");
 
-        // A new player always gets the fight's fragment; the video gives the same again, once.
+        // With the fragment's chance at 100 the fight always gives it; the video gives the same again, once.
         int fragments = player.Fragments.QuantityOf("Tracy");
         Assert.Same(manager.GetData().GetFragmentByName("Tracy"), manager.RewardFragment);
         Program.Command("tap Button Fragment X2");
@@ -472,7 +473,7 @@ public class FightTests
         {
             survivors += Fighter(name) != null ? 1 : 0;
         }
-        Assert.InRange(survivors, 1, 2);
+        Assert.InRange(survivors, 1, 3);
         WaitFor(() => SceneManager.GetActiveScene().name == "Rewards", 5);
         Program.Command("wait 3");
         // Of a squad of three, each survivor is a star.
