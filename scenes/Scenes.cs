@@ -13,6 +13,7 @@ public static partial class Scenes
         RegisterWorldPrefabs();
         RegisterPartyPrefabs();
         RegisterFightPrefabs();
+        RegisterTutorial();
         SceneManager.Register("Loading", Loading);
         SceneManager.Register("LoadingManagers", LoadingManagers);
         RegisterMainBar();

@@ -12,12 +12,8 @@ namespace UnityEngine
         [NonSerialized]
         private float endTime = -1f;
 
-        [NonSerialized]
-        private float startTime;
-
         public bool isPlaying
         {
-            // As in Unity, a clip played with a delay counts as playing from the call.
             get { return endTime >= 0f && (loop || Time.time < endTime); }
         }
 
@@ -33,8 +29,7 @@ namespace UnityEngine
                 return;
             }
             Debug.Log("Sound: " + clip.name + (delay > 0f ? " (in " + delay.ToString("0.##") + " s)" : ""));
-            startTime = Time.time + delay;
-            endTime = startTime + clip.length / Math.Max(Math.Abs(pitch), 0.01f);
+            endTime = Time.time + delay + clip.length / Math.Max(Math.Abs(pitch), 0.01f);
         }
 
         public void Stop()
