@@ -12,11 +12,12 @@ using Xunit;
 // Sound, screen layouts, the moving parts and the tester's tools (cheats, ads, analytics).
 public class MiscTests
 {
-    // A fresh first start, with the day claimed, at the main menu.
+    // A fresh start of a player past the tutorial, with the day claimed, at the main menu.
     private static void StartAtMainMenu()
     {
         Engine.Reset();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "misc-" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
         Program.Start();
         Program.Command("wait 5");
         for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "DailyRewards"; i++)
