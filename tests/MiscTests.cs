@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Facebook.Unity;
 using GameAnalyticsSDK;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -107,7 +106,7 @@ public class MiscTests
     }
 
     // At start the analytics and Facebook stand-ins are initialised; the main menu's sample
-    // events reach analytics, and each ad button shows its ad, the rewarded one coming back once
+    // events reach analytics, the version shows, and each ad button shows its ad, the rewarded one coming back once
     // the next video has loaded.
     [Fact]
     public void AdsPanelButtonsShowTheirAdsAndAnalyticsGetTheSampleEvents()
@@ -121,6 +120,8 @@ public class MiscTests
         Assert.Contains("Design Bug:IsWorking", GameAnalytics.Events);
         Assert.Contains("Progression Start Bug:IsWorking:Hola Equipo", GameAnalytics.Events);
         Assert.Contains("Resource Source Bug 0 IsWorking:BugFix", GameAnalytics.Events);
+
+        Assert.Contains("Main Canvas/Version \"v" + Application.version + "\"", Program.Show());
 
         Button rewarded = Program.Resolve("Button Rewarded Video").GetComponent<Button>();
         Button banner = Program.Resolve("Button Banner").GetComponent<Button>();
@@ -342,8 +343,8 @@ public class MiscTests
         });
     }
 
-    // The parts whose object the code does not name, each on an object of its own, and a
-    // background layer: each moves (or fills) its object as time passes.
+    // The parts whose object the code does not name, each on an object of its own, the tutorial
+    // arrow's placing and bob, and a fight background layer: each moves its object as time passes.
     [Fact]
     public void MovingPartsEachMoveTheirObject()
     {
@@ -366,8 +367,6 @@ public class MiscTests
         GameObject dash = Build.Obj("Dash");
         dash.AddComponent<DALVIVAN_PerlinMovement>();
         dash.AddComponent<DALVIVAN_Dash>();
-        TextMeshProUGUI version = Build.Text("Version", null);
-        version.gameObject.AddComponent<DALVIVAN_ShowVersion>();
         GameObject target = Build.Obj("Target");
         target.transform.position = new Vector3(100f, 50f, 0f);
         GameObject arrow = Build.Obj("Arrow");
@@ -380,7 +379,6 @@ public class MiscTests
         Transform piece1 = layer.transform.GetChild(1);
 
         Engine.Step();
-        Assert.Equal("v" + Application.version, version.text);
         // Placed 100 to the right of its target, and already starting its bob.
         Assert.InRange(arrow.transform.position.x, 200f, 203f);
         Assert.Equal(50f, arrow.transform.position.y, 2);
