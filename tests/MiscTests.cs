@@ -1,0 +1,412 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Facebook.Unity;
+using GameAnalyticsSDK;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Sound, screen layouts, the moving parts and the tester's tools (cheats, ads, analytics).
+public class MiscTests
+{
+    // A fresh start of a player past the tutorial, with the day claimed, at the main menu.
+    private static void StartAtMainMenu()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "misc-" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
+        Program.Start();
+        Program.Command("wait 5");
+        for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "DailyRewards"; i++)
+        {
+            Program.Command("tap Button Claim");
+            Program.Command("wait 3");
+        }
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    // What the game prints while the commands run (line ends as "\n").
+    private static string Output(params string[] commands)
+    {
+        return Output(() => Array.ForEach(commands, c => Program.Command(c)));
+    }
+
+    private static string Output(Action act)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            act();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString().Replace("\r", "");
+    }
+
+    private static void Tap(string path)
+    {
+        Program.Command("tap " + path);
+        Program.Command("wait 2");
+    }
+
+    private static PlayerData Player()
+    {
+        return DALVIVAN_PersistentDataManager.Instance.GetData().Player;
+    }
+
+    [Fact]
+    public void CheatPanelButtonsChangeThePlayersData()
+    {
+        StartAtMainMenu();
+        DALVIVANEditorData data = DALVIVAN_PersistentDataManager.Instance.GetData();
+        int soft = Player().SoftCoin, hard = Player().HardCoin, tickets = Player().Tickets, level = Player().Level;
+
+        Program.Command("tap Button Add Soft Coin");
+        Program.Command("tap Button Add Hard Coin");
+        Program.Command("tap Button Add Tickets");
+        Assert.Equal(soft + 1000, Player().SoftCoin);
+        Assert.Equal(hard + 100, Player().HardCoin);
+        Assert.Equal(tickets + 10, Player().Tickets);
+        Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + Player().SoftCoin + "\"", Program.Show());
+
+        Program.Command("tap Button Add Level");
+        Assert.Equal(level + 1, Player().Level);
+        Program.Command("tap Button Add Experience");
+        Assert.True(Player().Level > level + 1);
+        Assert.True(Player().Experience < Player().ExpToLevelUp);
+        Assert.Contains("PlayerLevelButton/Level \"" + Player().Level + "\"", Program.Show());
+
+        Program.Command("tap Button Add Objects");
+        Program.Command("tap Button Add Fragments");
+        Assert.All(data.Objects, o => Assert.True(Player().Objects.QuantityOf(o.Name) >= 50));
+        Assert.All(data.Fragments, f => Assert.True(Player().Fragments.QuantityOf(f.Name) >= 50));
+
+        Program.Command("tap Button Complete All");
+        Assert.All(data.Chapters, c => Assert.False(c.Blocked));
+        Assert.All(data.Chapters, c => c.Levels.ForEach(l => l.Fights.ForEach(f => Assert.Equal(FightEndResultData.ResultType.WIN_3, f.Result.Result))));
+
+        Player().Energy = 0;
+        Program.Command("tap Button Fill Fuel");
+        Assert.Equal(59 + Player().Level, Player().Energy);
+
+        Program.Command("tap Button New Game");
+        Assert.Equal(Constants.NG_LEVEL, Player().Level);
+        Assert.Equal(Constants.NG_SOFTCOIN, Player().SoftCoin);
+        Assert.Equal(Constants.NG_TICKETS, Player().Tickets);
+        Assert.Equal(3, Player().Characters.Count);
+        Assert.True(data.Chapters[1].Blocked);
+        Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + Constants.NG_SOFTCOIN + "\"", Program.Show());
+        Assert.Empty(Engine.Errors);
+    }
+
+    // At start the analytics and Facebook stand-ins are initialised; the main menu's sample
+    // events reach analytics, the version shows, and each ad button shows its ad, the rewarded one coming back once
+    // the next video has loaded.
+    [Fact]
+    public void AdsPanelButtonsShowTheirAdsAndAnalyticsGetTheSampleEvents()
+    {
+        GameAnalytics.Events.Clear();
+        int activations = FB.AppEvents.Count;
+        StartAtMainMenu();
+        Assert.True(FB.IsInitialized);
+        Assert.True(FB.AppEvents.Count > activations);
+        Assert.Equal("Initialize", GameAnalytics.Events[0]);
+        Assert.Contains("Design Bug:IsWorking", GameAnalytics.Events);
+        Assert.Contains("Progression Start Bug:IsWorking:Hola Equipo", GameAnalytics.Events);
+        Assert.Contains("Resource Source Bug 0 IsWorking:BugFix", GameAnalytics.Events);
+
+        Assert.Contains("Main Canvas/Version \"v" + Application.version + "\"", Program.Show());
+
+        Button rewarded = Program.Resolve("Button Rewarded Video").GetComponent<Button>();
+        Button banner = Program.Resolve("Button Banner").GetComponent<Button>();
+        Assert.True(rewarded.interactable && banner.interactable);
+        string shown = Output("tap Button Rewarded Video", "tap Button Interstitial", "tap Button Banner");
+        Assert.Contains("[AdMob] Rewarded video shown", shown);
+        Assert.Contains("[AdMob] Interstitial shown", shown);
+        Assert.Contains("[AdMob] Banner shown", shown);
+        Assert.True(rewarded.interactable);
+        Assert.False(banner.interactable);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Menu music from the main menu on, kept (not restarted) on the map; the fight's opening
+    // stinger, ambience and delayed track, its shots and hits, and its analytics; the results
+    // stinger in Rewards, where the fight's music stops.
+    [Fact]
+    public void MusicFollowsTheScenesFromTheMenuThroughTheMapToAFightAndItsRewards()
+    {
+        GameAnalytics.Events.Clear();
+        StartAtMainMenu();
+        DALVIVAN_AudioManager audio = DALVIVAN_AudioManager.Instance;
+        Assert.Equal("Music 7", audio.music_As_A.clip.name);
+        Assert.True(audio.music_As_A.isPlaying);
+
+        string map = Output("tap Button Nav Scene Map", "wait 1");
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        Assert.DoesNotContain("Sound: Music", map);
+        Assert.True(audio.music_As_A.isPlaying);
+
+        string fight = Output("tap Button Fight", "wait 1", "tap Collection 2", "tap Collection 3", "tap Button Close Collection", "tap Button Play", "wait 0.5");
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
+        Assert.Contains("Sound: Ambience", fight);
+        Assert.Contains("Sound: Music 0\n", fight);
+        Assert.Matches("Sound: Music [345] \\(in 2.14 s\\)", fight);
+        Assert.Contains("[GameAnalytics] Progression Start Desert:Normal:1", fight);
+        Assert.Contains("[GameAnalytics] Design Fight:Start", fight);
+
+        fight = Output("tap GameModeButton");
+        for (int i = 0; i < 600 && SceneManager.GetActiveScene().name == "Fight"; i++)
+        {
+            fight += Output("wait 0.1");
+        }
+        Assert.Equal("Rewards", SceneManager.GetActiveScene().name);
+        Assert.Contains("[GameAnalytics] Design Fight:Auto", fight);
+        Assert.Matches("Sound: (Gun|Woosh) ", fight);
+        Assert.Contains("Sound: Hit ", fight);
+        Assert.Contains("Sound: Music 1\n", fight);
+        Assert.Contains("[GameAnalytics] Progression Complete Desert:Normal:1", fight);
+        Assert.False(audio.music_As_A.isPlaying);
+        Assert.False(audio.ambience_As.isPlaying);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A sound for each family of events the audio manager hears: the sample character's attack,
+    // clicks, purchases, vaults, rewards, level-ups, buffs, stun and explosions.
+    [Fact]
+    public void EachEventFamilyPlaysItsSound()
+    {
+        StartAtMainMenu();
+        Hability first = DALVIVAN_MainMenuCharacterLoader.Instance.character.Habilities[0];
+        string attack = Output("tap Button Attack");
+        Assert.Contains(first.H1_FX.ToString().StartsWith("RANGED") && first.H1_FX != Hability.H1_FX_TYPE.RANGED_THROW ? "Sound: Gun " : "Sound: Woosh ", attack);
+
+        Dictionary<EVENT_TYPE, string> sounds = new Dictionary<EVENT_TYPE, string>
+        {
+            { EVENT_TYPE.ON_CLICK_MAIN_BAR, "UI 4" },
+            { EVENT_TYPE.ON_CLICK_BACK, "UI 9" },
+            { EVENT_TYPE.ON_BUY_HARDCOIN, "UI 13" },
+            { EVENT_TYPE.ON_BUY_CHARACTER_GOLD, "Music 9 (in 1.5 s)" },
+            { EVENT_TYPE.ON_OPEN_VAULT, "UI 10" },
+            { EVENT_TYPE.ON_REWARDS_STAR, "UI 0" },
+            { EVENT_TYPE.ON_REWARDS_RESOURCE, "UI 1" },
+            { EVENT_TYPE.ON_LEVEL_UP, "Music 8" },
+            { EVENT_TYPE.ON_CHARACTER_LEVEL_UP, "UI 6" },
+            { EVENT_TYPE.ON_BUFF_POSITIVE, "Status" },
+            { EVENT_TYPE.ON_BUFF_STUN, "Stun" },
+            { EVENT_TYPE.ON_CHARACTER_EXPLODES, "Explosion" },
+        };
+        foreach (KeyValuePair<EVENT_TYPE, string> sound in sounds)
+        {
+            Assert.Contains("Sound: " + sound.Value + "\n", Output(() => DALVIVAN_EventManager.Instance.PostNotification(sound.Key)));
+        }
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Plays the start on a screen of that size, then puts back the player's screen.
+    private static void OnScreen(int width, int height, Action play)
+    {
+        Screen.width = width;
+        Screen.height = height;
+        try
+        {
+            play();
+        }
+        finally
+        {
+            Screen.width = 1920;
+            Screen.height = 1080;
+        }
+    }
+
+    private static DALVIVAN_LimitQuestMovement SubGrid(string name)
+    {
+        return Build.Child(Program.Resolve("Main Bar").transform, name).GetComponent<DALVIVAN_LimitQuestMovement>();
+    }
+
+    // From the search, home, then Play: the world selection.
+    private static void GoToTheWorlds()
+    {
+        Tap("Button Home");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Tap("Button Nav Scene WorldSelection");
+        Assert.Equal("WorldSelection", SceneManager.GetActiveScene().name);
+    }
+
+    private static GameObject[] Maps()
+    {
+        return GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().GetMaps();
+    }
+
+    private static void GoToTheFirstMap()
+    {
+        Tap("Canvas/Content/Scroll/Worlds/world(Clone)[0]/Button Normal");
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+    }
+
+    private static void GoToTheFight()
+    {
+        Tap("Button Fight");
+        Program.Command("tap Button Play");
+        Program.Command("wait 0.5");
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
+    }
+
+    // Wider than 21:9: the camera is pillarboxed, the canvas matches the height, the worlds'
+    // scroll, the search results and the later maps may scroll further, and the fight's back
+    // layer and special effect are set for a wide screen.
+    [Fact]
+    public void LongScreenPillarboxesAndMatchesHeight()
+    {
+        OnScreen(2560, 1080, () =>
+        {
+            StartAtMainMenu();
+            Assert.Equal(1f, GameObject.FindWithTag("mainCanvas").GetComponent<CanvasScaler>().matchWidthOrHeight);
+            Rect rect = Camera.main.rect;
+            Assert.Equal(0.984375f, rect.width, 4);
+            Assert.Equal(0.0078125f, rect.x, 4);
+            Assert.Equal(1f, rect.height);
+            Assert.Equal(0f, SubGrid("Quests-SubGrid").LimitUp);
+
+            Tap("Button Nav Scene Characters");
+            Assert.Equal(1f, GameObject.Find("Characters Panel").GetComponent<DALVIVAN_LimitQuestMovement>().LimitDown);
+            Tap("Gallery Character(Clone)[0]");
+            Assert.Equal(Vector3.one, GameObject.Find("Car").transform.localScale);
+            Tap("Piece Finder");
+            Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
+            Assert.Equal(0.15f, GameObject.Find("Results Scroll").GetComponent<LimitMap>().LimitLeft);
+
+            GoToTheWorlds();
+            Assert.Equal(0.5f, GameObject.Find("Scroll").GetComponent<LimitMap>().LimitLeft);
+            GoToTheFirstMap();
+            Assert.Equal(new[] { 0f, 0f, 0f, 0.21f, 0.42f }, Array.ConvertAll(Maps(), m => m.GetComponent<LimitMap>().LimitLeft));
+            Assert.All(Maps(), m => Assert.Equal(Vector3.one, m.transform.localScale));
+
+            GoToTheFight();
+            Assert.Equal(1, DALVIVAN_GameManager.Instance.AspectRatioFactor);
+            Assert.Equal(new Vector3(1.3f, 1f, 3f), DALVIVAN_GameManager.Instance.GetSpecialAttackFXObject().transform.localScale);
+            Transform back = GameObject.Find("Layers").transform.GetChild(0);
+            Assert.Equal(-2.75f, back.position.y, 3);
+            Assert.Equal(1.32f, back.localScale.x, 3);
+            Assert.Equal(5f, Camera.main.orthographicSize);
+            Assert.Empty(Engine.Errors);
+        });
+    }
+
+    // 4:3: the canvas matches the width, the main bar's lists and the gallery scroll further, the
+    // profile's car is smaller and to the right, the maps are larger and scroll further, and the
+    // fight's camera sees more, with its layers moved and its special effect set for a tall view.
+    [Fact]
+    public void FourThreeScreenMatchesWidthAndLetsTheListsScrollFurther()
+    {
+        OnScreen(1024, 768, () =>
+        {
+            StartAtMainMenu();
+            Assert.Equal(0f, GameObject.FindWithTag("mainCanvas").GetComponent<CanvasScaler>().matchWidthOrHeight);
+            Assert.Equal(1f, Camera.main.rect.width);
+            Assert.Equal(-0.63f, SubGrid("Quests-SubGrid").LimitUp);
+            Assert.Equal(0.69f, SubGrid("Quests-SubGrid").LimitDown);
+            Assert.Equal(-0.82f, SubGrid("Achievements-SubGrid").LimitUp);
+            Assert.Equal(3.33f, SubGrid("Achievements-SubGrid").LimitDown);
+
+            Tap("Button Nav Scene Characters");
+            Assert.Equal(1.23f, GameObject.Find("Characters Panel").GetComponent<DALVIVAN_LimitQuestMovement>().LimitDown);
+            Tap("Gallery Character(Clone)[0]");
+            Transform car = GameObject.Find("Car").transform;
+            Assert.Equal(Vector3.one * 0.85f, car.localScale);
+            Assert.Equal(1.5f, car.position.x, 3);
+            Tap("Piece Finder");
+            Assert.Equal(0f, GameObject.Find("Results Scroll").GetComponent<LimitMap>().LimitLeft);
+
+            GoToTheWorlds();
+            Assert.Equal(0f, GameObject.Find("Scroll").GetComponent<LimitMap>().LimitLeft);
+            GoToTheFirstMap();
+            Assert.Equal(new[] { 0.43f, 0.43f, 0.83f, 1.1f, 1.36f }, Array.ConvertAll(Maps(), m => m.GetComponent<LimitMap>().LimitLeft));
+            Assert.All(Maps(), m => Assert.Equal(Vector3.one * 1.35f, m.transform.localScale));
+
+            GoToTheFight();
+            Assert.Equal(-1, DALVIVAN_GameManager.Instance.AspectRatioFactor);
+            Assert.Equal(new Vector3(1.3f, 1.3f, 0f), DALVIVAN_GameManager.Instance.GetSpecialAttackFXObject().transform.localScale);
+            Transform layers = GameObject.Find("Layers").transform;
+            Assert.Equal(9.2f, Camera.main.orthographicSize);
+            Assert.Equal(1.1f, layers.GetChild(0).position.y, 3);
+            Assert.Equal(1.1f, layers.GetChild(0).localScale.x, 3);
+            Assert.Equal(1.15f, layers.GetChild(1).position.y, 3);
+            Assert.Equal(1.32f, layers.GetChild(2).localScale.y, 3);
+            Assert.Equal(-1.85f, layers.GetChild(3).position.y, 3);
+            Assert.Empty(Engine.Errors);
+        });
+    }
+
+    // The parts whose object the code does not name, each on an object of its own, the tutorial
+    // arrow's placing and bob, and a fight background layer: each moves its object as time passes.
+    [Fact]
+    public void MovingPartsEachMoveTheirObject()
+    {
+        Engine.Reset();
+        Scenes.Register();
+
+        DALVIVAN_RattleMovement rattle = Build.Obj<DALVIVAN_RattleMovement>("Rattle");
+        Build.Set(rattle, "transition", new AnimationCurve(new Keyframe(-2f, -1f), new Keyframe(2f, 1f)));
+        Build.Set(rattle, "speed", 1f);
+        Build.Set(rattle, "strength", 1f);
+        DALVIVAN_ScaleAnimation scale = Build.Obj<DALVIVAN_ScaleAnimation>("Scale");
+        Build.Set(scale, "nextScale", 0.5f);
+        DALVIVAN_SimpleRotation spin = Build.Obj<DALVIVAN_SimpleRotation>("Spin");
+        Build.Set(spin, "rotationSpeed", 90f);
+        Rotate rotate = Build.Obj<Rotate>("Rotate");
+        DALVIVAN_CharacterTalking talking = Build.Obj<DALVIVAN_CharacterTalking>("Talking");
+        DALVIVAN_PerlinMovement hover = Build.Obj<DALVIVAN_PerlinMovement>("Hover");
+        Build.Set(hover, "horizontalMultiplier", 4f);
+        Build.Set(hover, "verticalMultiplier", 4f);
+        GameObject dash = Build.Obj("Dash");
+        dash.AddComponent<DALVIVAN_PerlinMovement>();
+        dash.AddComponent<DALVIVAN_Dash>();
+        GameObject target = Build.Obj("Target");
+        target.transform.position = new Vector3(100f, 50f, 0f);
+        GameObject arrow = Build.Obj("Arrow");
+        arrow.AddComponent<DALVIVAN_LinearMovement>();
+        DALVIVAN_LookAtElement look = arrow.AddComponent<DALVIVAN_LookAtElement>();
+        Build.Set(look, "target", target.transform);
+        Build.Set(look, "direction", DALVIVAN_LookAtElement.DIRECTION.RIGHT);
+        GameObject layer = UnityEngine.Object.Instantiate(Build.Prefab("BG Back"));
+        Transform piece0 = layer.transform.GetChild(0);
+        Transform piece1 = layer.transform.GetChild(1);
+
+        Engine.Step();
+        // Placed 100 to the right of its target, and already starting its bob.
+        Assert.InRange(arrow.transform.position.x, 200f, 203f);
+        Assert.Equal(50f, arrow.transform.position.y, 2);
+        Assert.Equal(270f, arrow.transform.eulerAngles.z, 2);
+        float rattleY = rattle.transform.localPosition.y;
+        Vector3 hoverAt = hover.transform.localPosition;
+
+        Engine.Run(0.5f);
+        Assert.NotEqual(rattleY, rattle.transform.localPosition.y);
+        Assert.True(scale.transform.localScale.x > 1.1f);
+        Assert.True(hover.transform.localPosition != hoverAt);
+        Assert.True(arrow.transform.position.x > 205f);
+        Assert.Equal(50f, arrow.transform.position.y, 2);
+        // Unscaled: delta 6 + 3 swings to 3 degrees.
+        Assert.Equal(3f, talking.transform.eulerAngles.z, 0);
+
+        Engine.Run(0.6f);
+        Assert.True(dash.transform.localPosition.x < -0.5f);
+        Assert.Equal(90f * Time.time, spin.transform.eulerAngles.z, 1);
+        Assert.Equal(100f * Time.time, rotate.transform.eulerAngles.y, 1);
+
+        // The pieces scroll left at the layer's speed; once the second reaches -5 the first jumps
+        // beside it.
+        Engine.Run(23f);
+        Assert.True(piece1.position.x <= -4f && piece1.position.x > -5f);
+        Assert.True(piece0.position.x < piece1.position.x);
+        Engine.Run(1f);
+        Assert.Equal(piece1.position.x + 20f, piece0.position.x, 3);
+        Assert.Empty(Engine.Errors);
+    }
+}
