@@ -460,20 +460,24 @@ namespace UnityEngine
             }
         }
 
-        internal static MethodInfo FindMethod(Type type, string name)
+        // The method of that name, the overload with parameterCount parameters where there is one.
+        internal static MethodInfo FindMethod(Type type, string name, int parameterCount = 0)
         {
-            string key = type.FullName + ":" + name;
+            string key = type.FullName + ":" + name + ":" + parameterCount;
             MethodInfo found;
             if (!methods.TryGetValue(key, out found))
             {
-                for (Type t = type; t != null && found == null; t = t.BaseType)
+                for (Type t = type; t != null && (found == null || found.GetParameters().Length != parameterCount); t = t.BaseType)
                 {
                     foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (m.Name == name)
+                        if (m.Name == name && (found == null || m.GetParameters().Length == parameterCount))
                         {
                             found = m;
-                            break;
+                            if (m.GetParameters().Length == parameterCount)
+                            {
+                                break;
+                            }
                         }
                     }
                 }
@@ -485,7 +489,7 @@ namespace UnityEngine
         // Calls a message on a behaviour the way Unity does: by name, any visibility, logging what it throws.
         internal static void Send(MonoBehaviour mb, string message, object[] args)
         {
-            MethodInfo method = FindMethod(mb.GetType(), message);
+            MethodInfo method = FindMethod(mb.GetType(), message, args == null ? 0 : args.Length);
             if (method == null)
             {
                 return;
