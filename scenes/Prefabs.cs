@@ -1,4 +1,4 @@
-// The prefabs that the game data names: the characters' car and avatar, and the chapters' background layers. No art: each piece is a blank named placeholder.
+// The prefabs that the game data names: the characters' car and avatar, a boss's car, and the chapters' background layers. No art: each piece is a blank named placeholder.
 using Spine.Unity;
 using UnityEngine;
 
@@ -11,6 +11,7 @@ public static partial class Scenes
     {
         Resources.AddPrefab("Car", Car);
         Resources.AddPrefab("Avatar", Avatar);
+        Resources.AddPrefab("Boss Car", BossCar);
         foreach (string layer in new[] { "BG Back", "BG Middle", "BG Front", "FG" })
         {
             string name = layer;
@@ -29,14 +30,31 @@ public static partial class Scenes
     private static GameObject Avatar()
     {
         GameObject avatar = Build.Obj("Avatar");
-        avatar.AddComponent<SkeletonAnimation>();
-        avatar.AddComponent<MeshRenderer>();
-        Animator animator = avatar.AddComponent<Animator>();
+        Animate(avatar);
+        return avatar;
+    }
+
+    // A boss rides no separate avatar: its car plays the avatar's animations itself, and its
+    // "Avatar" child, which the boss's "Hurt" goes to, has an Animator of its own.
+    private static GameObject BossCar()
+    {
+        GameObject car = Build.Obj("Boss Car");
+        car.AddComponent<SpriteRenderer>().sprite = Build.Sprite("Boss Car");
+        Animate(car);
+        Animate(Build.Obj("Avatar", car.transform));
+        return car;
+    }
+
+    // A Spine model whose Animator enters the animation of each trigger's name.
+    private static void Animate(GameObject model)
+    {
+        model.AddComponent<SkeletonAnimation>();
+        model.AddComponent<MeshRenderer>();
+        Animator animator = model.AddComponent<Animator>();
         foreach (string state in AvatarStates)
         {
             animator.AddState(state, new SpineAnimatorScript { animationName = state, speed = 1f });
         }
-        return avatar;
     }
 
     // A layer of two pieces side by side that DALVIVAN_BGLayerManager scrolls.

@@ -128,12 +128,12 @@ public class FightTests
         return GameObject.Find(root).transform.Find(path).GetComponent<TMP_Text>().text;
     }
 
-    // The Spine animation a unit's avatar plays, as its Animator's states set it.
-    private static string Animation(DALVIVAN_CharacterController unit)
+    // The Spine animation a unit's avatar (or a model) plays, as its Animator's states set it; null before any.
+    private static string Animation(Component model)
     {
-        Spine.AnimationState state = unit.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().state;
+        Spine.AnimationState state = model.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().state;
         List<Spine.TrackEntry> tracks = (List<Spine.TrackEntry>)typeof(Spine.AnimationState).GetField("tracks", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(state);
-        return tracks[0].AnimationName;
+        return tracks.Count > 0 ? tracks[0].AnimationName : null;
     }
 
     private static DALVIVAN_SaveData SavedGame()
@@ -464,7 +464,7 @@ public class FightTests
         Assert.NotNull(Fighter("Rivet"));
         Program.Command("tap GameModeButton");
         WaitFor(() => Label("Canvas", "Wave Text") == "2/2", 60);
-        Assert.NotNull(Fighter("Brick"));
+        Assert.NotNull(Fighter("Titan"));
         Assert.Null(Fighter("Rivet"));
 
         WaitFor(() => State() == DALVIVAN_GameManager.GameState.PLAYER_WINS, 60);
@@ -482,6 +482,50 @@ public class FightTests
         {
             Assert.Equal(i < survivors, GameObject.Find("Star " + (i + 1)).GetComponent<Button>().interactable);
         }
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void DefeatingTheBossOfTheFirstChapterAdvancesItsAchievementAndItsAvatarIsHurt()
+    {
+        StartGame();
+        AchievementData titan = AchievementManager.Instance.GetAchievement(AchievementProgressCondition.DEFEAT_BOSS, "Titan");
+        Assert.Equal(0, titan.TotalProgress);
+        GoPlay(0, 2, false, 0, 1, 2);
+        Program.Command("tap GameModeButton");
+        WaitFor(() => Fighter("Titan") != null, 60);
+        DALVIVAN_CharacterController boss = Fighter("Titan");
+        Assert.True(boss.GetIsBoss());
+
+        // A hit on the boss plays "Hurt" on its car's "Avatar" child, not on the car.
+        Transform car = boss.transform.RecursiveFindChild("Boss Car(Clone)");
+        WaitFor(() => Animation(car.Find("Avatar")) == "Hurt", 30);
+        Assert.NotEqual("Hurt", Animation(car));
+
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.PLAYER_WINS, 60);
+        Assert.Equal(1, titan.TotalProgress);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AnActivatedPassiveBoostOutlastsItsUnitsTurns()
+    {
+        DALVIVAN_PersistentDataManager manager = StartGame();
+        // Two sub-rarity steps activate Betsy's fourth ability, Rage: attack up by 10%.
+        Character betsy = manager.GetData().Player.Characters[0];
+        betsy.SubRarityAdvance(manager.GetData().GlobalVariablesCollection);
+        betsy.SubRarityAdvance(manager.GetData().GlobalVariablesCollection);
+        Assert.True(betsy.Habilities[3].Activated);
+        GoPlay(0, 0, false, 0, 1, 2);
+        DALVIVAN_CharacterController unit = Fighter("Betsy");
+        int boosted = (int)(unit.GetCharacter().Stats["Attack"] * 1.1f);
+        Assert.Equal(boosted, unit.GetCharacterCalculated().Stats["Attack"]);
+
+        Recorder turns = new Recorder();
+        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CHARACTER_TURN, turns);
+        Program.Command("tap GameModeButton");
+        WaitFor(() => turns.Seen.FindAll(t => t.Value == unit).Count >= 3, 60);
+        Assert.Equal(boosted, unit.GetCharacterCalculated().Stats["Attack"]);
         Assert.Empty(Engine.Errors);
     }
 }
