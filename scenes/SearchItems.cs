@@ -15,7 +15,7 @@ public static partial class Scenes
         Build.Set(menu, "resultPrefab", Build.Prefab("Search Result"));
         Build.Set(menu, "noResults", Build.Text("No Results", panel, "NO LEVEL DROPS IT").gameObject);
         Build.Button("Button Nav Scene Back", canvas, () => manager.ChangeToScene("CharacterProfile"));
-        Build.Set(menu, "PopUp_Fuel", SearchFuelPopUp(canvas));
+        Build.Set(menu, "PopUp_Fuel", FuelPopUp(canvas));
         PlaceMainBar(canvas, manager);
     }
 
@@ -29,24 +29,5 @@ public static partial class Scenes
         Build.Text("Level Name", row.transform);
         Build.Text("Energy Cost", row.transform);
         return row;
-    }
-
-    // The fuel popup: the wait for the next fuel, a full refill for hard coin, a part refill for a video, and close.
-    private static GameObject SearchFuelPopUp(Transform parent)
-    {
-        GameObject popUp = Build.Obj("PopUp Fuel", parent);
-        DALVIVAN_PopUpFuelController fuel = popUp.AddComponent<DALVIVAN_PopUpFuelController>();
-        Build.Set(fuel, "timeToGetFuelText", Build.Text("Time To Fuel", popUp.transform));
-        Button hardCoin = Build.Button("Button HardCoin", popUp.transform);
-        hardCoin.gameObject.AddComponent<CanvasGroup>();
-        Build.Set(fuel, "buttonHardCoin", hardCoin);
-        Build.Set(fuel, "hardCoinValueText", Build.Text("Price", hardCoin.transform));
-        Build.Set(fuel, "fuelWithHardCoinText", Build.Text("Fuel", hardCoin.transform));
-        Transform video = Build.Obj("Video", popUp.transform).transform;
-        Button videoButton = Build.Button("Button Video", video);
-        Build.Set(fuel, "buttonVideo", videoButton);
-        Build.Set(fuel, "fuelWithVideoText", Build.Text("Fuel", videoButton.transform));
-        Build.Button("Button Close", popUp.transform, () => popUp.SetActive(false));
-        return popUp;
     }
 }
