@@ -204,9 +204,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 			{
 				if (hability.ActionType == Hability.ActionEnum.INCREASE || hability.ActionType == Hability.ActionEnum.DECREASE)
 				{
-					// Passive boosts get int.MaxValue turns. AddBoost's extra self turn wraps the count to
-					// int.MinValue, and the first turn end's decrement wraps it back to int.MaxValue, so in
-					// practice they never expire.
+					// Passive boosts get int.MaxValue turns, so in practice they never expire.
 					// They still go through AddBoost so they count in the calculated stats.
 					AddBoost(hability.AttributeType, hability.ActionType, hability.BaseEffect[hability.Level], int.MaxValue, true);
 				}
