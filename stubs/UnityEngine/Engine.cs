@@ -429,11 +429,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.owner == (object)owner && (methodName == null || i.methodName == methodName));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invokes.Exists(i => i.owner == (object)owner && i.methodName == methodName);
-        }
-
         private static void StepInvokes()
         {
             foreach (InvokeEntry entry in invokes.ToArray())
@@ -586,7 +581,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation = null)
+        internal static Object Clone(Object original, Transform parent, Vector3? position = null, Quaternion? rotation = null)
         {
             GameObject source = original is Component ? ((Component)original).gameObject : original as GameObject;
             if (source == null)
@@ -612,10 +607,6 @@ namespace UnityEngine
             {
                 t.parentTransform = parent;
                 parent.children.Add(t);
-                if (worldPositionStays)
-                {
-                    t.position = source.transform.position;
-                }
             }
             if (position.HasValue)
             {
@@ -644,7 +635,6 @@ namespace UnityEngine
                 objects.Add(clone);
             }
             clone.tag = source.tag;
-            clone.layer = source.layer;
             clone.active = source.active;
             map[source] = clone;
             map[source.transform] = clone.transform;

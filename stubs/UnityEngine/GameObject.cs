@@ -14,8 +14,6 @@ namespace UnityEngine
         internal SceneData scene;
         [NonSerialized]
         private string tagName = "Untagged";
-        [NonSerialized]
-        public int layer;
 
         public GameObject() : this("New Game Object")
         {
@@ -26,14 +24,6 @@ namespace UnityEngine
             if (!scene.isAsset)
             {
                 Engine.Register(this);
-            }
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
             }
         }
 
@@ -140,18 +130,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c) && !c.destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -173,11 +151,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return transform.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return transform.GetComponentInParent<T>();
         }
 
         public void SendMessage(string methodName, object value = null)
@@ -242,11 +215,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -78,15 +78,5 @@ namespace UnityEngine
         {
             Engine.CancelInvoke(this, methodName);
         }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

@@ -128,11 +128,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public Transform Find(string path)
         {
             Transform current = this;
@@ -225,18 +220,6 @@ namespace UnityEngine
             return true;
         }
 
-        public new T GetComponentInParent<T>()
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
-        }
     }
 
     public class RectTransform : Transform
