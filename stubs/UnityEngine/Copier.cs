@@ -11,34 +11,41 @@ namespace UnityEngine
         // Copies the fields Unity serializes from one object to another of the same type.
         internal static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
-            for (Type t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in Fields(from.GetType()))
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (IsSerialized(f))
                 {
-                    if (IsSerialized(f))
-                    {
-                        f.SetValue(to, Copy(f.GetValue(from), map));
-                    }
+                    f.SetValue(to, Copy(f.GetValue(from), map));
                 }
             }
         }
 
-        // Game code follows Unity's rule (public or [SerializeField], not [NonSerialized]); the stand-ins keep all their fields but [NonSerialized] ones.
+        // The instance fields of a type and of its bases.
+        internal static IEnumerable<FieldInfo> Fields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    yield return f;
+                }
+            }
+        }
+
+        // Unity's rule for a field it keeps: public or [SerializeField], and not [NonSerialized] or readonly.
+        internal static bool IsUnityField(FieldInfo f)
+        {
+            return !f.IsNotSerialized && !f.IsInitOnly && !f.IsLiteral && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null);
+        }
+
+        // Game code follows Unity's rule; the stand-ins keep all their fields but [NonSerialized] ones.
         private static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral)
-            {
-                return false;
-            }
             if (f.DeclaringType.Namespace != null)
             {
-                return true;
+                return !f.IsNotSerialized && !f.IsInitOnly && !f.IsLiteral;
             }
-            if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
-            {
-                return false;
-            }
-            return IsSerializable(f.FieldType);
+            return IsUnityField(f) && IsSerializable(f.FieldType);
         }
 
         private static bool IsSerializable(Type type)

@@ -79,50 +79,47 @@ namespace UnityEngine
             {
                 return;
             }
-            for (Type t = target.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in Copier.Fields(target.GetType()))
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!Copier.IsUnityField(f))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))
+                    continue;
+                }
+                Type type = f.FieldType;
+                object value = f.GetValue(target);
+                if (value == null)
+                {
+                    if (type == typeof(string))
                     {
-                        continue;
+                        value = "";
                     }
-                    Type type = f.FieldType;
-                    object value = f.GetValue(target);
-                    if (value == null)
+                    else if (type.IsArray && type.GetArrayRank() == 1)
                     {
-                        if (type == typeof(string))
-                        {
-                            value = "";
-                        }
-                        else if (type.IsArray && type.GetArrayRank() == 1)
-                        {
-                            value = Array.CreateInstance(type.GetElementType(), 0);
-                        }
-                        else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                        {
-                            value = Activator.CreateInstance(type);
-                        }
-                        else if (type.IsClass && !type.IsArray && type.IsSerializable && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
-                        {
-                            value = NewObject(type);
-                        }
-                        f.SetValue(target, value);
+                        value = Array.CreateInstance(type.GetElementType(), 0);
                     }
-                    if (value is System.Collections.IList && !(value is Array && type.GetElementType().IsPrimitive))
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                     {
-                        foreach (object item in (System.Collections.IList)value)
+                        value = Activator.CreateInstance(type);
+                    }
+                    else if (type.IsClass && !type.IsArray && type.IsSerializable && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type))
+                    {
+                        value = NewObject(type);
+                    }
+                    f.SetValue(target, value);
+                }
+                if (value is System.Collections.IList && !(value is Array && type.GetElementType().IsPrimitive))
+                {
+                    foreach (object item in (System.Collections.IList)value)
+                    {
+                        if (item != null && !(item is Object) && !(item is string) && item.GetType().IsClass)
                         {
-                            if (item != null && !(item is Object) && !(item is string) && item.GetType().IsClass)
-                            {
-                                FillNulls(item, depth + 1);
-                            }
+                            FillNulls(item, depth + 1);
                         }
                     }
-                    else if (value != null && type.IsClass && type.IsSerializable && !(value is Object) && !(value is string) && !(value is System.Collections.IDictionary))
-                    {
-                        FillNulls(value, depth + 1);
-                    }
+                }
+                else if (value != null && type.IsClass && type.IsSerializable && !(value is Object) && !(value is string) && !(value is System.Collections.IDictionary))
+                {
+                    FillNulls(value, depth + 1);
                 }
             }
         }
@@ -141,14 +138,11 @@ namespace UnityEngine
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
                 List<MemberInfo> members = new List<MemberInfo>();
-                for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in Copier.Fields(objectType))
                 {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (Copier.IsUnityField(f))
                     {
-                        if (!f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null))
-                        {
-                            members.Add(f);
-                        }
+                        members.Add(f);
                     }
                 }
                 return members;
