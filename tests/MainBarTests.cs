@@ -78,7 +78,7 @@ public class MainBarTests
         return sum;
     }
 
-    private static string Logged(Action action)
+    internal static string Logged(Action action)
     {
         TextWriter console = Console.Out;
         StringWriter log = new StringWriter();

@@ -35,18 +35,7 @@ public class MiscTests
 
     private static string Output(Action act)
     {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            act();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString().Replace("\r", "");
+        return MainBarTests.Logged(act).Replace("\r", "");
     }
 
     private static void Tap(string path)
