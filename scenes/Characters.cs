@@ -23,10 +23,7 @@ public static partial class Scenes
         Build.Obj<DALVIVAN_AudioManager>("AudioManager");
         // Before the canvas: the menu on it starts first and hides the popups that start hidden.
         DALVIVAN_MenuManager manager = Build.Obj<DALVIVAN_MenuManager>("MenuManager(NotSingleton)");
-        GameObject canvasObject = Build.Obj("Canvas");
-        canvasObject.tag = "mainCanvas";
-        canvasObject.AddComponent<CanvasScaler>();
-        canvas = canvasObject.transform;
+        canvas = MainCanvas("Canvas").transform;
         return manager;
     }
 

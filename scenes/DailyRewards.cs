@@ -18,9 +18,7 @@ public static partial class Scenes
         Build.Obj<EventSystem>("EventSystem");
         Build.Obj<DALVIVAN_MenuManager>("MenuManager");
 
-        GameObject canvas = Build.Obj("Main Canvas");
-        canvas.tag = "mainCanvas";
-        canvas.AddComponent<CanvasScaler>();
+        GameObject canvas = MainCanvas("Main Canvas");
         Transform panels = Build.Obj("Panels", canvas.transform).transform;
         // The panel of the month, picked from the twelve month panels by today's month.
         ScriptableRewardsPanelData[] months = new ScriptableRewardsPanelData[12];

@@ -33,15 +33,11 @@ public static partial class Scenes
 
     private static void Fight()
     {
-        GameObject cameraObject = Build.Obj("Main Camera");
-        cameraObject.tag = "MainCamera";
-        Camera camera = cameraObject.AddComponent<Camera>();
+        Camera camera = Camera();
         Build.Obj<EventSystem>("EventSystem");
         // The canvas comes before the game manager, so the abilities panel starts listening first
         // and learns whose turn it is before the manager asks it to show that unit's abilities.
-        GameObject canvas = Build.Obj("Canvas");
-        canvas.tag = "mainCanvas";
-        canvas.AddComponent<CanvasScaler>();
+        GameObject canvas = MainCanvas("Canvas");
         canvas.AddComponent<CanvasGroup>();
 
         DALVIVAN_GameManager manager = Build.Obj<DALVIVAN_GameManager>("GameManager");

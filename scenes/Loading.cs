@@ -1,17 +1,27 @@
 // Scenes "Loading" (the launch screen, which loads the managers) and "LoadingManagers" (the managers that live for the whole session, and the menu that leaves for the daily rewards or the main menu).
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
     // Sizes of the audio manager's clip arrays, as its indexes need them.
     private const int GunClips = 11, SpecialClips = 5, WooshClips = 6, HitClips = 6, MusicClips = 10, UiClips = 15, ZoomClips = 1;
 
-    private static void Camera()
+    private static Camera Camera()
     {
         GameObject camera = Build.Obj("Main Camera");
         camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        return camera.AddComponent<Camera>();
+    }
+
+    // The canvas the aspect-ratio manager adjusts: tagged "mainCanvas", with its CanvasScaler.
+    private static GameObject MainCanvas(string name)
+    {
+        GameObject canvas = Build.Obj(name);
+        canvas.tag = "mainCanvas";
+        canvas.AddComponent<CanvasScaler>();
+        return canvas;
     }
 
     private static void Loading()

@@ -14,25 +14,21 @@ public static partial class Scenes
         // Before the sample character, whose Start tells it about the car to slide in.
         DALVIVAN_MenuManager menu = Build.Obj<DALVIVAN_MenuManager>("MenuManager");
 
-        GameObject canvas = Build.Obj("Main Canvas");
-        canvas.tag = "mainCanvas";
-        canvas.AddComponent<CanvasScaler>();
+        GameObject canvas = MainCanvas("Main Canvas");
         PlaceMainBar(canvas.transform, menu);
 
         // The menu's buttons, faded in and out by the menu manager.
-        GameObject panel = Build.Obj("Menu Panel", canvas.transform);
-        panel.tag = "fadeWhenLevelUp";
-        panel.AddComponent<CanvasGroup>();
-        Build.Button("Button Nav Scene WorldSelection", panel.transform, () => menu.ChangeToScene("WorldSelection"), "Play");
-        Build.Button("Button Nav Scene Map", panel.transform, () => menu.ChangeToMap(0), "Map");
-        Button characters = Build.Button("Button Nav Scene Characters", panel.transform, () => menu.ChangeToScene("Characters"), "Characters");
+        Transform panel = GalleryPanel("Menu Panel", canvas.transform);
+        Build.Button("Button Nav Scene WorldSelection", panel, () => menu.ChangeToScene("WorldSelection"), "Play");
+        Build.Button("Button Nav Scene Map", panel, () => menu.ChangeToMap(0), "Map");
+        Button characters = Build.Button("Button Nav Scene Characters", panel, () => menu.ChangeToScene("Characters"), "Characters");
         // Badges the notification manager lights by index: new character, fragments, ability upgrade.
         GameObject labels = Build.Obj("Notification Labels Characters", characters.transform);
         foreach (string badge in new[] { "New Character", "Fragments", "Hability" })
         {
             Build.Obj(badge, labels.transform).SetActive(false);
         }
-        GameObject shop = Build.Obj("Shop Panel", panel.transform);
+        GameObject shop = Build.Obj("Shop Panel", panel);
         Build.Button("Button Nav Scene Shop", shop.transform, () => menu.ChangeToScene("Shop"), "Shop");
         // The shop emphasis, shown while a vault can be opened with a video.
         Build.Button("Button Nav Scene Shop T1", shop.transform, () => menu.ChangeToScene("Shop"), "Shop").gameObject.SetActive(false);
