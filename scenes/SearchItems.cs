@@ -19,7 +19,7 @@ public static partial class Scenes
         PlaceMainBar(canvas, manager);
     }
 
-    // A found level: its chapter (marked when hard), name and fuel cost; tapping it starts it.
+    // A found level: its chapter (marked when hard), name and fuel cost; tapping it opens the map on it.
     private static GameObject SearchResult()
     {
         GameObject row = Build.Obj("Search Result");

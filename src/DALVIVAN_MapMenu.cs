@@ -171,8 +171,10 @@ public class DALVIVAN_MapMenu : MonoBehaviour {
 	}
 
 	private void Start(){
-		// Muted so that opening the map does not play the generic click sound.
-		SetUpDataFromLevel (DALVIVAN_PersistentDataManager.Instance.GetNextFightOfCurrentChapter(), true);
+		// Muted so that opening the map does not play the generic click sound. A level chosen in
+		// SearchItems is shown instead of the chapter's next fight.
+		SetUpDataFromLevel (DALVIVAN_PersistentDataManager.Instance.levelStartedFromSearch ? DALVIVAN_PersistentDataManager.Instance.GetIndexOfLastLevel() : DALVIVAN_PersistentDataManager.Instance.GetNextFightOfCurrentChapter(), true);
+		DALVIVAN_PersistentDataManager.Instance.levelStartedFromSearch = false;
         PopUp_Fuel.SetActive(false);
     }
 

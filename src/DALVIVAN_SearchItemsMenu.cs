@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Menu of the SearchItems scene: lists the levels found by the last search and sends the player to
-/// the chosen one, as the map does, remembering that the level was started from here.
+/// Menu of the SearchItems scene: lists the levels found by the last search and opens the map on the
+/// chosen one.
 /// </summary>
 public class DALVIVAN_SearchItemsMenu : MonoBehaviour
 {
@@ -59,8 +59,8 @@ public class DALVIVAN_SearchItemsMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Selects the result's chapter, difficulty and level; with enough energy goes on to the party
-    /// selection, otherwise opens the fuel popup.
+    /// Selects the result's chapter, difficulty and level; with enough energy opens the map on it,
+    /// otherwise opens the fuel popup.
     /// </summary>
     public void ChoseLevel(int index)
     {
@@ -72,11 +72,11 @@ public class DALVIVAN_SearchItemsMenu : MonoBehaviour
         if (DALVIVAN_PersistentDataManager.Instance.CheckHasEnergy())
         {
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_CLICK_LEVEL, this, null);
-            // The fight and the rewards screen come back to SearchItems instead of the map.
+            // The map opens on this level instead of the chapter's next fight.
             DALVIVAN_PersistentDataManager.Instance.levelStartedFromSearch = true;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE, this, new DALVIVAN_ChangeSceneSender()
             {
-                sceneName = "PartySelection"
+                sceneName = "Map"
             });
         }
         else

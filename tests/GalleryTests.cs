@@ -70,16 +70,6 @@ public class GalleryTests
     }
 
     // Records the scene each CHANGE_SCENE asks for.
-    private class SceneAsked : MonoBehaviour, IListener
-    {
-        public List<string> names = new List<string>();
-
-        public void OnEvent(EVENT_TYPE Event_Type, Component Sender, UnityEngine.Object Param = null)
-        {
-            names.Add(((DALVIVAN_ChangeSceneSender)Param).sceneName);
-        }
-    }
-
     [Fact]
     public void GalleryShowsOwnedCharactersFirstAndATapOpensTheirProfile()
     {
@@ -205,9 +195,11 @@ public class GalleryTests
     }
 
     [Fact]
-    public void AMissingObjectIsSearchedAndAFoundLevelIsStartedFromTheSearch()
+    public void AMissingObjectIsSearchedAndAFoundLevelOpensTheMapOnIt()
     {
         StartAtMainMenu();
+        Chapter desert = Data().GetData().Chapters[0];
+        desert.Levels[0].Fights[0].Result.Result = FightEndResultData.ResultType.WIN_3;
         OpenProfile("Betsy");
         Assert.Contains("Object Slot[0]/Number \"0/2\"", Program.Show());
 
@@ -218,18 +210,22 @@ public class GalleryTests
         Assert.Contains("Search Result(Clone)[0]/Chapter Name \"Desert\"", shown);
         Assert.Contains("Search Result(Clone)[2]/Chapter Name \"Beach\"", shown);
         Assert.DoesNotContain("Search Result(Clone)[3]", shown);
-        SceneAsked asked = new GameObject("Scene Asked").AddComponent<SceneAsked>();
-        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CHANGE_SCENE, asked);
 
-        Program.Command("tap Search Result(Clone)[0]");
+        Tap("Search Result(Clone)[0]");
 
-        Chapter desert = Data().GetData().Chapters[0];
-        Assert.Same(desert, Data().Chapter);
+        // The map opens on the found level, not on the chapter's next fight (level 2).
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
+        shown = Program.Show();
+        Assert.Contains("Title \"Desert\"", shown);
+        Assert.Contains("World name \"1\"", shown);
         Assert.Same(desert.Levels[0], Data().Level);
         Assert.Same(desert.Levels[0].Fights[0], Data().Fight);
         Assert.False(Data().HardMode);
-        Assert.True(Data().levelStartedFromSearch);
-        Assert.Equal(new List<string> { "PartySelection" }, asked.names);
+
+        // Opened again from the world selection, the map shows the chapter's next fight.
+        Tap("Button Nav Scene Back", 1);
+        Tap("Canvas/Content/Scroll/Worlds/world(Clone)[0]/Button Normal", 1);
+        Assert.Contains("World name \"2\"", Program.Show());
         Assert.Empty(Engine.Errors);
     }
 
