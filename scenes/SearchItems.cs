@@ -13,13 +13,12 @@ public static partial class Scenes
         Build.Set(menu, "resultsScroll", scroll);
         Build.Set(menu, "resultsHolder", Build.Obj("Results", scroll.transform).transform);
         Build.Set(menu, "resultPrefab", Build.Prefab("Search Result"));
-        Build.Set(menu, "noResults", Build.Text("No Results", panel, "NO LEVEL DROPS IT").gameObject);
         Build.Button("Button Nav Scene Back", canvas, () => manager.ChangeToScene("CharacterProfile"));
         Build.Set(menu, "PopUp_Fuel", FuelPopUp(canvas));
         PlaceMainBar(canvas, manager);
     }
 
-    // A found level: its chapter (marked when hard), name and fuel cost; tapping it opens the map on it.
+    // A found level: its chapter (marked when hard), name and fuel cost; tapping it goes on to the party selection for it.
     private static GameObject SearchResult()
     {
         GameObject row = Build.Obj("Search Result");

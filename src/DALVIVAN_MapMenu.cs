@@ -171,10 +171,8 @@ public class DALVIVAN_MapMenu : MonoBehaviour {
 	}
 
 	private void Start(){
-		// Muted so that opening the map does not play the generic click sound. A level chosen in
-		// SearchItems is shown instead of the chapter's next fight.
-		SetUpDataFromLevel (DALVIVAN_PersistentDataManager.Instance.levelStartedFromSearch ? DALVIVAN_PersistentDataManager.Instance.GetIndexOfLastLevel() : DALVIVAN_PersistentDataManager.Instance.GetNextFightOfCurrentChapter(), true);
-		DALVIVAN_PersistentDataManager.Instance.levelStartedFromSearch = false;
+		// Muted so that opening the map does not play the generic click sound.
+		SetUpDataFromLevel (DALVIVAN_PersistentDataManager.Instance.GetNextFightOfCurrentChapter(), true);
         PopUp_Fuel.SetActive(false);
     }
 

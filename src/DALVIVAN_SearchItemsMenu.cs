@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Menu of the SearchItems scene: lists the levels found by the last search and opens the map on the
-/// chosen one.
+/// Menu of the SearchItems scene: lists the levels found by the last search and sends the player to
+/// the chosen one, as the map does, remembering that the level was started from here.
 /// </summary>
 public class DALVIVAN_SearchItemsMenu : MonoBehaviour
 {
@@ -21,11 +21,6 @@ public class DALVIVAN_SearchItemsMenu : MonoBehaviour
     private LimitMap resultsScroll = null;
     [SerializeField]
     private GameObject PopUp_Fuel = null;
-    /// <summary>
-    /// Shown when no level drops what was searched.
-    /// </summary>
-    [SerializeField]
-    private GameObject noResults = null;
 
     private List<SearchLevel> results;
 
@@ -46,7 +41,6 @@ public class DALVIVAN_SearchItemsMenu : MonoBehaviour
             int index = i;
             button.onClick.AddListener(() => { ChoseLevel(index); });
         }
-        noResults.SetActive(results.Count == 0);
         PopUp_Fuel.SetActive(false);
     }
 
@@ -59,8 +53,8 @@ public class DALVIVAN_SearchItemsMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Selects the result's chapter, difficulty and level; with enough energy opens the map on it,
-    /// otherwise opens the fuel popup.
+    /// Selects the result's chapter, difficulty and level; with enough energy goes on to the party
+    /// selection, otherwise opens the fuel popup.
     /// </summary>
     public void ChoseLevel(int index)
     {
@@ -72,11 +66,11 @@ public class DALVIVAN_SearchItemsMenu : MonoBehaviour
         if (DALVIVAN_PersistentDataManager.Instance.CheckHasEnergy())
         {
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_CLICK_LEVEL, this, null);
-            // The map opens on this level instead of the chapter's next fight.
+            // The fight and the rewards screen come back to SearchItems instead of the map.
             DALVIVAN_PersistentDataManager.Instance.levelStartedFromSearch = true;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE, this, new DALVIVAN_ChangeSceneSender()
             {
-                sceneName = "Map"
+                sceneName = "PartySelection"
             });
         }
         else

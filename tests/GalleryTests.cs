@@ -195,11 +195,10 @@ public class GalleryTests
     }
 
     [Fact]
-    public void AMissingObjectIsSearchedAndAFoundLevelOpensTheMapOnIt()
+    public void AMissingObjectIsSearchedAndAFoundLevelIsPlayedFromTheSearchAndComesBackToIt()
     {
         StartAtMainMenu();
         Chapter desert = Data().GetData().Chapters[0];
-        desert.Levels[0].Fights[0].Result.Result = FightEndResultData.ResultType.WIN_3;
         OpenProfile("Betsy");
         Assert.Contains("Object Slot[0]/Number \"0/2\"", Program.Show());
 
@@ -211,26 +210,35 @@ public class GalleryTests
         Assert.Contains("Search Result(Clone)[2]/Chapter Name \"Beach\"", shown);
         Assert.DoesNotContain("Search Result(Clone)[3]", shown);
 
+        // The found level is played through the party selection; the fight's menu comes back here.
         Tap("Search Result(Clone)[0]");
-
-        // The map opens on the found level, not on the chapter's next fight (level 2).
-        Assert.Equal("Map", SceneManager.GetActiveScene().name);
-        shown = Program.Show();
-        Assert.Contains("Title \"Desert\"", shown);
-        Assert.Contains("World name \"1\"", shown);
-        Assert.Same(desert.Levels[0], Data().Level);
+        Assert.Equal("PartySelection", SceneManager.GetActiveScene().name);
         Assert.Same(desert.Levels[0].Fights[0], Data().Fight);
         Assert.False(Data().HardMode);
+        Tap("Button Play", 1);
+        Assert.Equal("Fight", SceneManager.GetActiveScene().name);
+        Program.Command("tap PauseButton");
+        Tap("Button Menu", 1);
+        Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
 
-        // Opened again from the world selection, the map shows the chapter's next fight.
-        Tap("Button Nav Scene Back", 1);
-        Tap("Canvas/Content/Scroll/Worlds/world(Clone)[0]/Button Normal", 1);
-        Assert.Contains("World name \"2\"", Program.Show());
+        // Won with Tracy and Kali beside Betsy, the rewards' continue comes back here too.
+        Tap("Search Result(Clone)[0]");
+        Program.Command("tap Collection 2");
+        Program.Command("tap Collection 3");
+        Program.Command("tap Button Close Collection");
+        Tap("Button Play", 1);
+        Program.Command("tap GameModeButton");
+        Program.Command("wait 60");
+        Assert.Equal("Rewards", SceneManager.GetActiveScene().name);
+        Tap("Button Continue");
+        Tap("Button Ok", 1);
+        Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
+        Assert.Equal(FightEndResultData.ResultType.WIN_3, desert.Levels[0].Fights[0].Result.Result);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
-    public void PieceFinderSearchesTheFragmentAndSaysWhenNoLevelDropsIt()
+    public void PieceFinderSearchesTheFragmentAndBackReturnsToTheProfile()
     {
         StartAtMainMenu();
         OpenProfile("Betsy");
@@ -238,7 +246,6 @@ public class GalleryTests
         Tap("Piece Finder");
 
         Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
-        Assert.Contains("No Results \"NO LEVEL DROPS IT\"", Program.Show());
         Assert.Null(GameObject.Find("Search Result(Clone)"));
         Tap("Button Nav Scene Back");
         Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
