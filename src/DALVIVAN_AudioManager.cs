@@ -198,6 +198,9 @@ public class DALVIVAN_AudioManager : MonoBehaviour, IListener
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_CHARACTER_BRONZE, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_CHARACTER_SILVER, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_CHARACTER_GOLD, this);
+        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_VAULT_BRONZE, this);
+        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_VAULT_SILVER, this);
+        DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_BUY_VAULT_GOLD, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_OPEN_VAULT, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CLICK_CHARACTER_SAMPLE_MENU, this);
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.ON_CLICK_MAIN_BAR, this);

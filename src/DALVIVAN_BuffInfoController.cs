@@ -39,19 +39,19 @@ public class DALVIVAN_BuffInfoController : MonoBehaviour
         switch (status)
         {
             case Hability.StatesEnum.PROVOCATION:
-                return "Taunt";
+                return Constants.STATUS_STRING_TAUNT;
             case Hability.StatesEnum.COUNTER_ATTACK:
-                return "Counter Attack";
+                return Constants.STATUS_STRING_COUNTER_ATTACK;
             case Hability.StatesEnum.DOUBLE_ATTACK:
-                return "Double Attack";
+                return Constants.STATUS_STRING_DOUBLE_ATTACK;
             case Hability.StatesEnum.HEALING:
-                return "Healing";
+                return Constants.STATUS_STRING_HEALING;
             case Hability.StatesEnum.INMUNITY:
-                return "Immunity";
+                return Constants.STATUS_STRING_INMUNITY;
             case Hability.StatesEnum.STUN:
-                return "Stun";
+                return Constants.STATUS_STRING_STUN;
             case Hability.StatesEnum.HEMORRHAGE:
-                return "Bleed";
+                return Constants.STATUS_STRING_BLEED;
         }
         return string.Empty;
     }

@@ -1050,6 +1050,7 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
 
         List<Character> Characters = GetCharactersWithRarity(sender.Id);
         CharacterBought = FragmentBought = Characters[UnityEngine.Random.Range(0, Characters.Count)];
+        LastCharacterBoughtIsNew = !data.Player.DoesPlayerHaveCharacter(CharacterBought);
         FragmentBoughtQuantity = UnityEngine.Random.Range(ShopItems.ITEM_VAULTS[sender.Id].MinFragmentQuantity, ShopItems.ITEM_VAULTS[sender.Id].MaxFragmentQuantity + 1);
         DontShowFragment = (FragmentBoughtQuantity == 0);
         data.Player.Fragments.AddObject(FragmentBought.Name, FragmentBoughtQuantity);

@@ -811,7 +811,7 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
                 CharacterSequence = VaultAnimations.transform.GetChild(0).GetChild(2).GetChild(3);
                 Button buttonContinue = TransformUtils.RecursiveFindChild(TransformUtils.RecursiveFindChild(CharacterSequence, "FragmentBar_Upgrade"), "Button").GetComponent<Button>();
                 buttonContinue.onClick.RemoveAllListeners();
-                buttonContinue.onClick.AddListener(UnlockCharacter);
+                buttonContinue.onClick.AddListener(UpgradeCharacter);
             }
             else
             {

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Menu of the WorldSelection scene: one card per chapter, set up from the chapter, whose normal and
-/// hard buttons open the chapter's map.
+/// Menu of the WorldSelection scene: one card per chapter but the auxiliary ones, set up from the
+/// chapter, whose normal and hard buttons open the chapter's map.
 /// </summary>
 public class DALVIVAN_WorldSelectionMenu : MonoBehaviour
 {
@@ -22,6 +22,9 @@ public class DALVIVAN_WorldSelectionMenu : MonoBehaviour
         for (int i = 0; i < data.Chapters.Count; i++)
         {
             Chapter chapter = data.Chapters[i];
+            // An auxiliary chapter, as the tutorial's training, gets no card.
+            if (chapter.Auxiliar)
+                continue;
             GameObject go = Instantiate(worldPrefab, worldsHolder);
             WorldController world = go.GetComponent<WorldController>();
             // The totals are read after GetStarsIn..., which recount them.

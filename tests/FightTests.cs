@@ -278,7 +278,7 @@ public class FightTests
     }
 
     [Fact]
-    public void ASpecialPlaysItsSequenceAndItsDebuffShowsItsTooltipWhenHeld()
+    public void ASpecialPlaysItsSequenceAndItsBuffsShowTheirTooltipsWhenHeld()
     {
         DALVIVAN_PersistentDataManager manager = StartGame();
         // Betsy's Ram always lowers its target's defense.
@@ -303,6 +303,14 @@ public class FightTests
         Assert.Equal("Decrease Defense by 10%", Label("Canvas", "Buff Info/Description"));
         Assert.Equal("2 turn(s) left", Label("Canvas", "Buff Info/Turns"));
         Assert.False(GameObject.Find("Canvas").transform.Find("Buff Info").gameObject.activeSelf);
+
+        // A status is named as the constants spell it.
+        DALVIVAN_PosturnInfo immunity = new DALVIVAN_PosturnInfo(Fighter("Betsy"), true);
+        immunity.SetStatus(Hability.StatesEnum.INMUNITY, 0);
+        Fighter("Betsy").AddBuff(null, immunity);
+        DALVIVAN_BuffController[] buffs = Fighter("Betsy").GetComponentsInChildren<DALVIVAN_BuffController>();
+        Program.Command("hold " + Program.PathOf(buffs[buffs.Length - 1].gameObject) + " 0.5");
+        Assert.Equal(Constants.STATUS_STRING_INMUNITY, Label("Canvas", "Buff Info/Description"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -81,7 +81,10 @@ public class MapTests
         Assert.Contains(FirstCard + "Title \"Desert\"", shown);
         Assert.Contains(FirstCard + "Normal Stars \"2/9\"", shown);
         Assert.Contains(FirstCard + "Hard Stars \"0/9\"", shown);
-        Assert.Equal(Manager().GetData().Chapters.Count, GameObject.Find("Worlds").transform.childCount);
+        // The tutorial's auxiliary "Training" chapter gets no card.
+        Assert.Equal(4, GameObject.Find("Worlds").transform.childCount);
+        Assert.Contains("Canvas/Content/Scroll/Worlds/world(Clone)[3]/Title \"Swamp\"", shown);
+        Assert.DoesNotContain("Title \"Training\"", shown);
         Assert.False(Program.Resolve(FirstCard + "Button Hard").GetComponent<Button>().interactable);
         Assert.True(Program.Resolve("Canvas/Content/Scroll/Worlds/world(Clone)[1]/Blocked Panel").activeSelf);
         Assert.False(Program.Resolve("Canvas/Content/Scroll/Worlds/world(Clone)[1]/Button Normal").GetComponent<Button>().interactable);

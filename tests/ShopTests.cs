@@ -170,6 +170,46 @@ public class ShopTests
         Assert.Empty(Engine.Errors);
     }
 
+    // With fragments to spare, an item vault's owned character is upgraded, never unlocked again,
+    // and a new one is unlocked once.
+    [Fact]
+    public void AnItemVaultUpgradesAnOwnedCharacterAndUnlocksANewOneOnce()
+    {
+        StartFresh();
+        Program.Command("tap Button Add Fragments");
+        OpenShop();
+        DALVIVAN_PersistentDataManager data = DALVIVAN_PersistentDataManager.Instance;
+        const string ready = "Canvas/Vault Animations/Item Vault/Fragment Results/Ready/";
+        Program.Command("tap " + Vaults + "Vault Bronze/Button Video");
+        Program.Command("wait 3");
+        Program.Command("tap Button Continue");
+        Program.Command("wait 1");
+
+        Program.Command("tap " + Vaults + "Vault Silver/Button Video");
+        Program.Command("wait 3");
+        Assert.Equal("Kali", data.CharacterBought.Name);
+        Assert.False(data.IsCharacterBoughtNew());
+        Assert.Contains(ready + "Text Character Name \"Kali\"", Program.Show());
+        Program.Command("tap " + ready + "FragmentBar_Upgrade/Button");
+        Program.Command("wait 2");
+        Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
+        Assert.Equal("Kali", data.GalleryCharacter.Name);
+        Assert.Single(Player().Characters, c => c.Name == "Kali");
+
+        Program.Command("tap Button Home");
+        Program.Command("wait 2");
+        OpenShop();
+        Program.Command("tap " + Vaults + "Vault Gold/Button Video");
+        Program.Command("wait 3");
+        Character drawn = data.CharacterBought;
+        Assert.True(data.IsCharacterBoughtNew());
+        Program.Command("tap " + ready + "FragmentBar_Upgrade/Button");
+        Program.Command("wait 2");
+        Assert.Equal("UnlockedCharacter", SceneManager.GetActiveScene().name);
+        Assert.Single(Player().Characters, c => c.Name == drawn.Name);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void CharacterVaultBoughtWithCoinGivesFragmentsThenUpgradeOrContinue()
     {
