@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,17 +6,6 @@ using Xunit;
 // that finds what the first one saved.
 public class BootTests
 {
-    private static string StartFresh()
-    {
-        Engine.Reset();
-        string dir = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
-        Application.persistentDataPath = dir;
-        PlayerPrefs.SetInt("TutorialCompleted", 1);
-        Program.Start();
-        Program.Command("wait 5");
-        return dir;
-    }
-
     private static PlayerData Player()
     {
         return DALVIVAN_PersistentDataManager.Instance.GetData().Player;
@@ -58,7 +42,7 @@ public class BootTests
     [Fact]
     public void FirstStartClaimsTheDayAndReachesMainMenu()
     {
-        StartFresh();
+        Play.Start(claim: false);
         Assert.Equal("DailyRewards", SceneManager.GetActiveScene().name);
         Assert.Contains("\"Day 1\"", Program.Show());
         PrizeData reward = TodaysRewards();
@@ -82,7 +66,7 @@ public class BootTests
     [Fact]
     public void SecondStartFindsTheClaimAndSavedCurrenciesAndGoesToMainMenu()
     {
-        string dir = StartFresh();
+        string dir = Play.Start(claim: false);
         ClaimTheDay();
         int soft = Player().SoftCoin, hard = Player().HardCoin, fuel = Player().Energy, tickets = Player().Tickets;
         Program.Command("quit");
@@ -99,26 +83,5 @@ public class BootTests
         Assert.Equal(fuel, Player().Energy);
         Assert.Equal(tickets, Player().Tickets);
         Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void AttackButtonPlaysTheSampleCharactersAttack()
-    {
-        StartFresh();
-        ClaimTheDay();
-        SkeletonAnimation avatar = Program.Resolve("Avatar(Clone)").GetComponent<SkeletonAnimation>();
-
-        Program.Command("tap Button Attack");
-
-        Assert.Equal("H1", AnimationOnTrack0(avatar));
-        Assert.Empty(Engine.Errors);
-    }
-
-    // The animation the Spine state plays on track 0.
-    private static string AnimationOnTrack0(SkeletonAnimation skeleton)
-    {
-        FieldInfo tracks = typeof(Spine.AnimationState).GetField("tracks", BindingFlags.Instance | BindingFlags.NonPublic);
-        List<Spine.TrackEntry> entries = (List<Spine.TrackEntry>)tracks.GetValue(skeleton.state);
-        return entries.Count > 0 && entries[0] != null ? entries[0].AnimationName : null;
     }
 }

@@ -58,14 +58,7 @@ public class FightTests
     // A fresh player's game, started as the player does, up to the main menu (the day's reward claimed).
     private static DALVIVAN_PersistentDataManager StartGame()
     {
-        Engine.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "fight-" + Guid.NewGuid().ToString("N")) + "/";
-        PlayerPrefs.SetInt("TutorialCompleted", 1);
-        Program.Start();
-        Program.Command("wait 5");
-        Program.Command("tap Button Claim");
-        Program.Command("wait 3");
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Play.Start();
         return DALVIVAN_PersistentDataManager.Instance;
     }
 
@@ -126,14 +119,6 @@ public class FightTests
     private static string Label(string root, string path)
     {
         return GameObject.Find(root).transform.Find(path).GetComponent<TMP_Text>().text;
-    }
-
-    // The Spine animation a unit's avatar (or a model) plays, as its Animator's states set it; null before any.
-    private static string Animation(Component model)
-    {
-        Spine.AnimationState state = model.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().state;
-        List<Spine.TrackEntry> tracks = (List<Spine.TrackEntry>)typeof(Spine.AnimationState).GetField("tracks", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(state);
-        return tracks.Count > 0 ? tracks[0].AnimationName : null;
     }
 
     private static DALVIVAN_SaveData SavedGame()
@@ -232,9 +217,9 @@ public class FightTests
         Program.Command("tap Hability 1");
         Assert.True(Fighter("Rusty").GetHealth() < 322);
         Assert.Equal(292f, Fighter("Glutter").GetHealth());
-        Assert.Equal("H1", Animation(Fighter("Tracy")));
+        Assert.Equal("H1", Play.Animation(Fighter("Tracy")));
         Program.Command("wait 0.5");
-        Assert.Equal("Hurt", Animation(Fighter("Rusty")));
+        Assert.Equal("Hurt", Play.Animation(Fighter("Rusty")));
 
         WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 5);
         Program.Command("tap " + PathOf(Fighter("Glutter")));
@@ -507,8 +492,8 @@ public class FightTests
 
         // A hit on the boss plays "Hurt" on its car's "Avatar" child, not on the car.
         Transform car = boss.transform.RecursiveFindChild("Boss Car(Clone)");
-        WaitFor(() => Animation(car.Find("Avatar")) == "Hurt", 30);
-        Assert.NotEqual("Hurt", Animation(car));
+        WaitFor(() => Play.Animation(car.Find("Avatar")) == "Hurt", 30);
+        Assert.NotEqual("Hurt", Play.Animation(car));
 
         WaitFor(() => State() == DALVIVAN_GameManager.GameState.PLAYER_WINS, 60);
         Assert.Equal(1, titan.TotalProgress);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -26,20 +25,6 @@ public class GalleryTests
     {
         return Player().Characters.Find(c => c.Name == name);
     }
-
-    // A new player at the main menu, the day's reward claimed.
-    private static void StartAtMainMenu()
-    {
-        Engine.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "gallery-" + Guid.NewGuid().ToString("N"));
-        PlayerPrefs.SetInt("TutorialCompleted", 1);
-        Program.Start();
-        Program.Command("wait 5");
-        Program.Command("tap Button Claim");
-        Program.Command("wait 3");
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-    }
-
     private static void Tap(string path, float wait = 2f)
     {
         Program.Command("tap " + path);
@@ -73,7 +58,7 @@ public class GalleryTests
     [Fact]
     public void GalleryShowsOwnedCharactersFirstAndATapOpensTheirProfile()
     {
-        StartAtMainMenu();
+        Play.Start();
         OpenGallery();
         DALVIVAN_GalleryCharacter[] tiles = GameObject.Find("Characters Grid").GetComponentsInChildren<DALVIVAN_GalleryCharacter>();
         Assert.Equal(Player().Characters.Count, tiles.TakeWhile(t => !t.IsLocked).Count());
@@ -92,7 +77,7 @@ public class GalleryTests
     [Fact]
     public void LevelUpSpendsSoftCoinUpToThePlayersLevelThenShowsTheLevelPopup()
     {
-        StartAtMainMenu();
+        Play.Start();
         Data().AddLevel();
         OpenProfile("Betsy");
         Character betsy = Owned("Betsy");
@@ -118,7 +103,7 @@ public class GalleryTests
     [Fact]
     public void ImprovingAnAbilityTakesItsObjectsAndCoins()
     {
-        StartAtMainMenu();
+        Play.Start();
         Player().Objects.AddObject("Spring", 2);
         OpenProfile("Betsy");
         Hability smash = Owned("Betsy").Habilities[0];
@@ -142,7 +127,7 @@ public class GalleryTests
     [Fact]
     public void EvolvingWithFragmentsRaisesTheSubRarityAndUnlocksTheNextAbility()
     {
-        StartAtMainMenu();
+        Play.Start();
         Player().Fragments.AddObject("Tracy", 1);
         OpenProfile("Tracy");
         Character tracy = Owned("Tracy");
@@ -161,7 +146,7 @@ public class GalleryTests
     [Fact]
     public void ArrowsSwitchToTheNextAndPreviousOwnedCharacter()
     {
-        StartAtMainMenu();
+        Play.Start();
         OpenProfile("Betsy");
         List<Character> order = Data().GalleryCharacterAvailable;
         Character next = order[(order.IndexOf(Owned("Betsy")) + 1) % order.Count];
@@ -181,7 +166,7 @@ public class GalleryTests
     [Fact]
     public void TabsShowTheirOwnContent()
     {
-        StartAtMainMenu();
+        Play.Start();
         OpenProfile("Betsy");
 
         Tap("Tab[1]", 0.1f);
@@ -197,7 +182,7 @@ public class GalleryTests
     [Fact]
     public void AMissingObjectIsSearchedAndAFoundLevelIsPlayedFromTheSearchAndComesBackToIt()
     {
-        StartAtMainMenu();
+        Play.Start();
         Chapter desert = Data().GetData().Chapters[0];
         OpenProfile("Betsy");
         Assert.Contains("Object Slot[0]/Number \"0/2\"", Program.Show());
@@ -240,7 +225,7 @@ public class GalleryTests
     [Fact]
     public void PieceFinderSearchesTheFragmentAndBackReturnsToTheProfile()
     {
-        StartAtMainMenu();
+        Play.Start();
         OpenProfile("Betsy");
 
         Tap("Piece Finder");
@@ -255,7 +240,7 @@ public class GalleryTests
     [Fact]
     public void BackFromTheProfileKeepsWhatWasDoneAndReturnsToTheGallery()
     {
-        StartAtMainMenu();
+        Play.Start();
         Data().AddLevel();
         OpenProfile("Betsy");
         Tap("Button LevelUp");
@@ -271,7 +256,7 @@ public class GalleryTests
     [Fact]
     public void ALockedCharacterWithItsFragmentsIsUnlockedAndShown()
     {
-        StartAtMainMenu();
+        Play.Start();
         Character sparks = Data().GetData().GetCharacterByName("Sparks");
         Player().Fragments.AddObject("Sparks", sparks.Rarity.FragmentsToLevelUp[0]);
         Player().Fragments.AddObject("Rusty", 1);
@@ -296,7 +281,7 @@ public class GalleryTests
     [Fact]
     public void SearchFindsTheLevelsThatDropAnObjectTheHardLevelsThatDropAFragmentAndTheFightsWithAnEnemyType()
     {
-        StartAtMainMenu();
+        Play.Start();
         Func<List<string>> found = () => Data().GetLevelSearch().ConvertAll(r => r.Chapter.Name + " " + r.Level.Name + " " + r.Level.Fights.IndexOf(r.Fight));
 
         Data().Search(DALVIVAN_PersistentDataManager.SearchType.OBJECT, "Spring");
@@ -312,7 +297,7 @@ public class GalleryTests
     [Fact]
     public void AbilityNeedsAllFourObjectsAndFragmentsToUpgradeFollowTheSubRarity()
     {
-        StartAtMainMenu();
+        Play.Start();
         Character betsy = Owned("Betsy");
         Assert.False(Data().CheckPlayerHasObjectsForHability(betsy, 0));
         Player().Objects.AddObject("Spring", 1);

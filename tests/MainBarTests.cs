@@ -5,7 +5,6 @@ using System.Reflection;
 using Assets.SimpleAndroidNotifications;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -16,23 +15,6 @@ public class MainBarTests
 {
     private const string Bar = "Main Canvas/Main Bar";
     private const string Quests = Bar + "/PopUpQuests";
-
-    private static string StartInMainMenu(string dir = null)
-    {
-        Engine.Reset();
-        dir = dir ?? Path.Combine(Path.GetTempPath(), "bar-" + Guid.NewGuid().ToString("N"));
-        Application.persistentDataPath = dir;
-        PlayerPrefs.SetInt("TutorialCompleted", 1);
-        Program.Start();
-        Program.Command("wait 5");
-        for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "DailyRewards"; i++)
-        {
-            Program.Command("tap Button Claim");
-            Program.Command("wait 3");
-        }
-        return dir;
-    }
-
     private static DALVIVANEditorData Data()
     {
         return DALVIVAN_PersistentDataManager.Instance.GetData();
@@ -97,7 +79,7 @@ public class MainBarTests
     [Fact]
     public void FightsAdvanceTheFightQuestAndItsClaimGivesThePrizeWithTheLevelUpCanvas()
     {
-        StartInMainMenu();
+        Play.Start();
         EndFights(9, false);
         Program.Command("tap " + Bar + "/Quests Button");
         Assert.Contains("End 10 fights\n9/10", Program.Show());
@@ -132,12 +114,12 @@ public class MainBarTests
     [Fact]
     public void TheTimerCountsToMidnightWhenTheQuestsStartOverAsTheyDoOnTheFirstStartOfADay()
     {
-        string dir = StartInMainMenu();
+        string dir = Play.Start();
         EndFights(3, true);
         Program.Command("quit");
 
         // Later the same day the progress is still there, and the timer counts to midnight.
-        StartInMainMenu(dir);
+        Play.Start(dir);
         Program.Command("tap " + Bar + "/Quests Button");
         Assert.Contains("End 3 fights on hard mode\n3/3", Program.Show());
         TimeSpan shown = TimeSpan.Parse(Text(Quests + "/Quests-TimeText"));
@@ -154,7 +136,7 @@ public class MainBarTests
         Engine.Reset();
         Application.persistentDataPath = dir;
         PlayerPrefs.SetString("questTime", DateTime.Now.AddDays(-1).ToBinary().ToString());
-        StartInMainMenu(dir);
+        Play.Start(dir);
         Program.Command("tap " + Bar + "/Quests Button");
         Assert.Contains("End 3 fights on hard mode\n0/3", Program.Show());
         Assert.Empty(Engine.Errors);
@@ -163,7 +145,7 @@ public class MainBarTests
     [Fact]
     public void OnceEveryQuestAndTheFinalOneAreClaimedTheResetButtonRestartsThemForHardCoin()
     {
-        StartInMainMenu();
+        Play.Start();
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_OPEN_VAULT, null);
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_CHARACTER_LEVEL_UP, null);
         EndFights(3, true);
@@ -228,7 +210,7 @@ public class MainBarTests
     [Fact]
     public void VaultOpeningsFillTheVaultAchievementWhoseTiersAreClaimedInThePanelAndSortLast()
     {
-        StartInMainMenu();
+        Play.Start();
         // The day claimed at the start counts a day played; a fight's reward levels the player up.
         Assert.Equal(1, AchievementManager.Instance.GetAchievements(AchievementProgressCondition.PLAY_FOR_DAYS)[0].TotalProgress);
         DALVIVAN_PersistentDataManager.Instance.GetPrize(new PrizeData { PlayerExperience = Data().Player.ExpToLevelUp }, "Continuity", "Level", false);
@@ -280,7 +262,7 @@ public class MainBarTests
     [Fact]
     public void LevelUpForHardCoinShowsTheCanvasAndShortOfHardCoinTheBuyPopupAsksTheStore()
     {
-        StartInMainMenu();
+        Play.Start();
         PlayerData player = Data().Player;
         int hard = player.HardCoin;
         int cost = Data().GlobalVariablesCollection.LevelCutTable[1].Money;
@@ -315,7 +297,7 @@ public class MainBarTests
     [Fact]
     public void ANewFragmentLightsTheCharactersBadgeKeptInTheSaveAndAReadyVaultTheShopEmphasis()
     {
-        string dir = StartInMainMenu();
+        string dir = Play.Start();
         const string badges = "Main Canvas/Menu Panel/Button Nav Scene Characters/Notification Labels Characters";
         Assert.False(Shown(badges + "/Fragments"));
 
@@ -336,7 +318,7 @@ public class MainBarTests
         Engine.Reset();
         Application.persistentDataPath = dir;
         PlayerPrefs.SetString("vaultBronze", DateTime.Now.AddHours(-Constants.SHOP_HOURS_TO_VAULT_BRONZE - 1).ToBinary().ToString());
-        StartInMainMenu(dir);
+        Play.Start(dir);
 
         Assert.True(Shown(badges + "/Fragments"));
         Assert.True(Shown("Main Canvas/Menu Panel/Shop Panel/Buy Emphasis"));
@@ -372,7 +354,7 @@ public class MainBarTests
     [Fact]
     public void TheOfferShowsOnceTheTutorialIsDoneAndOnlyAPaidBuyGrantsThePack()
     {
-        StartInMainMenu();
+        Play.Start();
         const string offer = "Main Canvas/Offer Popup/Offer Holder";
         Assert.True(Shown(offer));
         Assert.StartsWith("47:59:", Text(offer + "/Timer"));
@@ -383,15 +365,7 @@ public class MainBarTests
         Assert.Equal(soft, player.SoftCoin);
         Assert.True(Shown(offer));
 
-        StandardPurchasingModule.PayForTests = true;
-        try
-        {
-            Program.Command("tap " + offer + "/Buy Button");
-        }
-        finally
-        {
-            StandardPurchasingModule.PayForTests = false;
-        }
+        Play.Paid(() => Program.Command("tap " + offer + "/Buy Button"));
         Assert.Equal(soft + 3000, player.SoftCoin);
         Assert.Equal(hard + 500, player.HardCoin);
         Assert.Equal(70, player.Fragments.QuantityOf("Mandy"));
@@ -409,7 +383,7 @@ public class MainBarTests
     [Fact]
     public void PauseSchedulesFuelVaultAndMissionNotificationsThatResumeAndTheNextStartCancel()
     {
-        string dir = StartInMainMenu();
+        string dir = Play.Start();
         Assert.Empty(NotificationManager.Scheduled);
         // A fight's fuel spent as the party selection does, and a vault opened as the shop does.
         DALVIVAN_PersistentDataManager.Instance.SetAttempt();
@@ -431,7 +405,7 @@ public class MainBarTests
         Program.Command("pause");
         Assert.Equal(3, NotificationManager.Scheduled.Count);
         Program.Command("quit");
-        StartInMainMenu(dir);
+        Play.Start(dir);
         Assert.Empty(NotificationManager.Scheduled);
         Assert.Empty(Engine.Errors);
     }

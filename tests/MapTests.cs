@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -17,19 +16,11 @@ public class MapTests
     // rewards are other scenes' jobs: here they are empty, so a path ends where the game loads them.
     private static void StartAtMainMenu()
     {
-        Engine.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "map-" + Guid.NewGuid().ToString("N")) + "/";
-        PlayerPrefs.SetInt("TutorialCompleted", 1);
-        Program.Start();
-        SceneManager.Register("Fight", () => { });
-        SceneManager.Register("Rewards", () => { });
-        Program.Command("wait 5");
-        for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "DailyRewards"; i++)
+        Play.Start(started: () =>
         {
-            Program.Command("tap Button Claim");
-            Program.Command("wait 3");
-        }
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            SceneManager.Register("Fight", () => { });
+            SceneManager.Register("Rewards", () => { });
+        });
     }
 
     // From the main menu to the first chapter's map in that mode.

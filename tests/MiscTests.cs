@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Facebook.Unity;
 using GameAnalyticsSDK;
 using UnityEngine;
@@ -11,22 +10,6 @@ using Xunit;
 // Sound, screen layouts, the moving parts and the tester's tools (cheats, ads, analytics).
 public class MiscTests
 {
-    // A fresh start of a player past the tutorial, with the day claimed, at the main menu.
-    private static void StartAtMainMenu()
-    {
-        Engine.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "misc-" + Guid.NewGuid().ToString("N"));
-        PlayerPrefs.SetInt("TutorialCompleted", 1);
-        Program.Start();
-        Program.Command("wait 5");
-        for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "DailyRewards"; i++)
-        {
-            Program.Command("tap Button Claim");
-            Program.Command("wait 3");
-        }
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-    }
-
     // What the game prints while the commands run (line ends as "\n").
     private static string Output(params string[] commands)
     {
@@ -52,7 +35,7 @@ public class MiscTests
     [Fact]
     public void CheatPanelButtonsChangeThePlayersData()
     {
-        StartAtMainMenu();
+        Play.Start();
         DALVIVANEditorData data = DALVIVAN_PersistentDataManager.Instance.GetData();
         int soft = Player().SoftCoin, hard = Player().HardCoin, tickets = Player().Tickets, level = Player().Level;
 
@@ -102,7 +85,7 @@ public class MiscTests
     {
         GameAnalytics.Events.Clear();
         int activations = FB.AppEvents.Count;
-        StartAtMainMenu();
+        Play.Start();
         Assert.True(FB.IsInitialized);
         Assert.True(FB.AppEvents.Count > activations);
         Assert.Equal("Initialize", GameAnalytics.Events[0]);
@@ -131,7 +114,7 @@ public class MiscTests
     public void MusicFollowsTheScenesFromTheMenuThroughTheMapToAFightAndItsRewards()
     {
         GameAnalytics.Events.Clear();
-        StartAtMainMenu();
+        Play.Start();
         DALVIVAN_AudioManager audio = DALVIVAN_AudioManager.Instance;
         Assert.Equal("Music 7", audio.music_As_A.clip.name);
         Assert.True(audio.music_As_A.isPlaying);
@@ -170,9 +153,10 @@ public class MiscTests
     [Fact]
     public void EachEventFamilyPlaysItsSound()
     {
-        StartAtMainMenu();
+        Play.Start();
         Hability first = DALVIVAN_MainMenuCharacterLoader.Instance.character.Habilities[0];
         string attack = Output("tap Button Attack");
+        Assert.Equal("H1", Play.Animation(Program.Resolve("Avatar(Clone)").transform));
         Assert.Contains(first.H1_FX.ToString().StartsWith("RANGED") && first.H1_FX != Hability.H1_FX_TYPE.RANGED_THROW ? "Sound: Gun " : "Sound: Woosh ", attack);
 
         Dictionary<EVENT_TYPE, string> sounds = new Dictionary<EVENT_TYPE, string>
@@ -254,7 +238,7 @@ public class MiscTests
     {
         OnScreen(2560, 1080, () =>
         {
-            StartAtMainMenu();
+            Play.Start();
             Assert.Equal(1f, GameObject.FindWithTag("mainCanvas").GetComponent<CanvasScaler>().matchWidthOrHeight);
             Rect rect = Camera.main.rect;
             Assert.Equal(0.984375f, rect.width, 4);
@@ -295,7 +279,7 @@ public class MiscTests
     {
         OnScreen(1024, 768, () =>
         {
-            StartAtMainMenu();
+            Play.Start();
             Assert.Equal(0f, GameObject.FindWithTag("mainCanvas").GetComponent<CanvasScaler>().matchWidthOrHeight);
             Assert.Equal(1f, Camera.main.rect.width);
             Assert.Equal(-0.63f, SubGrid("Quests-SubGrid").LimitUp);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -13,22 +11,6 @@ public class ShopTests
 {
     private const string Vaults = "Canvas/Panels/Panel Vaults/Item Vaults/";
     private const string CharacterVaults = "Canvas/Panels/Panel Vaults/Character Vaults/";
-
-    // A fresh start of a player past the tutorial, past the first day's reward, in the main menu.
-    private static string StartFresh()
-    {
-        Engine.Reset();
-        string dir = Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
-        Application.persistentDataPath = dir;
-        PlayerPrefs.SetInt("TutorialCompleted", 1);
-        Program.Start();
-        Program.Command("wait 5");
-        Program.Command("tap Button Claim");
-        Program.Command("wait 3");
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-        return dir;
-    }
-
     // The same player starting the game again, after what happened while it was closed.
     private static void Restart(string dir, Action away)
     {
@@ -58,24 +40,10 @@ public class ShopTests
         return (DateTime.Now - span).ToBinary().ToString();
     }
 
-    // The store pays the purchases made inside the action.
-    private static void Paid(Action action)
-    {
-        StandardPurchasingModule.PayForTests = true;
-        try
-        {
-            action();
-        }
-        finally
-        {
-            StandardPurchasingModule.PayForTests = false;
-        }
-    }
-
     [Fact]
     public void ArrowsAndShopBarMoveBetweenPanelsAndMainBarButtonsOpenTheirPanel()
     {
-        StartFresh();
+        Play.Start();
         OpenShop();
         string shown = Program.Show();
         Assert.Contains("Canvas/Shop Bar/Bar Vaults/Text \"Vaults\"", shown);
@@ -107,7 +75,7 @@ public class ShopTests
     [Fact]
     public void FreeAndVideoVaultsGiveTheirItemsThenLockWithTheirTimers()
     {
-        StartFresh();
+        Play.Start();
         OpenShop();
         int soft = Player().SoftCoin, hard = Player().HardCoin, fuel = Player().Energy, tickets = Player().Tickets;
 
@@ -146,7 +114,7 @@ public class ShopTests
     [Fact]
     public void VaultTimersCountDownAndReopenTheVaults()
     {
-        string dir = StartFresh();
+        string dir = Play.Start();
         OpenShop();
         Program.Command("tap " + Vaults + "Vault Bronze/Button Video");
         Program.Command("wait 3");
@@ -175,7 +143,7 @@ public class ShopTests
     [Fact]
     public void AnItemVaultUpgradesAnOwnedCharacterAndUnlocksANewOneOnce()
     {
-        StartFresh();
+        Play.Start();
         Program.Command("tap Button Add Fragments");
         OpenShop();
         DALVIVAN_PersistentDataManager data = DALVIVAN_PersistentDataManager.Instance;
@@ -213,9 +181,9 @@ public class ShopTests
     [Fact]
     public void CharacterVaultBoughtWithCoinGivesFragmentsThenUpgradeOrContinue()
     {
-        StartFresh();
+        Play.Start();
         OpenShop();
-        Paid(() =>
+        Play.Paid(() =>
         {
             Program.Command("tap Canvas/Panels/Panel HardCoin/Row 2/HardCoin Pack 4/Button");
             Program.Command("tap Buy Button");
@@ -260,9 +228,9 @@ public class ShopTests
     [Fact]
     public void SoftCoinAndFuelPacksAreBoughtWithHardCoin()
     {
-        StartFresh();
+        Play.Start();
         OpenShop();
-        Paid(() =>
+        Play.Paid(() =>
         {
             Program.Command("tap Canvas/Panels/Panel HardCoin/Row 1/HardCoin Pack 0/Button");
             Program.Command("tap Buy Button");
@@ -287,7 +255,7 @@ public class ShopTests
     [Fact]
     public void ShortOfCoinTheShopOffersTheMissingCoin()
     {
-        StartFresh();
+        Play.Start();
         OpenShop();
         int soft = Player().SoftCoin, hard = Player().HardCoin;
 
@@ -314,7 +282,7 @@ public class ShopTests
     [Fact]
     public void HardCoinPacksGoToTheStoreWhichPaysOnlyWhenTold()
     {
-        StartFresh();
+        Play.Start();
         OpenShop();
         int hard = Player().HardCoin;
 
@@ -322,7 +290,7 @@ public class ShopTests
         Program.Command("tap Buy Button");
         Assert.Equal(hard, Player().HardCoin);
 
-        Paid(() =>
+        Play.Paid(() =>
         {
             Program.Command("tap Canvas/Panels/Panel HardCoin/Row 1/HardCoin Pack 1/Button");
             Program.Command("tap Buy Button");
@@ -335,7 +303,7 @@ public class ShopTests
     [Fact]
     public void AdvisorButtonsShowEachItemsInfo()
     {
-        StartFresh();
+        Play.Start();
         OpenShop();
 
         Program.Command("tap Canvas/Panels/Panel Fuel/Fuel Pack 1/Advisor Button");
@@ -356,7 +324,7 @@ public class ShopTests
     [Fact]
     public void FuelComesBackWhilePlayingAndForTheTimeInTheBackground()
     {
-        StartFresh();
+        Play.Start();
         // As after a fight.
         Player().Energy = 50;
 
@@ -377,7 +345,7 @@ public class ShopTests
     [Fact]
     public void FuelIsCaughtUpAtStartForTheTimeAwayUpToTheCap()
     {
-        string dir = StartFresh();
+        string dir = Play.Start();
         Player().Energy = 40;
 
         // Twenty minutes away: three refills of six minutes.
@@ -397,7 +365,7 @@ public class ShopTests
     [Fact]
     public void VideoRefillsOfFuelAreLimitedPerPeriod()
     {
-        string dir = StartFresh();
+        string dir = Play.Start();
         DALVIVAN_TimeManager time = DALVIVAN_TimeManager.Instance;
         for (int i = 0; i < Constants.MAX_VIDEO_ENERGY; i++)
         {
@@ -417,7 +385,7 @@ public class ShopTests
     [Fact]
     public void ShopCostsAreCheckedAgainstTheCurrencyTheyArePaidIn()
     {
-        StartFresh();
+        Play.Start();
         DALVIVAN_PersistentDataManager data = DALVIVAN_PersistentDataManager.Instance;
         Player().SoftCoin = 750;
         Player().HardCoin = 109;
@@ -437,7 +405,7 @@ public class ShopTests
     [Fact]
     public void VaultsDrawCharactersAndObjectsOfTheirRarity()
     {
-        StartFresh();
+        Play.Start();
         DALVIVAN_PersistentDataManager data = DALVIVAN_PersistentDataManager.Instance;
         List<Rarity> rarities = data.GetData().GlobalVariablesCollection.Rarities;
         for (int id = 0; id < ShopItems.ITEM_VAULTS.Length; id++)
@@ -484,7 +452,7 @@ public class ShopTests
     [Fact]
     public void FragmentsReachAnUpgradeAtTheCharactersThreshold()
     {
-        StartFresh();
+        Play.Start();
         DALVIVAN_PersistentDataManager data = DALVIVAN_PersistentDataManager.Instance;
         Character owned = Player().Characters[0];
         Character stranger = data.GetData().Characters.Find(c => !Player().DoesPlayerHaveCharacter(c));

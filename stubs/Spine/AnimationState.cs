@@ -1,4 +1,4 @@
-// Stand-in for Spine's AnimationState (Spine runtime): keeps the animation set on each track and lets its track time run on.
+// Stand-in for Spine's AnimationState (Spine runtime): keeps the animation set on each track.
 using System.Collections.Generic;
 
 namespace Spine
@@ -17,18 +17,6 @@ namespace Spine
             TrackEntry entry = new TrackEntry(trackIndex, animationName, loop);
             tracks[trackIndex] = entry;
             return entry;
-        }
-
-        // Advances every track by the elapsed time, each at its own speed.
-        public void Update(float delta)
-        {
-            foreach (TrackEntry entry in tracks)
-            {
-                if (entry != null)
-                {
-                    entry.TrackTime += delta * entry.timeScale;
-                }
-            }
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Spine-Unity's SkeletonAnimation component: owns the AnimationState the game sets animations on and runs it each frame.
+// Stand-in for Spine-Unity's SkeletonAnimation component: owns the AnimationState the game sets animations on.
 using System;
 using UnityEngine;
 
@@ -19,11 +19,6 @@ namespace Spine.Unity
                 }
                 return animationState;
             }
-        }
-
-        private void Update()
-        {
-            state.Update(Time.deltaTime);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Spine's TrackEntry (Spine runtime): one animation playing on a track, with its speed and elapsed time.
+// Stand-in for Spine's TrackEntry (Spine runtime): one animation playing on a track, with its speed.
 namespace Spine
 {
     public class TrackEntry
@@ -7,14 +7,9 @@ namespace Spine
 
         public TrackEntry(int trackIndex, string animationName, bool loop)
         {
-            TrackIndex = trackIndex;
             AnimationName = animationName;
-            Loop = loop;
         }
 
-        public int TrackIndex { get; private set; }
         public string AnimationName { get; private set; }
-        public bool Loop { get; private set; }
-        public float TrackTime { get; set; }
     }
 }

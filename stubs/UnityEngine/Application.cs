@@ -6,9 +6,7 @@ namespace UnityEngine
 {
     public enum NetworkReachability
     {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
+        NotReachable
     }
 
     public enum RuntimePlatform

@@ -35,12 +35,6 @@ namespace UnityEngine
             this.name = name;
         }
 
-        public Material(Material source)
-        {
-            name = source.name;
-            colors = new Dictionary<string, Color>(source.colors);
-        }
-
         public void SetColor(string property, Color value)
         {
             colors[property] = value;

@@ -76,11 +76,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return tagName == tag;
-        }
-
         public void SetActive(bool value)
         {
             if (active == value || destroyed)

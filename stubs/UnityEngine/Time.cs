@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public static float time { get; private set; }
 
-        public static float unscaledTime { get; private set; }
-
         public static int frameCount { get; private set; }
 
         internal static void Advance()
@@ -28,7 +26,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = FrameStep;
             deltaTime = FrameStep * scale;
-            unscaledTime += unscaledDeltaTime;
             time += deltaTime;
         }
 
@@ -38,7 +35,6 @@ namespace UnityEngine
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
             time = 0f;
-            unscaledTime = 0f;
             frameCount = 0;
             Random.Reset();
         }

@@ -27,11 +27,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject
-        {
-            get { return m_CurrentSelected; }
-        }
-
         public void SetSelectedGameObject(GameObject selected)
         {
             m_CurrentSelected = selected;

@@ -11,19 +11,9 @@ namespace UnityEngine.EventSystems
         // else handles click) and the one that got OnMouseDown.
         private static GameObject pressed;
         private static GameObject mouseDownTarget;
-        private static bool handled;
-
-        // Down then up on the same object; true when any handler or script took part of it.
-        public static bool Tap(GameObject go)
-        {
-            Down(go);
-            Up(go);
-            return handled;
-        }
 
         public static void Down(GameObject go)
         {
-            handled = false;
             pressed = null;
             mouseDownTarget = null;
             eventData = new PointerEventData(EventSystem.current);
@@ -36,11 +26,9 @@ namespace UnityEngine.EventSystems
             {
                 pressed = GetEventHandler<IPointerClickHandler>(go);
             }
-            handled = pressed != null;
             if (SendMouse(go, "OnMouseDown"))
             {
                 mouseDownTarget = go;
-                handled = true;
             }
         }
 
@@ -52,9 +40,9 @@ namespace UnityEngine.EventSystems
             {
                 Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(eventData));
             }
-            if (mouseDownTarget != null && SendMouse(mouseDownTarget, "OnMouseUp"))
+            if (mouseDownTarget != null)
             {
-                handled = true;
+                SendMouse(mouseDownTarget, "OnMouseUp");
             }
             if (pressed != null && go != null && GetEventHandler<IPointerClickHandler>(go) == pressed)
             {
@@ -116,10 +104,6 @@ namespace UnityEngine.EventSystems
                 {
                     Engine.Report(e);
                 }
-            }
-            if (handlers.Count > 0)
-            {
-                handled = true;
             }
             return handlers.Count > 0;
         }
