@@ -43,7 +43,10 @@ public static partial class Scenes
         T panel = Build.Obj<T>(name, parent);
         Build.Set(panel, "title", Build.Text("Title", panel.transform));
         Build.Set(panel, "container", Build.Obj("Rewards", panel.transform).transform);
-        Build.Set(panel, "claimButton", Build.Button("Button Claim", panel.transform, null, "Claim"));
+        Button claim = Build.Button("Button Claim", panel.transform, null, "Claim");
+        // It pulses to 10% larger and back, a second each way, to be tapped.
+        Build.Set(claim.gameObject.AddComponent<DALVIVAN_ScaleAnimation>(), "nextScale", 0.1f);
+        Build.Set(panel, "claimButton", claim);
         Build.Set(panel, "dailyRewardPrefab", Build.Prefab("Daily Reward Element"));
         return panel.gameObject;
     }

@@ -182,6 +182,8 @@ public static partial class Scenes
         DALVIVAN_PerlinMovement perlin = car.AddComponent<DALVIVAN_PerlinMovement>();
         Build.Set(perlin, "horizontalMultiplier", 0.3f);
         Build.Set(perlin, "verticalMultiplier", 0.3f);
+        // Each second it punches 1.2 left and back, then hovers on from where it was.
+        car.AddComponent<DALVIVAN_Dash>();
         Build.Obj("UI_FX_Shadow", root.transform);
         Build.Obj("Dust Particles", root.transform);
 

@@ -15,9 +15,12 @@ public static partial class Scenes
         return camera.AddComponent<Camera>();
     }
 
-    // The canvas the aspect-ratio manager adjusts: tagged "mainCanvas", with its CanvasScaler.
+    // The canvas the aspect-ratio manager adjusts: tagged "mainCanvas", with its CanvasScaler. Every
+    // scene after the loading ones has one, and with it the scene's copy of the memory manager
+    // (which collects and removes itself).
     private static GameObject MainCanvas(string name)
     {
+        Build.Obj<DALVIVAN_MemoryManager>("MemoryManager");
         GameObject canvas = Build.Obj(name);
         canvas.tag = "mainCanvas";
         canvas.AddComponent<CanvasScaler>();

@@ -1,4 +1,4 @@
-// Scene "MainMenu": the menu manager and the buttons to the scenes the menu leads to, the main bar, the sample character with its attack button, the offer popup, the version, and the scene's copies of the aspect ratio and in-game notification managers.
+// Scene "MainMenu": the menu manager and the buttons to the scenes the menu leads to, the main bar, the sample character with its attack button, two turning decorations, the offer popup, the version, and the scene's copies of the aspect ratio and in-game notification managers.
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
@@ -38,6 +38,10 @@ public static partial class Scenes
         DALVIVAN_MainMenuCharacterLoader loader = Build.Obj<DALVIVAN_MainMenuCharacterLoader>("Character");
         Build.Set(loader, "CharacterInstance", Build.Obj("Character Instance", loader.transform));
         Build.Button("Button Attack", canvas.transform, loader.Attack, "Attack");
+
+        // Decorations: rays turning behind the character and a coin spinning on its edge.
+        Build.Set(Build.Obj<DALVIVAN_SimpleRotation>("Rays", canvas.transform), "rotationSpeed", 20f);
+        Build.Obj<Rotate>("Coin", canvas.transform);
 
         OfferPopup(canvas.transform);
         Build.Text("Version", canvas.transform).gameObject.AddComponent<DALVIVAN_ShowVersion>();

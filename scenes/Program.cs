@@ -13,6 +13,18 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        // The screen size, as a Unity player takes it: -screen-width W -screen-height H.
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "-screen-width")
+            {
+                Screen.width = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
+            }
+            else if (args[i] == "-screen-height")
+            {
+                Screen.height = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
+            }
+        }
         Start();
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -75,14 +87,14 @@ public static class Program
         return true;
     }
 
-    // The active scene and each active object that shows a text or can be pressed, with its path.
+    // The active scene and each active object, not covered, that shows a text or can be pressed, with its path.
     public static string Show()
     {
         StringBuilder text = new StringBuilder();
         text.AppendLine("Scene: " + SceneManager.GetActiveScene().name);
         foreach (GameObject go in Engine.LiveObjects())
         {
-            if (!go.activeInHierarchy)
+            if (!go.activeInHierarchy || Pointer.Covered(go))
             {
                 continue;
             }
@@ -101,6 +113,11 @@ public static class Program
         GameObject go = Resolve(path);
         if (go == null)
         {
+            return;
+        }
+        if (Pointer.Covered(go))
+        {
+            Console.Out.WriteLine(path + " is covered by what lies over it");
             return;
         }
         Pointer.Down(go);

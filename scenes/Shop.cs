@@ -42,10 +42,13 @@ public static partial class Scenes
         {
             Transform item = ShopItem("Vault " + VaultNames[i], itemVaults.transform, DALVIVAN_ShopItem.ShopItemType.ITEM_VAULT, i);
             Build.Button("Button Video", item, null, i == 0 ? "Open" : "Watch video");
-            // Over the video button while the vault waits for its time; child 0 shows the time left.
+            // Stretched over the vault, and so over the video button, while the vault waits for its
+            // time; child 0 shows the time left. The info button stays on top of it.
             GameObject locked = Build.Obj("Locked Button", item);
-            locked.AddComponent<Image>();
+            locked.AddComponent<Image>().rectTransform.anchorMin = Vector2.zero;
+            ((RectTransform)locked.transform).anchorMax = new Vector2(1f, 1f);
             Build.Text("Time Left", locked.transform);
+            item.Find("Advisor Button").SetSiblingIndex(item.childCount - 1);
             Build.Image("Alert Button", item);
         }
         GameObject characterVaults = Build.Obj("Character Vaults", vaults.transform);

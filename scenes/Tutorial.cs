@@ -108,7 +108,8 @@ public static partial class Scenes
         for (int i = 0; i < panels.Length; i++)
         {
             GameObject panel = Build.Obj("Panel " + i, canvas.transform);
-            Transform box = Build.Obj("Box", Build.Obj("Dialog", panel.transform).transform).transform;
+            // The dialog sways as its speaker talks, in unscaled time, so also while the game is paused.
+            Transform box = Build.Obj("Box", Build.Obj<DALVIVAN_CharacterTalking>("Dialog", panel.transform).transform).transform;
             if (panels[i].Text == Localized)
             {
                 Build.Text("Text", box).gameObject.AddComponent<DALVIVAN_LocalizationText>();

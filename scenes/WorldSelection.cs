@@ -1,4 +1,4 @@
-// Scene "WorldSelection" (a card per chapter, to open its map in normal or hard mode) and the "world" card prefab.
+// Scene "WorldSelection" (a card per chapter, to open its map in normal or hard mode, and a bobbing balloon) and the "world" card prefab.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,6 +20,12 @@ public static partial class Scenes
         Transform holder = Build.Obj("Worlds", scroll.transform).transform;
         Build.Set(worlds, "worldsHolder", holder);
         Build.Set(worlds, "worldPrefab", Build.Prefab("world"));
+
+        // A decoration: a balloon bobbing 10 up and back each second.
+        DALVIVAN_RattleMovement balloon = Build.Obj<DALVIVAN_RattleMovement>("Balloon", canvas);
+        Build.Set(balloon, "transition", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f)) { postWrapMode = WrapMode.Loop });
+        Build.Set(balloon, "speed", 1f);
+        Build.Set(balloon, "strength", 10f);
 
         Build.Button("Button Nav Scene Back", canvas, () => menu.ChangeToScene("MainMenu"));
         PlaceMainBar(canvas, menu);

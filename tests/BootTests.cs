@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -44,7 +47,10 @@ public class BootTests
     {
         Play.Start(claim: false);
         Assert.Equal("DailyRewards", SceneManager.GetActiveScene().name);
-        Assert.Contains("\"Day 1\"", Program.Show());
+        string days = Program.Show();
+        Assert.Contains("\"Day 1\"", days);
+        // A day not yet due is no button to press.
+        Assert.DoesNotContain("[tap] Main Canvas/Panels/Monthly Rewards Panel/Rewards/Daily Reward Element(Clone)[1]\n", days);
         PrizeData reward = TodaysRewards();
         int soft = Player().SoftCoin, hard = Player().HardCoin, fuel = Player().Energy, tickets = Player().Tickets;
 
@@ -83,5 +89,40 @@ public class BootTests
         Assert.Equal(fuel, Player().Energy);
         Assert.Equal(tickets, Player().Tickets);
         Assert.Empty(Engine.Errors);
+    }
+
+    // A Unity player's command line gives the screen size: a phone held upright is letterboxed.
+    [Fact]
+    public void TheCommandLineScreenSizeLaysTheScenesOutForIt()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N")) + "/";
+        PlayerPrefs.SetInt("TutorialCompleted", 1);
+        Console.SetIn(new StringReader("wait 5\ntap Button Claim\nwait 3\n"));
+        try
+        {
+            Program.Main(new[] { "-screen-width", "1080", "-screen-height", "2340" });
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.Equal(1080f / 2340f * 0.75f, Camera.main.rect.height, 4);
+        }
+        finally
+        {
+            Screen.width = 1920;
+            Screen.height = 1080;
+        }
+    }
+
+    // Each scene brings its copy of the memory manager, which collects and removes itself.
+    [Fact]
+    public void EachSceneBringsAMemoryManagerCopyThatRemovesItself()
+    {
+        Play.Start();
+        Program.Command("tap Button Nav Scene Shop");
+        Program.Command("wait 2");
+
+        Assert.Equal("Shop", SceneManager.GetActiveScene().name);
+        List<GameObject> copies = Engine.LiveObjects().FindAll(go => go.name == "MemoryManager");
+        Assert.Equal(2, copies.Count);
+        Assert.Single(copies, go => go.GetComponent<DALVIVAN_MemoryManager>() != null);
     }
 }

@@ -316,70 +316,78 @@ public class MiscTests
         });
     }
 
-    // The parts whose object the code does not name, each on an object of its own, the tutorial
-    // arrow's placing and bob, and a fight background layer: each moves its object as time passes.
+    // On a start past the tutorial, as game time passes: the day's claim button pulses, the main
+    // menu's rays turn (20 degrees a second) and its coin spins (100 a second), and the world
+    // selection's balloon bobs.
     [Fact]
-    public void MovingPartsEachMoveTheirObject()
+    public void MenuPartsMoveWithGameTime()
     {
-        Engine.Reset();
-        Scenes.Register();
+        Play.Start(claim: false);
+        Transform claim = Program.Resolve("Button Claim").transform;
+        Vector3 size = claim.localScale;
+        Program.Command("wait 0.5");
+        Assert.NotEqual(size, claim.localScale);
+        Assert.InRange(claim.localScale.x, 1f, 1.1f);
+        Program.Command("tap Button Claim");
+        Program.Command("wait 3");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Transform rays = Program.Resolve("Rays").transform, coin = Program.Resolve("Coin").transform;
+        float turned = rays.eulerAngles.z, spun = coin.eulerAngles.y;
+        Program.Command("wait 0.5");
+        Assert.Equal(10f, Mathf.Repeat(rays.eulerAngles.z - turned, 360f), 1);
+        Assert.Equal(50f, Mathf.Repeat(coin.eulerAngles.y - spun, 360f), 1);
 
-        DALVIVAN_RattleMovement rattle = Build.Obj<DALVIVAN_RattleMovement>("Rattle");
-        Build.Set(rattle, "transition", new AnimationCurve(new Keyframe(-2f, -1f), new Keyframe(2f, 1f)));
-        Build.Set(rattle, "speed", 1f);
-        Build.Set(rattle, "strength", 1f);
-        DALVIVAN_ScaleAnimation scale = Build.Obj<DALVIVAN_ScaleAnimation>("Scale");
-        Build.Set(scale, "nextScale", 0.5f);
-        DALVIVAN_SimpleRotation spin = Build.Obj<DALVIVAN_SimpleRotation>("Spin");
-        Build.Set(spin, "rotationSpeed", 90f);
-        Rotate rotate = Build.Obj<Rotate>("Rotate");
-        DALVIVAN_CharacterTalking talking = Build.Obj<DALVIVAN_CharacterTalking>("Talking");
-        DALVIVAN_PerlinMovement hover = Build.Obj<DALVIVAN_PerlinMovement>("Hover");
-        Build.Set(hover, "horizontalMultiplier", 4f);
-        Build.Set(hover, "verticalMultiplier", 4f);
-        GameObject dash = Build.Obj("Dash");
-        dash.AddComponent<DALVIVAN_PerlinMovement>();
-        dash.AddComponent<DALVIVAN_Dash>();
-        GameObject target = Build.Obj("Target");
-        target.transform.position = new Vector3(100f, 50f, 0f);
-        GameObject arrow = Build.Obj("Arrow");
-        arrow.AddComponent<DALVIVAN_LinearMovement>();
-        DALVIVAN_LookAtElement look = arrow.AddComponent<DALVIVAN_LookAtElement>();
-        Build.Set(look, "target", target.transform);
-        Build.Set(look, "direction", DALVIVAN_LookAtElement.DIRECTION.RIGHT);
-        GameObject layer = UnityEngine.Object.Instantiate(Build.Prefab("BG Back"));
-        Transform piece0 = layer.transform.GetChild(0);
-        Transform piece1 = layer.transform.GetChild(1);
+        Tap("Button Nav Scene WorldSelection");
+        Transform balloon = Program.Resolve("Balloon").transform;
+        float bob = balloon.localPosition.y;
+        Program.Command("wait 0.3");
+        Assert.NotEqual(bob, balloon.localPosition.y);
+        Assert.InRange(balloon.localPosition.y, 0f, 10f);
+        Assert.Empty(Engine.Errors);
+    }
 
-        Engine.Step();
-        // Placed 100 to the right of its target, and already starting its bob.
-        Assert.InRange(arrow.transform.position.x, 200f, 203f);
-        Assert.Equal(50f, arrow.transform.position.y, 2);
-        Assert.Equal(270f, arrow.transform.eulerAngles.z, 2);
-        float rattleY = rattle.transform.localPosition.y;
-        Vector3 hoverAt = hover.transform.localPosition;
-
-        Engine.Run(0.5f);
-        Assert.NotEqual(rattleY, rattle.transform.localPosition.y);
-        Assert.True(scale.transform.localScale.x > 1.1f);
-        Assert.True(hover.transform.localPosition != hoverAt);
-        Assert.True(arrow.transform.position.x > 205f);
-        Assert.Equal(50f, arrow.transform.position.y, 2);
-        // Unscaled: delta 6 + 3 swings to 3 degrees.
-        Assert.Equal(3f, talking.transform.eulerAngles.z, 0);
-
-        Engine.Run(0.6f);
-        Assert.True(dash.transform.localPosition.x < -0.5f);
-        Assert.Equal(90f * Time.time, spin.transform.eulerAngles.z, 1);
-        Assert.Equal(100f * Time.time, rotate.transform.eulerAngles.y, 1);
-
-        // The pieces scroll left at the layer's speed; once the second reaches -5 the first jumps
-        // beside it.
-        Engine.Run(23f);
-        Assert.True(piece1.position.x <= -4f && piece1.position.x > -5f);
-        Assert.True(piece0.position.x < piece1.position.x);
-        Engine.Run(1f);
+    // A first start's fight under the tutorial: the cars hover and dash, the back layer scrolls,
+    // the dialog sways also with the game paused, and the tutorial's arrow bobs above its target.
+    [Fact]
+    public void TutorialFightPartsMoveWithTime()
+    {
+        TutorialTests.Start();
+        Transform car = Program.Resolve("Dynamic/Character(Clone)[0]/Car").transform;
+        Transform back = GameObject.Find("Layers").transform.GetChild(0);
+        Transform piece0 = back.GetChild(0), piece1 = back.GetChild(1);
+        float x = piece1.position.x, left = 0f;
+        for (int i = 0; i < 30; i++)
+        {
+            Program.Command("wait 0.034");
+            left = Math.Min(left, car.localPosition.x);
+        }
+        // The hover keeps within 0.15 either side; only the dash's punch goes further left.
+        Assert.True(left < -0.5f);
+        // The back layer's pieces scroll left at 1 a second; once the second passes -5 the first
+        // jumps beside it.
+        Assert.Equal(x - 1f, piece1.position.x, 2);
+        Engine.Run(x + 4.5f);
         Assert.Equal(piece1.position.x + 20f, piece0.position.x, 3);
+
+        // Paused, the car stays and the dialog goes on swaying.
+        Transform dialog = Program.Resolve("Dialog").transform;
+        Vector3 at = car.localPosition;
+        float angle = dialog.eulerAngles.z;
+        Time.timeScale = 0f;
+        Program.Command("wait 0.5");
+        Assert.Equal(at, car.localPosition);
+        Assert.NotEqual(angle, dialog.eulerAngles.z, 1);
+        Time.timeScale = 1f;
+
+        Program.Command("tap Button Next");
+        Program.Command("wait 3");
+        Tap("Button Next");
+        Transform arrow = Program.Resolve("TutorialArrow").transform;
+        x = arrow.position.x;
+        Program.Command("wait 0.5");
+        Assert.Equal(arrow.parent.position.y + 100f, arrow.position.y, 2);
+        Assert.NotEqual(x, arrow.position.x, 1);
+        Assert.InRange(arrow.position.x - arrow.parent.position.x, 0f, 25f);
         Assert.Empty(Engine.Errors);
     }
 }

@@ -93,6 +93,11 @@ public class ShopTests
         string shown = Program.Show();
         Assert.Contains(Vaults + "Vault Bronze/Locked Button/Time Left \"3:59:5", shown);
         Assert.Contains("Canvas/Main Bar/Resources/Soft Coin/Amount \"" + Player().SoftCoin + "\"", shown);
+        // The lock lies over the video button: it is neither shown nor opened before its time.
+        Assert.DoesNotContain(Vaults + "Vault Bronze/Button Video", shown);
+        Program.Command("tap " + Vaults + "Vault Bronze/Button Video");
+        Program.Command("wait 3");
+        Assert.Equal(soft + 50, Player().SoftCoin);
 
         Program.Command("tap " + Vaults + "Vault Silver/Button Video");
         Program.Command("wait 3");

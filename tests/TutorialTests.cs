@@ -9,7 +9,7 @@ using Xunit;
 // follows what show points at, a restart in the middle of a group, and a saved step past the last.
 public class TutorialTests
 {
-    private static string Start(string dir = null)
+    internal static string Start(string dir = null)
     {
         Engine.Reset();
         dir = dir ?? Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N"));

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AnimationCurve and Keyframe: a curve through its keys, evaluated by straight lines between them and held at its ends.
+// Stand-in for Unity's AnimationCurve and Keyframe: a curve through its keys, evaluated by straight lines between them and held at its ends, or repeated past its last key when postWrapMode is Loop.
 using System;
 
 namespace UnityEngine
@@ -16,10 +16,17 @@ namespace UnityEngine
         }
     }
 
+    public enum WrapMode
+    {
+        Default = 0,
+        Loop = 2
+    }
+
     [Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys;
+        public WrapMode postWrapMode;
 
         public AnimationCurve(params Keyframe[] keys)
         {
@@ -31,6 +38,11 @@ namespace UnityEngine
             if (keys == null || keys.Length == 0)
             {
                 return 0f;
+            }
+            float start = keys[0].time, end = keys[keys.Length - 1].time;
+            if (postWrapMode == WrapMode.Loop && time > end && end > start)
+            {
+                time = start + Mathf.Repeat(time - start, end - start);
             }
             if (time <= keys[0].time)
             {

@@ -64,7 +64,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        // The player's screen, landscape 16:9; tests set other sizes.
+        // The player's screen, landscape 16:9 unless the command line gives another size.
         public static int width = 1920;
         public static int height = 1080;
         public static int sleepTimeout;

@@ -53,11 +53,11 @@ namespace UnityEngine.EventSystems
             eventData = null;
         }
 
-        // Whether the object itself takes presses: an enabled pointer handler on it or a script
-        // with OnMouseDown/OnMouseUp.
+        // Whether the object itself takes presses: an enabled pointer handler on it (a selectable
+        // only while interactable) or a script with OnMouseDown/OnMouseUp.
         public static bool CanPress(GameObject go)
         {
-            if (Handlers<IPointerDownHandler>(go).Count > 0 || Handlers<IPointerUpHandler>(go).Count > 0 || Handlers<IPointerClickHandler>(go).Count > 0)
+            if (Handlers<Component>(go).Exists(c => (c is IPointerDownHandler || c is IPointerUpHandler || c is IPointerClickHandler) && !(c is UI.Selectable && !((UI.Selectable)c).IsInteractable())))
             {
                 return true;
             }
@@ -66,6 +66,24 @@ namespace UnityEngine.EventSystems
                 if (Engine.FindMethod(mb.GetType(), "OnMouseDown") != null || Engine.FindMethod(mb.GetType(), "OnMouseUp") != null)
                 {
                     return true;
+                }
+            }
+            return false;
+        }
+
+        // Whether a touch cannot reach the object: a later active sibling of it or of one of its
+        // parents is a UI graphic stretched over the whole parent, which lies over it.
+        public static bool Covered(GameObject go)
+        {
+            for (Transform t = go.transform; t.parent != null; t = t.parent)
+            {
+                for (int i = t.GetSiblingIndex() + 1; i < t.parent.childCount; i++)
+                {
+                    RectTransform over = t.parent.GetChild(i) as RectTransform;
+                    if (over != null && over.gameObject.activeInHierarchy && over.GetComponent<UI.Graphic>() != null && over.anchorMin.Equals(Vector2.zero) && over.anchorMax.Equals(new Vector2(1f, 1f)))
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
