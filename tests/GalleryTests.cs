@@ -25,12 +25,6 @@ public class GalleryTests
     {
         return Player().Characters.Find(c => c.Name == name);
     }
-    private static void Tap(string path, float wait = 2f)
-    {
-        Program.Command("tap " + path);
-        Program.Command("wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
-    }
-
     private static DALVIVAN_GalleryCharacter Tile(string name)
     {
         return GameObject.Find("Characters Grid").GetComponentsInChildren<DALVIVAN_GalleryCharacter>().First(t => t.GetCharacter().Name == name);
@@ -38,14 +32,14 @@ public class GalleryTests
 
     private static void OpenGallery()
     {
-        Tap("Button Nav Scene Characters");
+        Play.Tap("Button Nav Scene Characters");
         Assert.Equal("Characters", SceneManager.GetActiveScene().name);
     }
 
     private static void OpenProfile(string name)
     {
         OpenGallery();
-        Tap(Program.PathOf(Tile(name).gameObject));
+        Play.Tap(Program.PathOf(Tile(name).gameObject));
         Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
     }
 
@@ -64,7 +58,7 @@ public class GalleryTests
         Assert.Equal(Player().Characters.Count, tiles.TakeWhile(t => !t.IsLocked).Count());
         Assert.Contains(Program.PathOf(Tile("Tracy").gameObject) + "/Fragment Bar/Fragments \"14/15\"", Program.Show());
 
-        Tap(Program.PathOf(Tile("Betsy").gameObject));
+        Play.Tap(Program.PathOf(Tile("Betsy").gameObject));
 
         Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
         Assert.Same(Owned("Betsy"), Data().GalleryCharacter);
@@ -83,14 +77,14 @@ public class GalleryTests
         Character betsy = Owned("Betsy");
         int coins = Player().SoftCoin, cost = betsy.MoneyToNextLevel;
 
-        Tap("Button LevelUp");
+        Play.Tap("Button LevelUp");
 
         Assert.Equal(2, betsy.Level);
         Assert.Equal(coins - cost, Player().SoftCoin);
         Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + (coins - cost) + "\"", Program.Show());
         Assert.Contains("Character UI/Level \"2\"", Program.Show());
 
-        Tap("Button LevelUp", 0.5f);
+        Play.Tap("Button LevelUp", 0.5f);
 
         Assert.Equal(2, betsy.Level);
         Assert.Equal(coins - cost, Player().SoftCoin);
@@ -109,7 +103,7 @@ public class GalleryTests
         Hability smash = Owned("Betsy").Habilities[0];
         int coins = Player().SoftCoin, cost = Data().GetData().GlobalVariablesCollection.HabilityLevel[0].Money[0];
 
-        Tap("Button Improve");
+        Play.Tap("Button Improve");
 
         Assert.Equal(1, smash.Level);
         Assert.Equal(coins - cost, Player().SoftCoin);
@@ -133,7 +127,7 @@ public class GalleryTests
         Character tracy = Owned("Tracy");
         Assert.False(tracy.Habilities[1].Activated);
 
-        Tap("_Upgrade", 5f);
+        Play.Tap("_Upgrade", 5f);
 
         Assert.Equal(2, tracy.SubRarity);
         Assert.Equal(0, Player().Fragments.QuantityOf("Tracy"));
@@ -151,13 +145,13 @@ public class GalleryTests
         List<Character> order = Data().GalleryCharacterAvailable;
         Character next = order[(order.IndexOf(Owned("Betsy")) + 1) % order.Count];
 
-        Tap("Button Next Character");
+        Play.Tap("Button Next Character");
 
         Assert.Same(next, Data().GalleryCharacter);
         Assert.Contains("Character UI/Character Name \"" + next.Name + "\"", Program.Show());
         Assert.Equal(1, GameObject.Find("Car").transform.childCount);
 
-        Tap("Button Previous Character");
+        Play.Tap("Button Previous Character");
 
         Assert.Equal("Betsy", Data().GalleryCharacter.Name);
         Assert.Empty(Engine.Errors);
@@ -169,11 +163,11 @@ public class GalleryTests
         Play.Start();
         OpenProfile("Betsy");
 
-        Tap("Tab[1]", 0.1f);
+        Play.Tap("Tab[1]", 0.1f);
 
         Assert.Null(GameObject.Find("Skill Info"));
         Assert.Contains("Content[1]/Level \"LEVEL 1\"", Program.Show());
-        Tap("Tab[2]", 0.1f);
+        Play.Tap("Tab[2]", 0.1f);
         Assert.NotNull(GameObject.Find("Description Badge"));
         Assert.Null(GameObject.Find("Level Next"));
         Assert.Empty(Engine.Errors);
@@ -187,7 +181,7 @@ public class GalleryTests
         OpenProfile("Betsy");
         Assert.Contains("Object Slot[0]/Number \"0/2\"", Program.Show());
 
-        Tap("Object Slot[0]");
+        Play.Tap("Object Slot[0]");
 
         Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
         string shown = Program.Show();
@@ -196,27 +190,27 @@ public class GalleryTests
         Assert.DoesNotContain("Search Result(Clone)[3]", shown);
 
         // The found level is played through the party selection; the fight's menu comes back here.
-        Tap("Search Result(Clone)[0]");
+        Play.Tap("Search Result(Clone)[0]");
         Assert.Equal("PartySelection", SceneManager.GetActiveScene().name);
         Assert.Same(desert.Levels[0].Fights[0], Data().Fight);
         Assert.False(Data().HardMode);
-        Tap("Button Play", 1);
+        Play.Tap("Button Play", 1);
         Assert.Equal("Fight", SceneManager.GetActiveScene().name);
         Program.Command("tap PauseButton");
-        Tap("Button Menu", 1);
+        Play.Tap("Button Menu", 1);
         Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
 
         // Won with Tracy and Kali beside Betsy, the rewards' continue comes back here too.
-        Tap("Search Result(Clone)[0]");
+        Play.Tap("Search Result(Clone)[0]");
         Program.Command("tap Collection 2");
         Program.Command("tap Collection 3");
         Program.Command("tap Button Close Collection");
-        Tap("Button Play", 1);
+        Play.Tap("Button Play", 1);
         Program.Command("tap GameModeButton");
         Program.Command("wait 60");
         Assert.Equal("Rewards", SceneManager.GetActiveScene().name);
-        Tap("Button Continue");
-        Tap("Button Ok", 1);
+        Play.Tap("Button Continue");
+        Play.Tap("Button Ok", 1);
         Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
         Assert.Equal(FightEndResultData.ResultType.WIN_3, desert.Levels[0].Fights[0].Result.Result);
         Assert.Empty(Engine.Errors);
@@ -228,11 +222,11 @@ public class GalleryTests
         Play.Start();
         OpenProfile("Betsy");
 
-        Tap("Piece Finder");
+        Play.Tap("Piece Finder");
 
         Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
         Assert.Null(GameObject.Find("Search Result(Clone)"));
-        Tap("Button Nav Scene Back");
+        Play.Tap("Button Nav Scene Back");
         Assert.Equal("CharacterProfile", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }
@@ -243,9 +237,9 @@ public class GalleryTests
         Play.Start();
         Data().AddLevel();
         OpenProfile("Betsy");
-        Tap("Button LevelUp");
+        Play.Tap("Button LevelUp");
 
-        Tap("Button Nav Scene Back");
+        Play.Tap("Button Nav Scene Back");
 
         Assert.Equal("Characters", SceneManager.GetActiveScene().name);
         Assert.Equal(2, Owned("Betsy").Level);
@@ -262,9 +256,9 @@ public class GalleryTests
         Player().Fragments.AddObject("Rusty", 1);
         OpenGallery();
 
-        Tap(Program.PathOf(Tile("Rusty").gameObject));
+        Play.Tap(Program.PathOf(Tile("Rusty").gameObject));
         Assert.Equal("Characters", SceneManager.GetActiveScene().name);
-        Tap(Program.PathOf(Tile("Sparks").gameObject));
+        Play.Tap(Program.PathOf(Tile("Sparks").gameObject));
 
         Assert.Equal("UnlockedCharacter", SceneManager.GetActiveScene().name);
         Assert.NotNull(Owned("Sparks"));
@@ -272,7 +266,7 @@ public class GalleryTests
         Assert.Equal(0, Player().Fragments.QuantityOf("Sparks"));
         Assert.Contains("Character Name \"Sparks\"", Program.Show());
         Assert.NotNull(TransformUtils.RecursiveFindChild(GameObject.Find("Car").transform, "Avatar(Clone)"));
-        Tap("Button Cool");
+        Play.Tap("Button Cool");
         Assert.Equal("Characters", SceneManager.GetActiveScene().name);
         Assert.False(Tile("Sparks").IsLocked);
         Assert.Empty(Engine.Errors);

@@ -21,12 +21,6 @@ public class MiscTests
         return MainBarTests.Logged(act).Replace("\r", "");
     }
 
-    private static void Tap(string path)
-    {
-        Program.Command("tap " + path);
-        Program.Command("wait 2");
-    }
-
     private static PlayerData Player()
     {
         return DALVIVAN_PersistentDataManager.Instance.GetData().Player;
@@ -205,9 +199,9 @@ public class MiscTests
     // From the search, home, then Play: the world selection.
     private static void GoToTheWorlds()
     {
-        Tap("Button Home");
+        Play.Tap("Button Home");
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-        Tap("Button Nav Scene WorldSelection");
+        Play.Tap("Button Nav Scene WorldSelection");
         Assert.Equal("WorldSelection", SceneManager.GetActiveScene().name);
     }
 
@@ -218,13 +212,13 @@ public class MiscTests
 
     private static void GoToTheFirstMap()
     {
-        Tap("Canvas/Content/Scroll/Worlds/world(Clone)[0]/Button Normal");
+        Play.Tap("Canvas/Content/Scroll/Worlds/world(Clone)[0]/Button Normal");
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
     }
 
     private static void GoToTheFight()
     {
-        Tap("Button Fight");
+        Play.Tap("Button Fight");
         Program.Command("tap Button Play");
         Program.Command("wait 0.5");
         Assert.Equal("Fight", SceneManager.GetActiveScene().name);
@@ -246,11 +240,11 @@ public class MiscTests
             Assert.Equal(1f, rect.height);
             Assert.Equal(0f, SubGrid("Quests-SubGrid").LimitUp);
 
-            Tap("Button Nav Scene Characters");
+            Play.Tap("Button Nav Scene Characters");
             Assert.Equal(1f, GameObject.Find("Characters Panel").GetComponent<DALVIVAN_LimitQuestMovement>().LimitDown);
-            Tap("Gallery Character(Clone)[0]");
+            Play.Tap("Gallery Character(Clone)[0]");
             Assert.Equal(Vector3.one, GameObject.Find("Car").transform.localScale);
-            Tap("Piece Finder");
+            Play.Tap("Piece Finder");
             Assert.Equal("SearchItems", SceneManager.GetActiveScene().name);
             Assert.Equal(0.15f, GameObject.Find("Results Scroll").GetComponent<LimitMap>().LimitLeft);
 
@@ -287,13 +281,13 @@ public class MiscTests
             Assert.Equal(-0.82f, SubGrid("Achievements-SubGrid").LimitUp);
             Assert.Equal(3.33f, SubGrid("Achievements-SubGrid").LimitDown);
 
-            Tap("Button Nav Scene Characters");
+            Play.Tap("Button Nav Scene Characters");
             Assert.Equal(1.23f, GameObject.Find("Characters Panel").GetComponent<DALVIVAN_LimitQuestMovement>().LimitDown);
-            Tap("Gallery Character(Clone)[0]");
+            Play.Tap("Gallery Character(Clone)[0]");
             Transform car = GameObject.Find("Car").transform;
             Assert.Equal(Vector3.one * 0.85f, car.localScale);
             Assert.Equal(1.5f, car.position.x, 3);
-            Tap("Piece Finder");
+            Play.Tap("Piece Finder");
             Assert.Equal(0f, GameObject.Find("Results Scroll").GetComponent<LimitMap>().LimitLeft);
 
             GoToTheWorlds();
@@ -337,7 +331,7 @@ public class MiscTests
         Assert.Equal(10f, Mathf.Repeat(rays.eulerAngles.z - turned, 360f), 1);
         Assert.Equal(50f, Mathf.Repeat(coin.eulerAngles.y - spun, 360f), 1);
 
-        Tap("Button Nav Scene WorldSelection");
+        Play.Tap("Button Nav Scene WorldSelection");
         Transform balloon = Program.Resolve("Balloon").transform;
         float bob = balloon.localPosition.y;
         Program.Command("wait 0.3");
@@ -381,7 +375,7 @@ public class MiscTests
 
         Program.Command("tap Button Next");
         Program.Command("wait 3");
-        Tap("Button Next");
+        Play.Tap("Button Next");
         Transform arrow = Program.Resolve("TutorialArrow").transform;
         x = arrow.position.x;
         Program.Command("wait 0.5");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -7,8 +8,8 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// What the tests share: a player's start, as the README's start command runs it, the animation a
-// Spine model plays, and the store's pay switch.
+// What the tests share: a player's start, as the README's start command runs it, a tap and its
+// wait, the animation a Spine model plays, and the store's pay switch.
 public static class Play
 {
     // A player past the tutorial starts the game with its data in dir (a new folder when none is
@@ -33,6 +34,13 @@ public static class Play
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
         return dir;
+    }
+
+    // A tap, then that much game time (2 s unless given) for what it starts, such as a scene change.
+    public static void Tap(string path, float wait = 2f)
+    {
+        Program.Command("tap " + path);
+        Program.Command("wait " + wait.ToString(CultureInfo.InvariantCulture));
     }
 
     // The Spine animation a model (or a unit's avatar) plays on track 0, as its Animator's states
