@@ -45,8 +45,9 @@ public static partial class Scenes
             // Stretched over the vault, and so over the video button, while the vault waits for its
             // time; child 0 shows the time left. The info button stays on top of it.
             GameObject locked = Build.Obj("Locked Button", item);
-            locked.AddComponent<Image>().rectTransform.anchorMin = Vector2.zero;
-            ((RectTransform)locked.transform).anchorMax = new Vector2(1f, 1f);
+            RectTransform lockArea = locked.AddComponent<Image>().rectTransform;
+            lockArea.anchorMin = Vector2.zero;
+            lockArea.anchorMax = new Vector2(1f, 1f);
             Build.Text("Time Left", locked.transform);
             item.Find("Advisor Button").SetSiblingIndex(item.childCount - 1);
             Build.Image("Alert Button", item);
