@@ -1,4 +1,4 @@
-// The Unity player's part: registers the scenes and prefabs, loads "Loading", runs frames, and plays the game from typed commands (show, tap, hold, wait, pause, resume, quit), printing every Debug.Log.
+// The Unity player's part: registers the scenes and prefabs, loads "Loading", runs frames, and plays the game from typed commands (show, tap, hold, key, wait, pause, resume, quit), printing every Debug.Log.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -66,6 +66,17 @@ public static class Program
                 int split = rest.LastIndexOf(' ');
                 Press(rest.Substring(0, split).Trim(), float.Parse(rest.Substring(split + 1), CultureInfo.InvariantCulture));
                 break;
+            case "key":
+                KeyCode key;
+                if (!Enum.TryParse(rest, out key))
+                {
+                    Console.Out.WriteLine("Keys: " + string.Join(", ", Enum.GetNames(typeof(KeyCode))));
+                    break;
+                }
+                Input.Press(key);
+                Engine.Step();
+                Engine.Step();
+                break;
             case "wait":
                 Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
                 break;
@@ -81,13 +92,13 @@ public static class Program
                 Engine.Quit();
                 return false;
             default:
-                Console.Out.WriteLine("Commands: show, tap PATH, hold PATH SECONDS, wait SECONDS, pause, resume, quit");
+                Console.Out.WriteLine("Commands: show, tap PATH, hold PATH SECONDS, key NAME, wait SECONDS, pause, resume, quit");
                 break;
         }
         return true;
     }
 
-    // The active scene and each active object, not covered, that shows a text or can be pressed, with its path.
+    // The active scene and each active object, not covered, that shows a text, can be pressed or is a greyed-out selectable, with its path.
     public static string Show()
     {
         StringBuilder text = new StringBuilder();
@@ -100,7 +111,7 @@ public static class Program
             }
             TMP_Text label = go.GetComponent<TMP_Text>();
             bool pressable = Pointer.CanPress(go);
-            if (label != null || pressable)
+            if (label != null || pressable || go.GetComponent<Selectable>() != null)
             {
                 text.AppendLine((pressable ? "[tap] " : "      ") + PathOf(go) + (label != null ? " \"" + label.text + "\"" : ""));
             }
@@ -123,7 +134,9 @@ public static class Program
         Pointer.Down(go);
         if (seconds > 0f)
         {
+            // What a held finger opens is read before it lets go.
             Engine.Run(seconds);
+            Console.Out.Write(Show());
         }
         Pointer.Up(go);
         Engine.Step();

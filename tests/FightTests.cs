@@ -208,11 +208,16 @@ public class FightTests
         Assert.InRange(Fighter("Rusty").transform.position.x, 3.5f, 4.5f);
         WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 2);
 
-        // Held, an ability shows what it does; the player taps an enemy other than the weakest,
-        // then the ability, which hits that enemy.
-        Program.Command("hold Hability 1 1");
-        Assert.Equal("Pistol Shot", Label("Canvas", "Skill Info/Name"));
+        // Held, an ability shows what it does while the finger is down, and is not used; the
+        // player taps an enemy other than the weakest, then the ability, which hits that enemy.
+        string held = MainBarTests.Logged(() => Program.Command("hold Hability 1 1"));
+        Assert.Contains("Canvas/Skill Info/Name \"Pistol Shot\"", held);
+        Assert.Contains("Canvas/Skill Info/Description \"" + Label("Canvas", "Skill Info/Description") + "\"", held);
         Assert.False(GameObject.Find("Canvas").transform.Find("Skill Info").gameObject.activeSelf);
+        Assert.Equal(DALVIVAN_GameManager.GameState.CHARACTER_TURN, State());
+        // The test key Q shows each unit's hurt text.
+        Program.Command("key Q");
+        Assert.Equal(GameObject.Find("Dynamic").transform.childCount, Program.Show().Split("holaholita").Length - 1);
         Program.Command("tap " + PathOf(Fighter("Rusty")));
         Program.Command("tap Hability 1");
         Assert.True(Fighter("Rusty").GetHealth() < 322);
@@ -284,9 +289,9 @@ public class FightTests
         Assert.True(Fighter("Glutter").GetHealth() < 292);
 
         DALVIVAN_BuffController buff = Fighter("Glutter").GetComponentInChildren<DALVIVAN_BuffController>();
-        Program.Command("hold " + Program.PathOf(buff.gameObject) + " 0.5");
-        Assert.Equal("Decrease Defense by 10%", Label("Canvas", "Buff Info/Description"));
-        Assert.Equal("2 turn(s) left", Label("Canvas", "Buff Info/Turns"));
+        string held = MainBarTests.Logged(() => Program.Command("hold " + Program.PathOf(buff.gameObject) + " 0.5"));
+        Assert.Contains("Canvas/Buff Info/Description \"Decrease Defense by 10%\"", held);
+        Assert.Contains("Canvas/Buff Info/Turns \"2 turn(s) left\"", held);
         Assert.False(GameObject.Find("Canvas").transform.Find("Buff Info").gameObject.activeSelf);
 
         // A status is named as the constants spell it.

@@ -80,8 +80,13 @@ public class MainBarTests
     public void FightsAdvanceTheFightQuestAndItsClaimGivesThePrizeWithTheLevelUpCanvas()
     {
         Play.Start();
-        EndFights(9, false);
         Program.Command("tap " + Bar + "/Quests Button");
+        Assert.Contains("End 10 fights\n0/10", Program.Show());
+        // The test key D ends a fight, A opens a vault (with its sound).
+        Program.Command("key D");
+        Assert.Contains("End 10 fights\n1/10", Program.Show());
+        Assert.Contains("Sound: UI 10", Logged(() => Program.Command("key A")));
+        EndFights(8, false);
         Assert.Contains("End 10 fights\n9/10", Program.Show());
 
         EndFights(1, false);
@@ -102,7 +107,8 @@ public class MainBarTests
         Assert.Equal(player.Level.ToString(), Text("Level Up Canvas(Clone)/Level Up Icon/Level"));
         Assert.Equal(0f, Program.Resolve(Bar).GetComponent<CanvasGroup>().alpha);
         Assert.DoesNotContain("End 10 fights", Program.Show());
-        Assert.Equal("1/4", Text(Quests + "/Quests-CompletedAmount/AmountText"));
+        // The fights and the vault opened with A.
+        Assert.Equal("2/4", Text(Quests + "/Quests-CompletedAmount/AmountText"));
 
         Program.Command("tap Level Up Canvas(Clone)/Button Close");
         Program.Command("wait 0.5");

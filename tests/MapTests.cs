@@ -218,9 +218,16 @@ public class MapTests
         {
             fight.DoLevelAttempt();
         }
+        // Without the hard coin, the reload is there but greyed out.
         int hardCoin = Player().HardCoin;
+        Player().HardCoin = Constants.HARDCOIN_ENERGY_VALUE - 1;
         Program.Command("tap " + LevelPanel + "1/Map Level Fragment(Clone)");
         Assert.False(Child("Button ReloadVideo").activeSelf);
+        string reload = Program.PathOf(Child("Button ReloadHard (1)"));
+        Assert.Contains("      " + reload + "\n", Program.Show());
+        Player().HardCoin = hardCoin;
+        Program.Command("tap " + LevelPanel + "1/Map Level Fragment(Clone)");
+        Assert.Contains("[tap] " + reload + "\n", Program.Show());
         Program.Command("tap Button ReloadHard (1)");
         Program.Command("wait 1");
         Assert.Equal(0, fight.Attempts);

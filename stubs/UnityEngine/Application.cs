@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Application, Screen and Input on this machine: a per-user data folder (settable for tests), no network, a set screen size, and no keyboard.
+// Stand-in for Unity's UnityEngine.Application, Screen and Input on this machine: a per-user data folder (settable for tests), no network, a set screen size, and a keyboard whose keys the typed `key` command presses.
 using System;
 using System.IO;
 
@@ -83,17 +83,31 @@ namespace UnityEngine
         W = 119
     }
 
-    // No keyboard: the debug keys the code checks are never pressed.
+    // The keyboard: a key pressed by a typed command is down on the next frame and up on the one after.
     public static class Input
     {
+        private static KeyCode pressed;
+        private static int downFrame = -1;
+
+        public static void Press(KeyCode key)
+        {
+            pressed = key;
+            downFrame = Time.frameCount + 1;
+        }
+
+        internal static void Reset()
+        {
+            downFrame = -1;
+        }
+
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return key == pressed && Time.frameCount == downFrame;
         }
 
         public static bool GetKeyUp(KeyCode key)
         {
-            return false;
+            return key == pressed && Time.frameCount == downFrame + 1;
         }
     }
 }

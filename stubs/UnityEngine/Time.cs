@@ -37,6 +37,7 @@ namespace UnityEngine
             time = 0f;
             frameCount = 0;
             Random.Reset();
+            Input.Reset();
         }
     }
 }
