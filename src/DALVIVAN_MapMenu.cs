@@ -42,10 +42,10 @@ public class DALVIVAN_MapMenu : MonoBehaviour {
 	void Awake () {
 		DALVIVANEditorData data = DALVIVAN_PersistentDataManager.Instance.GetData();
 		chapter = DALVIVAN_PersistentDataManager.Instance.Chapter;
-        chapterIndex = data.Chapters.IndexOf(chapter);
         if(chapter.Name == string.Empty){
             chapter = data.Chapters[1];
         }
+        chapterIndex = data.Chapters.IndexOf(chapter);
         bool hard = DALVIVAN_PersistentDataManager.Instance.HardMode;
 		isHard = hard ? 1 : 0;
 
@@ -321,8 +321,8 @@ public class DALVIVAN_MapMenu : MonoBehaviour {
 		levelInfo.transform.RecursiveFindChild ("Button Fight").GetComponent<CanvasGroup> ().alpha = DALVIVAN_PersistentDataManager.Instance.CheckHasEnergy ()  ? 1f : 0.85f;
 
 		if (isHard > 0) {
-			// In hard mode this assignment replaces the Blocked-based value set above.
-			levelInfo.transform.RecursiveFindChild ("Button Fight").GetComponent<Button> ().interactable = attempts < 3 ;
+			// In hard mode a level that is not blocked also needs an attempt left.
+			levelInfo.transform.RecursiveFindChild ("Button Fight").GetComponent<Button> ().interactable = attempts < 3 && !chapter.Levels[index].Fights[isHard].Blocked;
 			// Auto-win needs enough tickets and a previous three-star win on the same difficulty.
 			// In hard mode it also needs an attempt left.
 			levelInfo.transform.RecursiveFindChild ("Button AutoWin").GetComponent<Button> ().interactable = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Tickets >= currentLevel.Fights[1].TicketCost

@@ -88,6 +88,12 @@ public class MapTests
         Assert.Same(Desert(), Manager().Chapter);
         Assert.False(Manager().HardMode);
         Assert.Contains("Canvas/Content/Title \"Desert\"", Program.Show());
+
+        // A chapter stored without a name falls back to the second one, and its map is shown.
+        Desert().Name = string.Empty;
+        Play.Tap("Button Nav Scene Back", 1);
+        Play.Tap(FirstCard + "Button Normal", 1);
+        Assert.True(Child("Map 2").activeSelf);
         Assert.Empty(Engine.Errors);
     }
 
@@ -120,6 +126,7 @@ public class MapTests
         Transform attempts = Child("Attempts").transform;
         Assert.Equal(new[] { true, false, false }, Array.ConvertAll(new[] { 0, 1, 2 }, i => Build.Child(attempts.GetChild(i), "Tick").gameObject.activeSelf));
         Assert.True(Child("Locked Level").activeSelf);
+        Assert.False(Interactable("Button Fight"));
         Assert.Contains("Button Fight/Text \"" + Desert().Levels[1].Fights[1].EnergyCost + "\"", Program.Show());
 
         Program.Command("tap Button Nav Scene Back");
