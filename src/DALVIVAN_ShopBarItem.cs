@@ -12,17 +12,18 @@ public class DALVIVAN_ShopBarItem : MonoBehaviour
     /// Starts true so the Select(false) call in Awake is not skipped by the equality guard.
     /// </summary>
     bool isSelected = true;
+    float restY;
 
     private void Awake()
     {
+        restY = Item.transform.localPosition.y;
         Select(false, true);
     }
     #endregion
 
     public void Select(bool selected, bool start = false)
     {
-        // Repeated selection is ignored, which stops the relative tween from stacking and drifting
-        // the item.
+        // Repeated selection is ignored, so the tween is not played again.
         if (selected == isSelected)
             return;
 
@@ -34,6 +35,6 @@ public class DALVIVAN_ShopBarItem : MonoBehaviour
         // During Awake the item is not moved, so its scene position counts as the unselected rest
         // position.
         if (!start)
-            Item.transform.DOLocalMoveY(50 * (selected ? 1 : -1), 0.3f).SetRelative(true).SetEase(Ease.OutBounce);
+            Item.transform.DOLocalMoveY(restY + (selected ? 50 : 0), 0.3f).SetEase(Ease.OutBounce);
     }
 }

@@ -904,8 +904,8 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
                 CharacterSequence = VaultAnimations.transform.GetChild(1).GetChild(1).GetChild(0);
                 int quantity = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(c.Name);
                 int frags = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(c.Name);
-                // Unlike the other branches, frags is not guarded against a negative value here,
-                // so the fill and label use it as is.
+                if (frags < 0)
+                    frags = c.Rarity.FragmentsToLevelUp[0];
                 float endFill = quantity / (float)frags;
                 StartCoroutine(SetFillAfterSeconds(TransformUtils.RecursiveFindChild(CharacterSequence, "Fill").GetComponent<Image>(), endFill, 3));
                 ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>()).text = quantity + "/" + frags;

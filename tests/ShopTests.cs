@@ -69,6 +69,15 @@ public class ShopTests
         Program.Command("wait 2");
         Assert.Equal("Shop", SceneManager.GetActiveScene().name);
         Assert.Contains("Canvas/Shop Bar/Bar HardCoin/Text \"HardCoin\"", Program.Show());
+
+        // Another bar item tapped while the one the shop opened on still rises: both end in place.
+        Play.Tap("Button Home");
+        Program.Command("tap Button Nav Scene Shop");
+        while (SceneManager.GetActiveScene().name != "Shop")
+            Program.Command("wait 0.1");
+        Play.Tap("Bar SoftCoin", 1);
+        Assert.Equal(0f, Program.Resolve("Canvas/Shop Bar/Bar Vaults/Item").transform.localPosition.y);
+        Assert.Equal(50f, Program.Resolve("Canvas/Shop Bar/Bar SoftCoin/Item").transform.localPosition.y);
         Assert.Empty(Engine.Errors);
     }
 
