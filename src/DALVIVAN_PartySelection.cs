@@ -268,6 +268,7 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
             //animate left
             SectionCollection.transform.DOMoveX(SectionCollectionMovementQuantity, 0f).SetRelative().OnComplete(() => {SectionCollection.GetComponent<CanvasGroup>().alpha = 1f; });
             SectionCollection.transform.DOMoveX(-SectionCollectionMovementQuantity, 0.5f).SetRelative();
+            StopAllCoroutines();
             StartCoroutine(FadeOut(SectionEnemy));
             StartCoroutine(FadeOut(ClassesBadge));
             ButtonBack.SetActive(false);
@@ -338,6 +339,7 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
             SectionCollection.SetActive(false);
             
         });
+        StopAllCoroutines();
         StartCoroutine(FadeIn(SectionEnemy));
         StartCoroutine(FadeIn(ClassesBadge));
         ButtonBack.SetActive(true);

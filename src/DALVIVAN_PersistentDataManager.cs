@@ -300,23 +300,31 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
     private void SaveFile(DALVIVAN_SaveData save, string path, string fileName)
     {
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream file = File.Create(Application.persistentDataPath + fileName);
+        FileStream file = File.Create(Path.Combine(Application.persistentDataPath, fileName));
 
         bf.Serialize(file, save);
         file.Close();
 
-        Debug.Log("File saved: " + File.Exists(Application.persistentDataPath + fileName));
+        Debug.Log("File saved: " + File.Exists(Path.Combine(Application.persistentDataPath, fileName)));
     }
     private DALVIVAN_SaveData LoadFile(string path, string fileName)
     {
         BinaryFormatter bf = new BinaryFormatter();
 
-        Debug.Log("File load: " + File.Exists(Application.persistentDataPath + fileName));
-        if (File.Exists(Application.persistentDataPath + fileName))
+        Debug.Log("File load: " + File.Exists(Path.Combine(Application.persistentDataPath, fileName)));
+        if (File.Exists(Path.Combine(Application.persistentDataPath, fileName)))
         {
 
-            FileStream file = new FileStream(Application.persistentDataPath + fileName, FileMode.Open);
-            DALVIVAN_SaveData save = (DALVIVAN_SaveData)bf.Deserialize(file);
+            FileStream file = new FileStream(Path.Combine(Application.persistentDataPath, fileName), FileMode.Open);
+            DALVIVAN_SaveData save;
+            try
+            {
+                save = (DALVIVAN_SaveData)bf.Deserialize(file);
+            }
+            catch (Exception)
+            {
+                save = null;
+            }
             file.Close();
 
             Debug.Log("Load");
@@ -786,13 +794,13 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
         }
         UsedTickets = false;
 
-        SavePlayerData();
-        DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.UPDATE_MAIN_BAR_DATA, this);
-
         if (sourceID == "LevelComplete")
         {
             ProgressLevel();
         }
+
+        SavePlayerData();
+        DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.UPDATE_MAIN_BAR_DATA, this);
         return levelUp;
     }
 
@@ -966,7 +974,7 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
                             {
                                 foreach (Character ch in wave.Enemies)
                                 {
-                                    if (ch.EnemyType.ToString() == searchKey)
+                                    if (ch.EnemyType.ToString() == searchKey && !results.Exists(r => r.Fight == fight))
                                     {
                                         results.Add(new SearchLevel(c, l, fight));
                                         break;

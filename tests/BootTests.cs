@@ -88,6 +88,12 @@ public class BootTests
         Assert.Equal(hard, Player().HardCoin);
         Assert.Equal(fuel, Player().Energy);
         Assert.Equal(tickets, Player().Tickets);
+
+        // A save that can't be read: the game starts as for a new player.
+        Program.Command("quit");
+        File.WriteAllText(Path.Combine(dir, "DALVIVAN_SaveData"), "not a save");
+        Play.Start(dir);
+        Assert.NotEmpty(DALVIVAN_PersistentDataManager.Instance.Squad);
         Assert.Empty(Engine.Errors);
     }
 
