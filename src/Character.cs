@@ -159,8 +159,8 @@ public class Character {
 		isBoss = other.isBoss;
 		lockForVault = other.lockForVault;
 
-		ExperienceToNextLevel = other.ExperienceToNextLevel;
-		MoneyToNextLevel = other.MoneyToNextLevel;
+		ExperienceToNextLevel = gv.ExperienceAtLevel(Level) - Experience;
+		MoneyToNextLevel = gv.MoneyAtLevel(Level);
 
 		this.EnemyType = other.EnemyType;
 		this.VehicleType = other.VehicleType;
@@ -205,7 +205,7 @@ public class Character {
 	}
 	public void LevelUp(GlobalVariables gv) {
 		// Once at the cap for the combined subrarity, isMaxLevel makes AddExp return straight away
-		// until ResetForStartInAGame clears it.
+		// until SubRarityAdvance or ResetForStartInAGame clears it.
 		if (Level >= gv.SubRarityMaxLevel[(SubRarity + Rarity.MinimumSubRarity) - 1]) {
 			isMaxLevel = true;
 			Experience = gv.ExperienceAtLevel(Level);
@@ -220,6 +220,7 @@ public class Character {
 	}
 	public void SubRarityAdvance(GlobalVariables gv) {
 		SubRarity++;
+		isMaxLevel = false;
 		UpdateHabilities();
 		UpdateStats(gv);
 	}
@@ -242,6 +243,11 @@ public class Character {
 		while (exp >= ExperienceToNextLevel) {
 			if (CheckReferenceToPlayerLevel(gv, playerLevel))
 				return;
+			// At the cap for the combined subrarity, LevelUp only marks the max level.
+			if (Level >= gv.SubRarityMaxLevel[(SubRarity + Rarity.MinimumSubRarity) - 1]) {
+				LevelUp(gv);
+				return;
+			}
 
 			// Records the requirement of each level passed, in order.
 			levelUpInfo.LevelUps.Add(gv.ExperienceAtLevel(Level));

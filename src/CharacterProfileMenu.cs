@@ -290,7 +290,6 @@ public class CharacterProfileMenu : MonoBehaviour
 					// the popup and takes no coins.
 					if (DALVIVAN_PersistentDataManager.Instance.GetData().Player.Level == character.Level)
 					{
-						StopAllCoroutines();
 						StartCoroutine(PopUpLevel());
 					}
 					else
@@ -424,9 +423,10 @@ public class CharacterProfileMenu : MonoBehaviour
 		{
 			improvingSubRarity = true;
 			// The cost is read again from player data. If that value is negative, the manager's
-			// default amount used for the display is not applied here.
-			DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.RemoveObjects(character.Name, DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(character.Name));
-			character.SubRarity++;
+			// default amount used for the display is taken, as in SetUpFragments.
+			int cost = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(character.Name);
+			DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.RemoveObjects(character.Name, (cost < 0) ? DALVIVAN_PersistentDataManager.Instance.FragmentsToUpgradeCharacter(character.Name) : cost);
+			character.SubRarityAdvance(DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection);
 			// Runs after the increment so the fragment panel shows the cost of the next star.
 			SetUpFragments();
 			StartCoroutine(UpgradeAnimation());
@@ -525,9 +525,13 @@ public class CharacterProfileMenu : MonoBehaviour
 
 	private void SetUpHability(GameObject Instance, Hability hability, bool locked, int i)
 	{
-		// A new EventTrigger is added on every call, and earlier ones are not removed, so the
-		// button collects one trigger per setup.
-		EventTrigger eventTrigger = Instance.GetComponent<Button>().gameObject.AddComponent<EventTrigger>();
+		// The button's EventTrigger is added on the first call and reused by later ones, so a
+		// click fires one entry.
+		EventTrigger eventTrigger = Instance.GetComponent<EventTrigger>();
+		if (eventTrigger == null)
+		{
+			eventTrigger = Instance.GetComponent<Button>().gameObject.AddComponent<EventTrigger>();
+		}
 		EventTrigger.Entry entry = new EventTrigger.Entry
 		{
 			eventID = EventTriggerType.PointerClick
@@ -839,7 +843,6 @@ public class CharacterProfileMenu : MonoBehaviour
 
 	private IEnumerator LevelUp()
 	{
-		DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_CHARACTER_LEVEL_UP, this, null);
 		counterLevelUp++;
 		FX_LevelUp.SetActive(true);
 		ButtonLevelUp.interactable = false;

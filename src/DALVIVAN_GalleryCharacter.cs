@@ -76,6 +76,7 @@ public class DALVIVAN_GalleryCharacter : MonoBehaviour
         else
         {
             // Maxed characters show only the complete tag with no count.
+            FragmentBarImage.gameObject.SetActive(false);
             FragmentBarCompleted.SetActive(true);
             FragmentBarText.text = string.Empty;
         }

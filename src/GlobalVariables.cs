@@ -181,12 +181,12 @@ public class GlobalVariables
 
         SubRarityMaxLevel = new int[SubRarityQuantity];
 
-        // Existing caps keep their positions. Added slots start at 0, and slots past the new count
-        // are dropped. A 0 left as the last cap makes the next recalculation build empty tables.
+        // Existing caps keep their positions. Added slots start at the cap before them, so the
+        // last cap never drops to 0, and slots past the new count are dropped.
         for (int i = 0; i < SubRarityQuantity; i++)
         {
             if (i > oldSize - 1)
-                SubRarityMaxLevel[i] = 0;
+                SubRarityMaxLevel[i] = SubRarityMaxLevel[i - 1];
             else
                 SubRarityMaxLevel[i] = tempSubRarityLevels[i];
         }
@@ -404,11 +404,21 @@ public class GlobalVariables
             else
             {
 				// Row 0 takes cut 0's grow values as they are, without the multipliers. Cut 0
-				// fills no further rows here.
+				// then fills up to the next cut's FirstLevel, or to the table end if it is alone.
 				PlayerLevelUpCutsTable[0].Energy = PlayerLevelUpCuts[0].GrowEnergy;
 				PlayerLevelUpCutsTable[0].SoftCoin = PlayerLevelUpCuts[0].GrowSoftCoin;
 				PlayerLevelUpCutsTable[0].HardCoin = PlayerLevelUpCuts[0].GrowHardCoin;
                 PlayerLevelUpCutsTable[0].LevelCutID = i;
+
+                int lastLevel = PlayerLevelUpCuts.Count > 1 ? PlayerLevelUpCuts[i + 1].FirstLevel : PlayerLevelUpCutsTable.Count + 1;
+
+                for (int j = PlayerLevelUpCuts[i].FirstLevel + 1; j < lastLevel; j++)
+                {
+                    PlayerLevelUpCutsTable[j - 1].LevelCutID = i;
+                    PlayerLevelUpCutsTable[j - 1].SoftCoin = PlayerLevelUpCutsTable[j - 2].SoftCoin + (PlayerLevelUpCuts[i].GrowSoftCoin * PlayerLevelCutSoftCoinMultiplier);
+                    PlayerLevelUpCutsTable[j - 1].HardCoin = PlayerLevelUpCutsTable[j - 2].HardCoin + (PlayerLevelUpCuts[i].GrowHardCoin * PlayerLevelCutHardCoinMultiplier);
+                    PlayerLevelUpCutsTable[j - 1].Energy = PlayerLevelUpCutsTable[j - 2].Energy + (PlayerLevelUpCuts[i].GrowEnergy * PlayerLevelCutEnergyMultiplier);
+                }
             }
         }
     }
@@ -485,10 +495,10 @@ public class GlobalVariables
         if (level < LevelCutTable.Count)
         {
             expToLevelUp = value - totalExp;
-            // The division is integer division, so only whole multiples of the row's Experience
-            // count. For example, 30 experience left on a row of 100 experience and 50 money gives
-            // 50 * 0 = 0. A row with Experience 0 here would throw.
-            moneyToLevelUp = LevelCutTable[level].Money * ((value - totalExp) / LevelCutTable[level].Experience);
+            // The money is the row's share for the experience left, multiplied before the integer
+            // division. For example, 30 experience left on a row of 100 experience and 50 money
+            // gives 50 * 30 / 100 = 15. A row with Experience 0 here would throw.
+            moneyToLevelUp = LevelCutTable[level].Money * (value - totalExp) / LevelCutTable[level].Experience;
         }
         else
         {

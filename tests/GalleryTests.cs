@@ -85,6 +85,7 @@ public class GalleryTests
         Assert.Contains("Character UI/Level \"2\"", Program.Show());
 
         Play.Tap("Button LevelUp", 0.5f);
+        Play.Tap("Button LevelUp", 0.5f);
 
         Assert.Equal(2, betsy.Level);
         Assert.Equal(coins - cost, Player().SoftCoin);
@@ -127,7 +128,8 @@ public class GalleryTests
         Character tracy = Owned("Tracy");
         Assert.False(tracy.Habilities[1].Activated);
 
-        Play.Tap("_Upgrade", 5f);
+        Play.Tap("_Upgrade", 1f);
+        Play.Tap("Button LevelUp", 4f);
 
         Assert.Equal(2, tracy.SubRarity);
         Assert.Equal(0, Player().Fragments.QuantityOf("Tracy"));

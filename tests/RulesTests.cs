@@ -87,6 +87,9 @@ public class RulesTests
         Assert.Equal(0, limited.Experience);
         Assert.Equal(30, limited.ExperienceToNextLevel);
         Assert.True(limited.levelUpInfo.IsLimitedByPlayer);
+        Assert.Equal(25, new Character(limited, 1, new List<Hability>(), 3, 5, 1, gv).ExperienceToNextLevel);
+        Assert.Equal(1, gv.LevelAtTotalExperience(5, out int left, out int money));
+        Assert.Equal(5, money);
 
         c.Level = gv.SubRarityMaxLevel[0];
         c.LevelUp(gv);
@@ -95,6 +98,14 @@ public class RulesTests
         Assert.Equal(0, c.ExperienceToNextLevel);
         c.AddExp(gv, 1000, 80);
         Assert.Equal(gv.SubRarityMaxLevel[0], c.Level);
+        c.SubRarityAdvance(gv);
+        c.AddMoney(gv, 1000000);
+        Assert.Equal(gv.SubRarityMaxLevel[1], c.Level);
+        Assert.True(c.isMaxLevel);
+
+        gv.PlayerLevelUpCuts[0].GrowSoftCoin = 10;
+        gv.RecalculatePlayerLevelUpCuts();
+        Assert.Equal(60, gv.PlayerLevelUpCutsTable[1].SoftCoin);
     }
 
     [Fact]
@@ -126,6 +137,11 @@ public class RulesTests
         c.LevelUpHability(0);
         c.LevelUpHability(7);
         Assert.Equal(1, c.Habilities[0].Level);
+
+        gv.SubRarityQuantity = 6;
+        gv.ResizeSubRarity();
+        gv.RecalculateLevelCuts();
+        Assert.Equal(80, gv.LevelCutTable.Count);
     }
 
     [Fact]
