@@ -35,7 +35,7 @@ public class AchievementData {
         get {
             if (ActiveTierIndex == 0)
                 return TotalProgress;
-            return TotalProgress - ActiveTier.RequiredProgress;
+            return TotalProgress - Tiers[ActiveTierIndex - 1].RequiredProgress;
         } 
     }
     public int CurrentTierRequirement { get  { return ActiveTier.RequiredProgress; } }

@@ -163,7 +163,7 @@ public class Achievement_View : MonoBehaviour {
         }
 
         // Hide unused reward items
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < items.Length; i++)
             items[i].SetActive(i < index);
 
     }
@@ -186,13 +186,14 @@ public class Achievement_View : MonoBehaviour {
             Vector3 aux = a.GetChild(a.childCount - 1).position;
             DALVIVAN_QuestsManager.Instance.FragmentFX(aux, DALVIVAN_PersistentDataManager.Instance.GetFragment(Achievement.ActiveTier.Reward.Fragment).Icon);
         }
-        // A copy of the rewards panel plays the fade-out, since ClaimFX hides the original; it is
-        // destroyed after 5 seconds.
+        // A copy of the rewards panel plays the fade-out, since the original shows the next tier's
+        // rewards or, on the last tier, is hidden by ClaimFX; it is destroyed after 5 seconds.
         GameObject newObj = Instantiate<GameObject>(rewardsAnimator.gameObject, rewardsAnimator.transform.parent);
         newObj.GetComponent<Image>().enabled = false;
         newObj.GetComponent<Animator>().SetTrigger("FadeOut Up");
         Destroy(newObj, 5f);
-        ClaimFX();
+        if (Achievement.ActiveTierIndex == Achievement.Tiers.Length - 1)
+            ClaimFX();
         // Runs after the reward and effects, because it changes ActiveTier and raises
         // OnUpdateProgress, which redraws this row.
         Achievement.CompleteTier();

@@ -247,6 +247,8 @@ public class MainBarTests
             PrizeData reward = vaults.Tiers[tier].Reward;
             int hard = player.HardCoin, tickets = player.Tickets;
             Program.Command("tap " + path + "/Claim/Button");
+            // The rewards stay shown while tiers remain.
+            Assert.Equal(tier < vaults.Tiers.Length - 1, Shown(path + "/Rewards"));
             Assert.Equal(hard + reward.HardCoin, player.HardCoin);
             Assert.Equal(tickets + reward.Tickets, player.Tickets);
             if (tier < vaults.Tiers.Length - 1)

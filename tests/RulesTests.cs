@@ -182,6 +182,7 @@ public class RulesTests
         achievement.CompleteTier();
         Assert.Equal(1, achievement.ActiveTierIndex);
         Assert.False(achievement.IsCurrentTierCompleted);
+        Assert.Equal(2, achievement.CurrentTierProgress);
         achievement.CompleteTier();
         Assert.False(achievement.Completed);
         achievement.AddProgress(40);
