@@ -30,6 +30,7 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
     [SerializeField] private GameObject QuestPrefab = null;
 
     private Coroutine tickTextRoutine = null;
+    private Coroutine animateBarRoutine = null;
 
     public static DALVIVAN_QuestsManager Instance
     {
@@ -284,9 +285,14 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
             return;
         }
 
+        // Each refresh stops the bar animation still running, so only one moves the fill.
+        if (animateBarRoutine != null)
+        {
+            StopCoroutine(animateBarRoutine);
+        }
         // Fraction completed, e.g. 3 of 5 quests gives a bar target of 0.6. With zero quests this
         // divides 0 by 0.
-        StartCoroutine(AnimateBar(((float)GetNumberOfQuestsCompleted() / (float)GetTotalNumberOfQuests())));
+        animateBarRoutine = StartCoroutine(AnimateBar(((float)GetNumberOfQuestsCompleted() / (float)GetTotalNumberOfQuests())));
 
         TransformUtils.RecursiveFindChild(GeneralData.transform, "AmountText").GetComponent<TextMeshProUGUI>().text = GetNumberOfQuestsCompleted().ToString() + "/" + GetTotalNumberOfQuests().ToString();
 
@@ -455,8 +461,9 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
     private IEnumerator RemoveQuest(GameObject g, float wait)
     {
         yield return new WaitForSeconds(wait);
-        var canvas = g.GetComponent<CanvasGroup>();
-        while (canvas.alpha > 0)
+        // Another claim's rebuild may have destroyed this row already.
+        var canvas = g != null ? g.GetComponent<CanvasGroup>() : null;
+        while (canvas != null && canvas.alpha > 0)
         {
             // Fades at 2 per second, about half a second from full alpha, then the whole list is
             // rebuilt.
