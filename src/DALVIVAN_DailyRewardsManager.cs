@@ -33,9 +33,9 @@ public class DALVIVAN_DailyRewardsManager : MonoBehaviour
         // entries, index 0 for January.
         rewardPanels.Add(monthPanels[DateTime.Today.Month - 1]);
 
-        // Monthly counters are reset only when the last daily claim fell in a different month;
-        // only the month is compared, so the same month in another year does not trigger a reset.
-        if (PlayerPrefs.HasKey(DAILY_CLAIM_KEY) && DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(DAILY_CLAIM_KEY))).Month != DateTime.Today.Month)
+        // Monthly counters are reset only when the last daily claim fell in a different month,
+        // the same month of another year included.
+        if (PlayerPrefs.HasKey(DAILY_CLAIM_KEY) && DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(DAILY_CLAIM_KEY))).ToString("yyyyMM") != DateTime.Today.ToString("yyyyMM"))
         {
             foreach (ScriptableRewardsPanelData panel in rewardPanels)
             {

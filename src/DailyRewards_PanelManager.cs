@@ -24,7 +24,7 @@ public class DailyRewards_PanelManager : MonoBehaviour
         foreach (Transform child in panelsContainer)
         {
             if (usePanelsInScene) panels.Add(child.GetComponent<DailyRewardsPanel>());
-            else DestroyImmediate(child.gameObject);
+            else Destroy(child.gameObject);
         }
     }
 

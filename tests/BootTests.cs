@@ -67,6 +67,18 @@ public class BootTests
         Assert.Contains("Main Bar/Resources/Soft Coin/Amount \"" + Player().SoftCoin + "\"", shown);
         Assert.Contains("Main Bar/Resources/Hard Coin/Amount \"" + Player().HardCoin + "\"", shown);
         Assert.Empty(Engine.Errors);
+
+        // Panels laid in the container are all removed when the scene's are not used.
+        GameObject host = new GameObject("Host");
+        host.SetActive(false);
+        Transform box = Build.Obj("Box").transform;
+        Build.Obj("A", box); Build.Obj("B", box); Build.Obj("C", box);
+        DailyRewards_PanelManager panels = host.AddComponent<DailyRewards_PanelManager>();
+        panels.enabled = false;
+        Build.Set(Build.Set(panels, "panelsContainer", box), "usePanelsInScene", false);
+        host.SetActive(true);
+        Program.Command("wait 0.1");
+        Assert.Equal(0, box.childCount);
     }
 
     [Fact]

@@ -161,9 +161,13 @@ namespace UnityEngine
             localRotation = Quaternion.Euler(localRotation.eulerAngles + eulers);
         }
 
+        // By index, as Unity's: a child removed at once during the loop moves the next one into its place.
         public IEnumerator GetEnumerator()
         {
-            return new List<Transform>(children).GetEnumerator();
+            for (int i = 0; i < children.Count; i++)
+            {
+                yield return children[i];
+            }
         }
 
         internal IEnumerable<Transform> SelfAndDescendants()
