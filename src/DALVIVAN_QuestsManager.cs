@@ -274,8 +274,8 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
         {
             GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Quests:Reset:Showed");
         }
-        ResetPanel.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-        ResetPanel.GetComponentInChildren<Button>().onClick.AddListener(ClickReset);
+        ResetPanel.GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
+        ResetPanel.GetComponentInChildren<Button>(true).onClick.AddListener(ClickReset);
     }
 
     private void SetUpGeneralData()
