@@ -31,8 +31,8 @@ public class DALVIVAN_LinearMovement : MonoBehaviour {
         quantityY = y;
 
         sequence = DOTween.Sequence();
-        sequence.Append(transform.DOLocalMoveX(quantityX, 1)).SetRelative(true);
-        sequence.Join(transform.DOLocalMoveY(quantityY, 1)).SetRelative(true);
+        sequence.Append(transform.DOLocalMoveX(quantityX, 1).SetRelative(true));
+        sequence.Join(transform.DOLocalMoveY(quantityY, 1).SetRelative(true));
         sequence.SetLoops(-1, LoopType.Yoyo);
     }
 }

@@ -9,6 +9,6 @@ public class DALVIVAN_ScaleAnimation : MonoBehaviour
         Sequence sequence = DOTween.Sequence();
         // The scale change is relative, so nextScale 0.1 on scale 1 grows to 1.1 and back, one
         // second each way, forever.
-        sequence.Append(transform.DOScale(Vector3.one * nextScale, 1)).SetRelative(true).SetLoops(-1, LoopType.Yoyo);
+        sequence.Append(transform.DOScale(Vector3.one * nextScale, 1).SetRelative(true)).SetLoops(-1, LoopType.Yoyo);
     }
 }

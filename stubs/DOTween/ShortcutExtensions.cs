@@ -98,12 +98,14 @@ namespace DG.Tweening
                 numJumps = 1;
             }
             Tweener t = new Tweener(target, duration);
+            Sequence s = DOTween.Sequence();
             Vector3 start = Vector3.zero;
             Vector3 end = Vector3.zero;
+            // The jump reads SetRelative from its sequence.
             t.startup = () =>
             {
                 start = target.localPosition;
-                end = t.isRelative ? start + endValue : endValue;
+                end = s.isRelative ? start + endValue : endValue;
             };
             t.setter = e =>
             {
@@ -113,7 +115,6 @@ namespace DG.Tweening
                 v.y += jumpPower * 4f * p * (1f - p);
                 target.localPosition = v;
             };
-            Sequence s = DOTween.Sequence();
             s.Append(t);
             return s;
         }

@@ -162,16 +162,9 @@ namespace DG.Tweening
             duration = Math.Max(duration, atPosition + t.delay + t.FullDuration);
         }
 
-        // A relative sequence makes its tweens relative.
+        // A sequence has no values of its own: SetRelative on it leaves its tweens as they are.
         internal override void Startup()
         {
-            if (isRelative)
-            {
-                foreach (Tween t in tweens)
-                {
-                    t.isRelative = true;
-                }
-            }
         }
 
         internal override void ApplyAt(int loop, float position)
