@@ -674,11 +674,12 @@ public class DALVIVAN_AudioManager : MonoBehaviour, IListener
     }
 
     /// <summary>
-    /// Restarts menu music only when another clip is loaded or nothing is playing, so moving
-    /// between menu scenes does not restart the track.
+    /// Stops the battle ambience, and restarts menu music only when another clip is loaded or
+    /// nothing is playing, so moving between menu scenes does not restart the track.
     /// </summary>
     void PlayMenuMusic()
     {
+        ambience_As.Stop();
         if(!(music_As_A.clip == music_ac[7]) || !music_As_A.isPlaying)
         {
             music_As_A.Stop();

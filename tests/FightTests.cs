@@ -328,6 +328,7 @@ public class FightTests
         Program.Command("wait 1");
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
         Assert.Equal(1f, Time.timeScale);
+        Assert.False(DALVIVAN_AudioManager.Instance.ambience_As.isPlaying);
         Assert.Empty(Engine.Errors);
     }
 
@@ -342,6 +343,7 @@ public class FightTests
         Program.Command("wait 1");
         Assert.Equal(FightEndResultData.ResultType.LOSE, manager.Fight.Result.Result);
         Assert.Equal("8", Label("Canvas", "Level Failed Panel/Button Retry/Fuel Cost"));
+        Assert.False(DALVIVAN_AudioManager.Instance.ambience_As.isPlaying);
 
         // Retry spends the fight's fuel and plays it again.
         int fuel = player.Energy;
