@@ -140,8 +140,8 @@ public class DALVIVAN_IGNotificationManager : MonoBehaviour, IListener
     void SortList()
     {
         // The comparer puts new-character alerts first, fragment alerts second and everything else
-        // last. It never returns 0, and it returns 1 for two items of the same type, so the order
-        // among alerts of equal type is not kept from one sort to the next.
+        // last. Alerts of equal rank compare as 0; the sort does not keep their order from one sort
+        // to the next.
         senders.Sort(delegate (DALVIVAN_IGNotificationSender x, DALVIVAN_IGNotificationSender y) {
 
             if (x.Info.Type == IN_GAME_NOTIFICATION_TYPE.NEW_CHARACTER &&
@@ -154,6 +154,12 @@ public class DALVIVAN_IGNotificationManager : MonoBehaviour, IListener
                     y.Info.Type != IN_GAME_NOTIFICATION_TYPE.NEW_CHARACTER)
             {
                 return -1;
+            }
+            else if (x.Info.Type == y.Info.Type ||
+                    (y.Info.Type != IN_GAME_NOTIFICATION_TYPE.NEW_CHARACTER &&
+                    y.Info.Type != IN_GAME_NOTIFICATION_TYPE.FRAGMENT_UP))
+            {
+                return 0;
             }
             else
             {

@@ -30,6 +30,7 @@ public class DALVIVAN_LinearMovement : MonoBehaviour {
         quantityX = x;
         quantityY = y;
 
+        sequence.Kill();
         sequence = DOTween.Sequence();
         sequence.Append(transform.DOLocalMoveX(quantityX, 1).SetRelative(true));
         sequence.Join(transform.DOLocalMoveY(quantityY, 1).SetRelative(true));

@@ -101,7 +101,9 @@ public class DALVIVAN_MenuManager : MonoBehaviour, IListener
                 }
             }
         }
-        currentFadeState = FadeStates.NONE;
+        // A fade-out started meanwhile keeps its state.
+        if (currentFadeState == FadeStates.FADE_IN)
+            currentFadeState = FadeStates.NONE;
     }
 
     IEnumerator FadeOut(string sceneName)

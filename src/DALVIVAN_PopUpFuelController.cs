@@ -26,17 +26,16 @@ public class DALVIVAN_PopUpFuelController : MonoBehaviour
         fuelWithHardCoinText.text = (DALVIVAN_PersistentDataManager.Instance.GetData().Player.Level + 59).ToString();
         fuelWithVideoText.text = Constants.VIDEO_ENERGY_VALUE.ToString();
 
-        // The countdown only runs when a time manager exists; the lines after it still use that
-        // instance.
+        // The countdown and the video refill are only offered when a time manager exists.
         if(DALVIVAN_TimeManager.Instance != null)
             StartCoroutine(Tick());
 
         buttonHardCoin.onClick.AddListener(ClickHardCoinButton);
         buttonVideo.onClick.AddListener(ClickVideoButton);
 
-        buttonVideo.transform.parent.gameObject.SetActive(DALVIVAN_TimeManager.Instance.CanSeeVideoEnergy());
+        buttonVideo.transform.parent.gameObject.SetActive(DALVIVAN_TimeManager.Instance != null && DALVIVAN_TimeManager.Instance.CanSeeVideoEnergy());
 
-        if (DALVIVAN_TimeManager.Instance.CanSeeVideoEnergy())
+        if (DALVIVAN_TimeManager.Instance != null && DALVIVAN_TimeManager.Instance.CanSeeVideoEnergy())
         {
             // Marks the video offer as shown but not yet used for this scene's id.
             DALVIVAN_PersistentDataManager.Instance.SetEnergyVideoEvent(GetID(), false);
@@ -105,13 +104,12 @@ public class DALVIVAN_PopUpFuelController : MonoBehaviour
 
             GameAnalytics.NewDesignEvent("Ads:Fuel:Clicked");
 
-            // Only the day of the month is stored, so the same day number in a later month is not
-            // counted.
-            if (PlayerPrefs.GetInt("DailyFuelRefill", -1) != System.DateTime.Today.Day)
+            // The date is stored, so the event is sent once a day.
+            if (PlayerPrefs.GetString("DailyFuelRefill") != System.DateTime.Today.ToString("yyyyMMdd"))
             {
                 GameAnalytics.NewDesignEvent("Ads:Fuel:ER");
 
-                PlayerPrefs.SetInt("DailyFuelRefill", System.DateTime.Today.Day);
+                PlayerPrefs.SetString("DailyFuelRefill", System.DateTime.Today.ToString("yyyyMMdd"));
             }
 
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Fuel", Constants.VIDEO_ENERGY_VALUE, "Adv", "AdvRefill");

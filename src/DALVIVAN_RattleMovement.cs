@@ -27,6 +27,6 @@ public class DALVIVAN_RattleMovement : MonoBehaviour
         delta += Time.deltaTime * speed;
         // The curve's output is scaled by strength and added to the starting height, so a curve
         // value of 0 means the object is at rest.
-        transform.localPosition = new Vector2(transform.localPosition.x, initialY + transition.Evaluate(delta) * strength);
+        transform.localPosition = new Vector3(transform.localPosition.x, initialY + transition.Evaluate(delta) * strength, transform.localPosition.z);
     }
 }

@@ -371,7 +371,7 @@ public class DALVIVAN_TimeManager : MonoBehaviour
         Debug.Log("Videos Seen: " + videoForEnergySeen);
         Debug.Log("Videos Seen Saved: " + PlayerPrefs.GetInt("videoEnergySeen"));
         Debug.Log("lastVideoForEnergySeen: " + lastVideoForEnergySeen);
-        Debug.Log("lastVideoForEnergySeen Saved: " + PlayerPrefs.GetInt("firstVideoUpdate"));
+        Debug.Log("lastVideoForEnergySeen Saved: " + PlayerPrefs.GetString("firstVideoUpdate"));
         Debug.Log("--");
     }
 }

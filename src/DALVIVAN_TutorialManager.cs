@@ -207,6 +207,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         if(ActualProtocol >= TutorialProtocol.Count){
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.DONT_DO_TUTORIAL,this);
             DestroyImmediate(this);
+            return;
         }
         LoadSceneAtProtocol();
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CHARACTER_HABILITY_EXECUTE, this);

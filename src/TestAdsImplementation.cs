@@ -11,12 +11,13 @@ public class TestAdsImplementation : MonoBehaviour
 	[SerializeField] private Button rewardedVideoButton;
 	[SerializeField] private Button intersitialVideoButton;
 	[SerializeField] private Button bannerVideoButton;
+	private System.Action onRewardedLoaded, onInterLoaded, onBannerLoaded;
 	void Start()
 	{
 		if(AdMobManager.Instance.useRewardedVideo)
 		{
 			// Re-enables the button whenever a rewarded video finishes loading.
-			AdMobManager.Instance.rewardVideoOnLoad += () => { rewardedVideoButton.interactable = true; };
+			AdMobManager.Instance.rewardVideoOnLoad += onRewardedLoaded = () => { rewardedVideoButton.interactable = true; };
 			rewardedVideoButton.interactable = false;
 			rewardedVideoButton.onClick.AddListener(OnRewardedClicked);
 		} else 
@@ -24,7 +25,7 @@ public class TestAdsImplementation : MonoBehaviour
 
 		if(AdMobManager.Instance.useIntersitial) 
 		{
-			AdMobManager.Instance.InterLoaded += () => { intersitialVideoButton.interactable = true;};
+			AdMobManager.Instance.InterLoaded += onInterLoaded = () => { intersitialVideoButton.interactable = true;};
 			intersitialVideoButton.interactable = false;
 			intersitialVideoButton.onClick.AddListener(OnInterClicked);
 		} else 
@@ -32,11 +33,19 @@ public class TestAdsImplementation : MonoBehaviour
 
 		if(AdMobManager.Instance.useBanner)
 		{
-			AdMobManager.Instance.BannerLoaded += () => { bannerVideoButton.interactable = true;};
+			AdMobManager.Instance.BannerLoaded += onBannerLoaded = () => { bannerVideoButton.interactable = true;};
 			bannerVideoButton.interactable = false;
 			bannerVideoButton.onClick.AddListener(OnBannerClicked);
 		} else 
 			bannerVideoButton.gameObject.SetActive(false);
+	}
+
+	// The ad manager outlives the scene, so the load handlers go with this component.
+	void OnDestroy()
+	{
+		AdMobManager.Instance.rewardVideoOnLoad -= onRewardedLoaded;
+		AdMobManager.Instance.InterLoaded -= onInterLoaded;
+		AdMobManager.Instance.BannerLoaded -= onBannerLoaded;
 	}
 
 	private void OnRewardedClicked()

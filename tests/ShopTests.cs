@@ -341,7 +341,8 @@ public class ShopTests
         FieldInfo stamp = typeof(DALVIVAN_TimeManager).GetField("lastDateUpdate", BindingFlags.Instance | BindingFlags.NonPublic);
         stamp.SetValue(DALVIVAN_TimeManager.Instance, (DateTime)stamp.GetValue(DALVIVAN_TimeManager.Instance) - TimeSpan.FromMinutes(30));
         Program.Command("resume");
-        Program.Command("wait 1");
+        // The next point comes six minutes after the catch-up.
+        Program.Command("wait 100");
         Assert.Equal(56, Player().Energy);
         Assert.Contains("Main Canvas/Main Bar/Resources/Fuel/Amount \"<color=#FFFFFF>56<color=#FFFFFF>/60\"", Program.Show());
         Assert.Empty(Engine.Errors);
