@@ -64,6 +64,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 
 	private bool taunt;
 	private Coroutine tauntWiggle;
+	private Coroutine grayTint;
 	private Vector3 textOriginPosition;
 
 	//opens the UI to be bigger when using special attacks
@@ -110,6 +111,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 			scn_HealthBar = TransformUtils.RecursiveFindChild(transform, "Health").GetComponent<Image>();
 		if (scn_DamageNumber == null)
 			scn_DamageNumber = TransformUtils.RecursiveFindChild(transform, "DamageNumber").GetComponent<TextMeshProUGUI>();
+		textOriginPosition = scn_DamageNumber.transform.localPosition;
 
 		stunFX.SetActive(false);
 
@@ -204,9 +206,9 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 			{
 				if (hability.ActionType == Hability.ActionEnum.INCREASE || hability.ActionType == Hability.ActionEnum.DECREASE)
 				{
-					// Passive boosts get int.MaxValue turns, so in practice they never expire.
+					// Passive boosts get int.MaxValue - 1 turns (self adds one), so they never expire.
 					// They still go through AddBoost so they count in the calculated stats.
-					AddBoost(hability.AttributeType, hability.ActionType, hability.BaseEffect[hability.Level], int.MaxValue, true);
+					AddBoost(hability.AttributeType, hability.ActionType, hability.BaseEffect[hability.Level], int.MaxValue - 1, true);
 				}
 
 				else
@@ -218,12 +220,12 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 			}
 		}
 
-        // These children are optional. A missing one leaves the field as it was, and the null
+        // These children are optional. A missing one leaves the field null, and the null
         // checks in UsingSpecialAttack skip it.
         try
         {
-            scn_Shadow = TransformUtils.RecursiveFindChild(this.transform, "UI_FX_Shadow").gameObject;
-            scn_Dust = TransformUtils.RecursiveFindChild(this.transform, "Dust Particles").gameObject;
+            scn_Shadow = TransformUtils.RecursiveFindChild(this.transform, "UI_FX_Shadow")?.gameObject;
+            scn_Dust = TransformUtils.RecursiveFindChild(this.transform, "Dust Particles")?.gameObject;
         }
         catch
         { }
@@ -611,7 +613,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 		//remove boosts
 		for (int i = actualBoosts.Count - 1; i >= 0; i--)
 		{
-			if (actualBoosts[i].Multiplier < 0)
+			if (actualBoosts[i].Multiplier < 1)
 			{
 				//substract the value it added
 				DALVIVAN_PosturnInfo posturn = new DALVIVAN_PosturnInfo(this, false);
@@ -636,7 +638,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 	{
 		foreach (var boost in actualBoosts)
 		{
-			if (boost.Multiplier < 0)
+			if (boost.Multiplier < 1)
 				return true;
 		}
 
@@ -756,7 +758,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 				taunt = true;
 			}
 		}
-		if (state == Hability.StatesEnum.STUN)
+		if (state == Hability.StatesEnum.STUN && !HasState(Hability.StatesEnum.INMUNITY))
 		{
 			//change animation
 			if (!avatarAnimator.GetBool("Idle Stunt"))
@@ -810,7 +812,8 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 				posturn.SetStatus(actualStates[i].State, (int)actualStates[i].BaseEffect);
 				DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.POSTURN, this, posturn);
 
-				if (actualStates[i].State == Hability.StatesEnum.STUN)
+				// Another stun entry still running keeps the animation and effect on.
+				if (actualStates[i].State == Hability.StatesEnum.STUN && actualStates.FindAll(s => s.State == Hability.StatesEnum.STUN).Count == 1)
 				{
 					//change animation
 					if (!characterData.isBoss && !characterData.isMine)
@@ -1290,8 +1293,8 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 		scn_DamageNumber.text = text;
 		scn_DamageNumber.color = c;
 		scn_DamageNumber.gameObject.SetActive(true);
-		// The start position is saved so each popup rises from the same spot.
-		Vector3 originPosition = scn_DamageNumber.transform.localPosition;
+		// The resting position is kept from Awake, so each popup rises from the same spot.
+		Vector3 originPosition = textOriginPosition;
 
 		float delta = 0;
 		scn_DamageNumber.color = new Color(scn_DamageNumber.color.r, scn_DamageNumber.color.g, scn_DamageNumber.color.b, 0);
@@ -1456,15 +1459,16 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 	#region Gray Tint Extra Animations
 	public void ChangeGray(bool activate)
 	{
-		StopCoroutine("Tint");
+		if (grayTint != null)
+			StopCoroutine(grayTint);
 		if (activate)
 		{
 			// The gray tint stays on, because exitAfterTint skips the return to white.
-			StartCoroutine(Tint(new Color(0.67058825f, 0.67058825f, 0.67058825f, 1), 2, 1, true));
+			grayTint = StartCoroutine(Tint(new Color(0.67058825f, 0.67058825f, 0.67058825f, 1), 2, 1, true));
 		}
 		else
 		{
-			StartCoroutine(Tint(Color.white, 2, 1, true));
+			grayTint = StartCoroutine(Tint(Color.white, 2, 1, true));
 		}
 	}
 	#endregion

@@ -52,6 +52,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 
 	private bool hasPlayedAuto;
 	private DALVIVAN_CharacterController autoTarget;
+	private Coroutine setTimeScale;
 	#endregion
     
 	#region Editor Variables
@@ -259,9 +260,8 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 
 				break;
 			case EVENT_TYPE.CHARACTER_HABILITY_EXECUTE:
-				// StopCoroutine by name only stops coroutines that were started by name.
-				// SetTimeScale is started with an IEnumerator, so this call may not cancel it.
-				StopCoroutine ("SetTimeScale");
+				// SetTimeScale is started with an IEnumerator, so it is stopped by its handle.
+				StopCoroutine (setTimeScale);
 				Time.timeScale = actualTimeScale;
 				RemoveGrays ();
 				HabilityInfo.gameObject.SetActive (false);
@@ -350,7 +350,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 			DALVIVAN_EventManager.Instance.PostNotification (EVENT_TYPE.SHOW_HABILITIES, this, null);
 			// Slows the game to 0.4× after 0.4 s while the player picks a skill. WaitForSeconds
 			// runs on scaled time.
-			StartCoroutine (SetTimeScale (0.4f, 0.4f));
+			setTimeScale = StartCoroutine (SetTimeScale (0.4f, 0.4f));
 			ChangeCharacterGrays ();
 		} else if (actualGameMode == GameMode.AUTO) {
 			StartCoroutine (TurnAuto (actualCharacter, false));
@@ -701,7 +701,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		if (actualGameState == GameState.CHARACTER_TURN) {
 			HasDefaultAutoTarget = false;
 			autoTarget = actualEnemy;
-			StopCoroutine ("SetTimeScale");
+			StopCoroutine (setTimeScale);
 			Time.timeScale = 1.5f;
 			RemoveGrays ();
 			StartCoroutine (TurnAuto (actualCharacter, false));
@@ -1026,10 +1026,10 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 				CheckHabilityEffect (actualEnemy, isEnemy);
 			}
 		}
-		// With DOUBLE_ATTACK, the non-special path leaves ending the turn to StateDouble, which
-		// finishes the second hit.
+		// With DOUBLE_ATTACK, the non-special attack path leaves ending the turn to StateDouble,
+		// which finishes the second hit.
 		if (actualCharacter.HasState (Hability.StatesEnum.DOUBLE_ATTACK) &&
-		    !specialAttack) {
+		    !specialAttack && actualHability.HabilityType == Hability.HabilityTypeEnum.ATTACK) {
 			yield break;
 		}
 
@@ -1075,8 +1075,8 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 						break;
 					case Hability.TargetEnum.OWN_SQUAD:
 						if (isEnemy) {
-							if (actualHability.StatusBaseEffect == Hability.StatesEnum.HEALING) {
-								StartCoroutine (StateMultipleHealing (enemyCharacters, actualHability.BaseEffect[actualHability.Level]));
+							if (actualHability.StatusType == Hability.StatesEnum.HEALING) {
+								StartCoroutine (StateMultipleHealing (enemyCharacters, actualHability.BaseEffect[actualHability.Level], false));
 								return;
 							}
 							foreach (DALVIVAN_CharacterController c in enemyCharacters) {
@@ -1085,8 +1085,8 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 								             actualHability.BaseEffect[actualHability.Level], true);
 							}
 						} else {
-							if (actualHability.StatusBaseEffect == Hability.StatesEnum.HEALING) {
-								StartCoroutine (StateMultipleHealing (playerCharacters, actualHability.BaseEffect[actualHability.Level]));
+							if (actualHability.StatusType == Hability.StatesEnum.HEALING) {
+								StartCoroutine (StateMultipleHealing (playerCharacters, actualHability.BaseEffect[actualHability.Level], false));
 								return;
 							}
 							foreach (DALVIVAN_CharacterController c in playerCharacters) {
@@ -1351,13 +1351,16 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		possibleHabilities.Clear ();
 		foreach (Hability h in c.GetCharacter ().Habilities) {
 			// Strictly greater than the bars needed, so a skill whose charge only equals its
-			// requirement is not offered. If nothing qualifies, the list is empty and the random
-			// index below has nothing to pick.
+			// requirement is not offered. If nothing qualifies, the turn ends without acting.
 			if (h.Activated && h.EnergyBarsCharged > h.EnergyBarsNeeded[h.Level]) {
 				if (h.HabilityType != Hability.HabilityTypeEnum.PASIVE) {
 					possibleHabilities.Add (h);
 				}
 			}
+		}
+		if (possibleHabilities.Count == 0) {
+			EndTurn ();
+			yield break;
 		}
 		// Random.Range with int arguments excludes the upper bound, so any index in the list can
 		// be chosen.
@@ -1557,9 +1560,11 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 	private IEnumerator StateCounter () {
 		yield return new WaitForSeconds (Constants.TRANSITION_STANDARD_TIME);
 		while (charactersToCounter.Count > 0) {
-			// If an earlier counter has killed the attacker, the rest are dropped. counterToUse
-			// stays true here, so this EndTurn returns at once.
+			// If an earlier counter has killed the attacker, the rest are dropped, and counterToUse
+			// is cleared first so that EndTurn ends the turn.
 			if (actualCharacter.GetHealth () <= 0) {
+				charactersToCounter.Clear ();
+				counterToUse = false;
 				EndTurn ();
 				yield break;
 			}
@@ -1603,12 +1608,14 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		StartCoroutine(PostEndTurn(Constants.TRANSITION_STANDARD_TIME * 1.25f));
 	}
 
-	private IEnumerator StateMultipleHealing (List<DALVIVAN_CharacterController> HealList, int healing) {
+	private IEnumerator StateMultipleHealing (List<DALVIVAN_CharacterController> HealList, int healing, bool endTurn = true) {
 		foreach (DALVIVAN_CharacterController c in HealList) {
 			c.Heal (healing);
 			yield return new WaitForSeconds (Constants.TRANSITION_STANDARD_TIME);
 		}
-		EndTurn ();
+		// A side effect's healing leaves ending the turn to the skill that carries it.
+		if (endTurn)
+			EndTurn ();
 	}
 
 	/// <summary>

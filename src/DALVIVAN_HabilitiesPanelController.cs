@@ -134,6 +134,7 @@ public class DALVIVAN_HabilitiesPanelController : MonoBehaviour, IListener{
         foreach (var item in HabilitiesButtons)
         {
             item.Interactable = false;
+            item.Pasive = false;
         }
         foreach (var item in TurnNumbers)
         {
@@ -217,9 +218,8 @@ public class DALVIVAN_HabilitiesPanelController : MonoBehaviour, IListener{
         transform.DOMoveY(-60, .4f).SetEase(Ease.OutBack).SetRelative().OnComplete(() => { transform.DOMoveY(60, 0).SetRelative(); });
 
         float delta = 0;
-        // Stops after the first frame because delta passes 0.001 almost at once, so in practice
-        // the fade jumps to the final alpha.
-        while (delta < .001f)
+        // Fades out over 0.2 seconds.
+        while (delta < .2f)
         {
             canvasGroup.alpha = Mathf.Lerp(1f, 0f, delta / .2f);
             delta += Time.deltaTime;
@@ -237,7 +237,7 @@ public class DALVIVAN_HabilitiesPanelController : MonoBehaviour, IListener{
         transform.DOMoveY(60, .4f).SetEase(Ease.OutBack).SetRelative();
 
         float delta = 0;
-        while (delta < .001f)
+        while (delta < .2f)
         {
             canvasGroup.alpha = Mathf.Lerp(0f, 1f, delta / .2f);
             delta += Time.deltaTime;

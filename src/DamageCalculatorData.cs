@@ -87,8 +87,9 @@ public class DamageCalculatorData
 		//Health Left
 		damageValues.HealthLeft = character2.Stats["Health"] - damageValues.DamageTotal;
 
-		// Uses the integer quotient plus one: Health 100 against DamageTotal 30 gives 3 + 1 = 4.
-		damageValues.Turns = Mathf.CeilToInt((character2.Stats["Health"] / damageValues.DamageTotal)) + 1;
+		// Uses the integer quotient plus one: Health 100 against DamageTotal 30 gives 3 + 1 = 4. A
+		// total of 0 or less never kills, which gives int.MaxValue.
+		damageValues.Turns = damageValues.DamageTotal > 0 ? Mathf.CeilToInt((character2.Stats["Health"] / damageValues.DamageTotal)) + 1 : int.MaxValue;
 	}
 
 	public bool IsCrit()

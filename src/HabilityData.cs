@@ -95,8 +95,8 @@ public class Hability
     }
 
     /// <summary>
-    /// Copy constructor: the value arrays are fresh, so editing the copy's numbers leaves the
-    /// source untouched.
+    /// Copy constructor: the value arrays and level-up entries are fresh, so editing the copy
+    /// leaves the source untouched.
     /// </summary>
     public Hability(Hability other)
     {
@@ -135,9 +135,7 @@ public class Hability
 
         for (int i = 0; i < Constants.HABILITY_LEVEL_QUANTITY - 1; i++)
         {
-            // Only the array is new; each ObjectTypeLevelUp element is the same instance as in the
-            // source, so changing its Keys affects both abilities.
-            ObjectsToLevelUp[i] = other.ObjectsToLevelUp[i];
+            ObjectsToLevelUp[i] = new ObjectTypeLevelUp(other.ObjectsToLevelUp[i].Level) { Keys = (string[])other.ObjectsToLevelUp[i].Keys.Clone() };
         }
 
         ActionType = other.ActionType;

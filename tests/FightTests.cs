@@ -149,6 +149,15 @@ public class FightTests
         Assert.Equal(0f, unit.GetHealth());
         Assert.Single(recorder.Seen);
         Assert.Same(unit, recorder.Seen[0].Value);
+
+        // A popup started while another still rises ends at the same resting height.
+        Transform text = unit.transform.RecursiveFindChild("DamageNumber");
+        float rest = text.localPosition.y;
+        unit.DoDamage(1);
+        Engine.Run(0.5f);
+        unit.DoDamage(1);
+        Engine.Run(3);
+        Assert.Equal(rest, text.localPosition.y);
     }
 
     [Fact]
@@ -173,12 +182,19 @@ public class FightTests
         Assert.Equal(4, recorder.Params.Count);
         Assert.False(((DALVIVAN_PosturnInfo)recorder.Params[3]).enter);
 
+        // A decrease is a negative boost, and immunity takes it away.
+        unit.AddBoost(Hability.AttributtesEnum.ATTACK, Hability.ActionEnum.DECREASE, 30, 2, false);
+        Assert.True(unit.HasNegativeBoosts());
+        unit.Inmunity();
+        Assert.False(unit.HasNegativeBoosts());
+
         unit.AddStatus(Hability.StatesEnum.INMUNITY, 2, 0, true);
         unit.AddStatus(Hability.StatesEnum.STUN, 2, 0, false);
         unit.AddBoost(Hability.AttributtesEnum.ATTACK, Hability.ActionEnum.DECREASE, 30, 2, false);
         Assert.False(unit.HasState(Hability.StatesEnum.STUN));
+        Assert.False(unit.transform.RecursiveFindChild("Stun FX").gameObject.activeSelf);
         Assert.Equal(unit.GetCharacter().Stats["Attack"], unit.GetCharacterCalculated().Stats["Attack"]);
-        Assert.Equal(3, unit.GetTurnsForBuff(((DALVIVAN_PosturnInfo)recorder.Params[4])));
+        Assert.Equal(3, unit.GetTurnsForBuff(((DALVIVAN_PosturnInfo)recorder.Params[6])));
         Assert.Empty(Engine.Errors);
     }
 
@@ -402,10 +418,13 @@ public class FightTests
     {
         StartGame();
         GoPlay(0, 0, false, 0, 1, 2);
+        // Rusty's abilities each need one bar more: charged to just what they need on its first
+        // turn, none is offered, and it passes.
+        Fighter("Rusty").GetCharacter().Habilities.ForEach(h => h.EnergyBarsNeeded[h.Level]++);
         Recorder turns = new Recorder();
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CHARACTER_TURN, turns);
         Program.Command("tap GameModeButton");
-        WaitFor(() => turns.Seen.Count >= 5, 30);
+        WaitFor(() => turns.Seen.Count >= 6, 30);
         // Speeds: Tracy 25, Kali 20, Glutter 15, Betsy 14, Rusty 13: the bars take 0.5 s for the
         // fastest to 0.8 s for the slowest. Betsy's bar is only 0.025 s longer than Glutter's, and
         // the squad, laid first, still fills in the frame another unit's turn begins.
@@ -448,6 +467,41 @@ public class FightTests
         Assert.DoesNotContain(events.Seen.GetRange(start, events.Seen.Count - start), e => e.Key == EVENT_TYPE.CHARACTER_IA_HABILITY_EXECUTE);
         Assert.False(rusty.HasState(Hability.StatesEnum.STUN));
         Assert.True(rusty.HasState(Hability.StatesEnum.HEMORRHAGE));
+
+        // Tracy's shot also heals her squad at once as a side effect, and her turn ends once.
+        DALVIVAN_CharacterController unit = Fighter("Tracy");
+        Hability shot = unit.GetCharacter().Habilities[0];
+        shot.TargetToBoost = Hability.TargetEnum.OWN_SQUAD;
+        shot.ActionType = Hability.ActionEnum.ACTIVATE;
+        shot.StatusType = Hability.StatesEnum.HEALING;
+        shot.ProbabilityToBoost[0] = shot.BaseEffect[0] = 100;
+        unit.DoDamage(100, false);
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 10);
+        start = events.Seen.Count;
+        Program.Command("tap Hability 1");
+        WaitFor(() => events.Seen.FindLastIndex(e => e.Key == EVENT_TYPE.CHARACTER_TURN) >= start, 10);
+        Program.Command("wait 3");
+        Assert.Single(events.Seen.GetRange(start, events.Seen.Count - start), e => e.Key == EVENT_TYPE.CHARACTER_TURN_END);
+        Assert.Equal(unit.GetCharacter().Stats["Health"], unit.GetHealth());
+        Assert.False(unit.HasState(Hability.StatesEnum.HEALING));
+
+        // A status shot with a double attack at hand ends the turn too.
+        shot.HabilityType = Hability.HabilityTypeEnum.STATUS;
+        shot.ActionType = Hability.ActionEnum.NONE;
+        unit.AddStatus(Hability.StatesEnum.DOUBLE_ATTACK, 1, 0, false);
+        start = events.Seen.Count;
+        Program.Command("tap Hability 1");
+        WaitFor(() => events.Seen.FindIndex(start, e => e.Key == EVENT_TYPE.CHARACTER_TURN_END) >= 0, 5);
+
+        // A squad shot at two countering enemies: the first counter kills Tracy, and the fight is lost.
+        shot.HabilityType = Hability.HabilityTypeEnum.ATTACK;
+        shot.Target = Hability.TargetEnum.ENEMY_SQUAD;
+        rusty.AddStatus(Hability.StatesEnum.COUNTER_ATTACK, 3, 0, false);
+        glutter.AddStatus(Hability.StatesEnum.COUNTER_ATTACK, 3, 0, false);
+        WaitFor(() => State() == DALVIVAN_GameManager.GameState.CHARACTER_TURN, 10);
+        unit.DoDamage((int)unit.GetHealth() - 1, false);
+        Program.Command("tap Hability 1");
+        WaitFor(() => SceneManager.GetActiveScene().name == "LevelFailed", 15);
         Assert.Empty(Engine.Errors);
     }
 
@@ -518,6 +572,20 @@ public class FightTests
         DALVIVAN_CharacterController unit = Fighter("Betsy");
         int boosted = (int)(unit.GetCharacter().Stats["Attack"] * 1.1f);
         Assert.Equal(boosted, unit.GetCharacterCalculated().Stats["Attack"]);
+
+        // The panel's fourth slot shows Betsy's passive, then Tracy's fourth ability, made an
+        // active one, which a tap may use.
+        Hability fourth = Fighter("Tracy").GetCharacter().Habilities[3];
+        fourth.HabilityType = Hability.HabilityTypeEnum.ATTACK;
+        fourth.Activated = true;
+        DALVIVAN_HabilitiesPanelController panel = GameObject.Find("Habilities").GetComponent<DALVIVAN_HabilitiesPanelController>();
+        foreach (DALVIVAN_CharacterController u in new[] { unit, Fighter("Tracy") })
+        {
+            panel.OnEvent(EVENT_TYPE.CHARACTER_TURN, u);
+            panel.OnEvent(EVENT_TYPE.SHOW_HABILITIES, null);
+        }
+        Assert.False(GameObject.Find("Hability 4").GetComponent<DALVIVAN_HabilityController>().Pasive);
+        fourth.Activated = false;
 
         Recorder turns = new Recorder();
         DALVIVAN_EventManager.Instance.AddListener(EVENT_TYPE.CHARACTER_TURN, turns);

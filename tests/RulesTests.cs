@@ -56,6 +56,9 @@ public class RulesTests
 
         calc.CalculateDmg(gv, 50);
         Assert.Equal(40, calc.damageValues.DamageTotal);
+        // No damage never kills.
+        calc.CalculateDmg(gv, 0);
+        Assert.Equal(int.MaxValue, calc.damageValues.Turns);
 
         calc.ActualState = DamageCalculatorData.DamageCalculatorStates.B_TO_A;
         calc.CalculateDmg(gv, 100);
@@ -126,6 +129,10 @@ public class RulesTests
         c.LevelUpHability(0);
         c.LevelUpHability(7);
         Assert.Equal(1, c.Habilities[0].Level);
+
+        // A copy's level-up keys are its own.
+        new Hability(c.Habilities[0]).ObjectsToLevelUp[0].Keys[0] = "Gear";
+        Assert.Equal(string.Empty, c.Habilities[0].ObjectsToLevelUp[0].Keys[0]);
     }
 
     [Fact]
