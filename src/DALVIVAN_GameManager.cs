@@ -261,7 +261,8 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 				break;
 			case EVENT_TYPE.CHARACTER_HABILITY_EXECUTE:
 				// SetTimeScale is started with an IEnumerator, so it is stopped by its handle.
-				StopCoroutine (setTimeScale);
+				if (setTimeScale != null)
+					StopCoroutine (setTimeScale);
 				Time.timeScale = actualTimeScale;
 				RemoveGrays ();
 				HabilityInfo.gameObject.SetActive (false);
@@ -701,7 +702,8 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		if (actualGameState == GameState.CHARACTER_TURN) {
 			HasDefaultAutoTarget = false;
 			autoTarget = actualEnemy;
-			StopCoroutine (setTimeScale);
+			if (setTimeScale != null)
+				StopCoroutine (setTimeScale);
 			Time.timeScale = 1.5f;
 			RemoveGrays ();
 			StartCoroutine (TurnAuto (actualCharacter, false));
@@ -1671,16 +1673,16 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 			Bar2.transform.position = new Vector3(Bar2.transform.position.x, Bar2.transform.position.y + 4.5f, Bar2.transform.position.z);
             
 			Sequence DownSeq = DOTween.Sequence();
-			DownSeq.Append(Bar1.transform.DOMoveY(4.5f, 0.35f)).SetRelative().SetDelay(0.05f);
+			DownSeq.Append(Bar1.transform.DOMoveY(4.5f, 0.35f).SetRelative()).SetDelay(0.05f);
 			Sequence UpSeq = DOTween.Sequence();
-			UpSeq.Append(Bar1.transform.DOMoveY(-4.5f, 0.35f)).SetRelative().SetDelay(1.3f).OnComplete(delegate {
+			UpSeq.Append(Bar1.transform.DOMoveY(-4.5f, 0.35f).SetRelative()).SetDelay(1.3f).OnComplete(delegate {
 				Bar1.transform.position = new Vector3(Bar1.transform.position.x, Bar1.transform.position.y + 4.5f, Bar1.transform.position.z);
 			});              
             
 			Sequence DownSeq2 = DOTween.Sequence();
-			DownSeq2.Join(Bar2.transform.DOMoveY(-4.5f, 0.35f)).SetRelative().SetDelay(0.05f);
+			DownSeq2.Join(Bar2.transform.DOMoveY(-4.5f, 0.35f).SetRelative()).SetDelay(0.05f);
 			Sequence UpSeq2 = DOTween.Sequence();
-			UpSeq2.Append(Bar2.transform.DOMoveY(4.5f, 0.35f)).SetRelative().SetDelay(1.3f).OnComplete(delegate {
+			UpSeq2.Append(Bar2.transform.DOMoveY(4.5f, 0.35f).SetRelative()).SetDelay(1.3f).OnComplete(delegate {
 				Bar2.transform.position = new Vector3(Bar2.transform.position.x, Bar2.transform.position.y - 4.5f, Bar2.transform.position.z);
 			});
 		} else {
@@ -1688,16 +1690,16 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 			Bar2.transform.position = new Vector3(Bar2.transform.position.x, Bar2.transform.position.y + 6.5f, Bar2.transform.position.z);
 
 			Sequence DownSeq = DOTween.Sequence();
-			DownSeq.Append(Bar1.transform.DOMoveY(5.5f, 0.35f)).SetRelative().SetDelay(0.05f);
+			DownSeq.Append(Bar1.transform.DOMoveY(5.5f, 0.35f).SetRelative()).SetDelay(0.05f);
 			Sequence UpSeq = DOTween.Sequence();
-			UpSeq.Append(Bar1.transform.DOMoveY(-5.5f, 0.35f)).SetRelative().SetDelay(1.3f).OnComplete(delegate {
+			UpSeq.Append(Bar1.transform.DOMoveY(-5.5f, 0.35f).SetRelative()).SetDelay(1.3f).OnComplete(delegate {
 				Bar1.transform.position = new Vector3(Bar1.transform.position.x, Bar1.transform.position.y + 6.5f, Bar1.transform.position.z);
 			});              
             
 			Sequence DownSeq2 = DOTween.Sequence();
-			DownSeq2.Join(Bar2.transform.DOMoveY(-5.5f, 0.35f)).SetRelative().SetDelay(0.05f);
+			DownSeq2.Join(Bar2.transform.DOMoveY(-5.5f, 0.35f).SetRelative()).SetDelay(0.05f);
 			Sequence UpSeq2 = DOTween.Sequence();
-			UpSeq2.Append(Bar2.transform.DOMoveY(5.5f, 0.35f)).SetRelative().SetDelay(1.3f).OnComplete(delegate {
+			UpSeq2.Append(Bar2.transform.DOMoveY(5.5f, 0.35f).SetRelative()).SetDelay(1.3f).OnComplete(delegate {
 				Bar2.transform.position = new Vector3(Bar2.transform.position.x, Bar2.transform.position.y - 6.5f, Bar2.transform.position.z);
 			});
 		}

@@ -301,6 +301,7 @@ public class FightTests
         WaitFor(() => State() == DALVIVAN_GameManager.GameState.IDDLE, 5);
         Assert.Null(GameObject.Find("SpecialAttackFX"));
         Assert.Equal(5f, Camera.main.orthographicSize);
+        Assert.Equal(9.5, GameObject.Find("Bar1").transform.position.y, 3);
         Assert.True(Fighter("Rusty").gameObject.activeSelf);
         Assert.True(Fighter("Glutter").GetHealth() < 292);
 
