@@ -300,22 +300,22 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
     private void SaveFile(DALVIVAN_SaveData save, string path, string fileName)
     {
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream file = File.Create(Path.Combine(Application.persistentDataPath, fileName));
+        FileStream file = File.Create(Application.persistentDataPath + fileName);
 
         bf.Serialize(file, save);
         file.Close();
 
-        Debug.Log("File saved: " + File.Exists(Path.Combine(Application.persistentDataPath, fileName)));
+        Debug.Log("File saved: " + File.Exists(Application.persistentDataPath + fileName));
     }
     private DALVIVAN_SaveData LoadFile(string path, string fileName)
     {
         BinaryFormatter bf = new BinaryFormatter();
 
-        Debug.Log("File load: " + File.Exists(Path.Combine(Application.persistentDataPath, fileName)));
-        if (File.Exists(Path.Combine(Application.persistentDataPath, fileName)))
+        Debug.Log("File load: " + File.Exists(Application.persistentDataPath + fileName));
+        if (File.Exists(Application.persistentDataPath + fileName))
         {
 
-            FileStream file = new FileStream(Path.Combine(Application.persistentDataPath, fileName), FileMode.Open);
+            FileStream file = new FileStream(Application.persistentDataPath + fileName, FileMode.Open);
             DALVIVAN_SaveData save;
             try
             {
