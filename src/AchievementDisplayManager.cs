@@ -123,7 +123,7 @@ public class AchievementDisplayManager : MonoBehaviour
         int max = AchievementManager.Instance.GetNumberOfTiers();
         // Target fill is the fraction of completed tiers, for example 3 of 12 tiers gives 0.25; no
         // tiers gives 0.
-        StartCoroutine(AnimateBar(max > 0 ? (float)val / (float)max : 0f));
+        StartCoroutine(AnimateBar(max > 0 ? (float)val / max : 0f));
         TransformUtils.RecursiveFindChild(GeneralData.transform, "AmountText").GetComponent<TextMeshProUGUI>().text = string.Format("{0}/{1}", val, max);
     }
 

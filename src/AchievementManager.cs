@@ -75,25 +75,25 @@ public class AchievementManager : MonoBehaviour, IListener {
     }
 
     /// <summary>
-    /// condition2 is matched against a different field per condition; other conditions never match
+    /// key is matched against a different field per condition; other conditions never match
     /// and return null. Only the first match is returned.
     /// </summary>
-    public AchievementData GetAchievement(AchievementProgressCondition condition, string condition2) {
+    public AchievementData GetAchievement(AchievementProgressCondition condition, string key) {
         foreach (AchievementData a in achievementData) {
             if (a.Condition == condition) {
                 switch (condition) {
                     case AchievementProgressCondition.COMPLETE_LEVEL:
                     case AchievementProgressCondition.COMPLETE_CHAPTER:
                     case AchievementProgressCondition.GET_ALL_STARS_IN_CHAPTER:
-                        if (a.ChapterName == condition2)
+                        if (a.ChapterName == key)
                             return a;
                         break;
                     case AchievementProgressCondition.DEFEAT_BOSS:
-                        if (a.BossName == condition2)
+                        if (a.BossName == key)
                             return a;
                         break;
                     case AchievementProgressCondition.DEFEAT_TYPE_OF_ENEMY:
-                        if (a.EnemyType.ToString() == condition2)
+                        if (a.EnemyType.ToString() == key)
                             return a;
                         break;
                 }

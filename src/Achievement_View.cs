@@ -181,17 +181,17 @@ public class Achievement_View : MonoBehaviour {
             GameObject.Find("Main Bar").GetComponent<DALVIVAN_MainBarController>().ShowLevelUpCanvas();
         DALVIVAN_QuestsManager.Instance.ClaimFX(claimButton.transform.position, this.gameObject, false);
         if (Achievement.ActiveTier.Reward.nFragments > 0) {
-            Transform a = TransformUtils.RecursiveFindChild(transform, "Resources Grid");
+            Transform resourcesGrid = TransformUtils.RecursiveFindChild(transform, "Resources Grid");
             // The fragment effect starts from the last child of the rewards grid.
-            Vector3 aux = a.GetChild(a.childCount - 1).position;
-            DALVIVAN_QuestsManager.Instance.FragmentFX(aux, DALVIVAN_PersistentDataManager.Instance.GetFragment(Achievement.ActiveTier.Reward.Fragment).Icon);
+            Vector3 fragmentPosition = resourcesGrid.GetChild(resourcesGrid.childCount - 1).position;
+            DALVIVAN_QuestsManager.Instance.FragmentFX(fragmentPosition, DALVIVAN_PersistentDataManager.Instance.GetFragment(Achievement.ActiveTier.Reward.Fragment).Icon);
         }
         // A copy of the rewards panel plays the fade-out, since the original shows the next tier's
         // rewards or, on the last tier, is hidden by ClaimFX; it is destroyed after 5 seconds.
-        GameObject newObj = Instantiate<GameObject>(rewardsAnimator.gameObject, rewardsAnimator.transform.parent);
-        newObj.GetComponent<Image>().enabled = false;
-        newObj.GetComponent<Animator>().SetTrigger("FadeOut Up");
-        Destroy(newObj, 5f);
+        GameObject rewardsCopy = Instantiate<GameObject>(rewardsAnimator.gameObject, rewardsAnimator.transform.parent);
+        rewardsCopy.GetComponent<Image>().enabled = false;
+        rewardsCopy.GetComponent<Animator>().SetTrigger("FadeOut Up");
+        Destroy(rewardsCopy, 5f);
         if (Achievement.ActiveTierIndex == Achievement.Tiers.Length - 1)
             ClaimFX();
         // Runs after the reward and effects, because it changes ActiveTier and raises
