@@ -148,8 +148,8 @@ public class DALVIVAN_QuestController : MonoBehaviour
             // The fragment effect starts at the grid's last child, taken as the fragment slot's
             // position.
             Transform resourcesGrid = TransformUtils.RecursiveFindChild(this.transform, "Resources Grid");
-            Vector3 _pos = resourcesGrid.GetChild(resourcesGrid.childCount - 1).position;
-            DALVIVAN_QuestsManager.Instance.FragmentFX(_pos, DALVIVAN_PersistentDataManager.Instance.GetData().Fragments[quest.FragmentID].Icon);
+            Vector3 fragmentPosition = resourcesGrid.GetChild(resourcesGrid.childCount - 1).position;
+            DALVIVAN_QuestsManager.Instance.FragmentFX(fragmentPosition, DALVIVAN_PersistentDataManager.Instance.GetData().Fragments[quest.FragmentID].Icon);
         }
 
         // Counts every claim across sessions in PlayerPrefs.

@@ -82,25 +82,25 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
     {
         // A regular quest stays listed while unfinished or while its reward is still claimable;
         // completed and claimed ones drop out.
-        List<QuestItem> aux = new List<QuestItem>();
+        List<QuestItem> currentQuests = new List<QuestItem>();
         for (int i = 0; i < QuestsInfo.quests.Length; i++)
         {
             if (!QuestsInfo.quests[i].IsCompleted() || QuestsInfo.quests[i].Available)
             {
-                aux.Add(QuestsInfo.quests[i]);
+                currentQuests.Add(QuestsInfo.quests[i]);
             }
         }
         // The final quest is appended while any regular quest is listed or once it is claimable
         // itself, and never after it has been given.
-        if (aux.Count > 0 || QuestsInfo.finalQuest.Available)
+        if (currentQuests.Count > 0 || QuestsInfo.finalQuest.Available)
         {
             if (!QuestsInfo.finalQuest.Given)
             {
-                aux.Add(QuestsInfo.finalQuest);
+                currentQuests.Add(QuestsInfo.finalQuest);
             }
         }
 
-        return aux;
+        return currentQuests;
     }
 
     public bool IsAnyQuestAvailable()
@@ -123,16 +123,16 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
 
     public int GetNumberOfQuestsCompleted()
     {
-        List<QuestItem> aux = new List<QuestItem>();
+        List<QuestItem> completedQuests = new List<QuestItem>();
         for (int i = 0; i < QuestsInfo.quests.Length; i++)
         {
             if (QuestsInfo.quests[i].IsCompleted())
             {
-                aux.Add(QuestsInfo.quests[i]);
+                completedQuests.Add(QuestsInfo.quests[i]);
             }
         }
 
-        return aux.Count;
+        return completedQuests.Count;
     }
 
     public int GetTotalNumberOfQuests()
@@ -257,20 +257,20 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
             Destroy(QuestsContainer.GetChild(i).gameObject);
         }
 
-        List<QuestItem> aux = GetCurrentQuests();
+        List<QuestItem> currentQuests = GetCurrentQuests();
 
-        for (int i = 0; i < aux.Count; i++)
+        for (int i = 0; i < currentQuests.Count; i++)
         {
             var item = Instantiate(QuestPrefab, QuestsContainer);
             // Backgrounds alternate by index, A for even rows and B for odd. The final quest is
             // recognised by sharing its DescriptionID.
-            item.GetComponent<DALVIVAN_QuestController>().SetUpQuest(aux[i], i % 2 < 1 ? BackGroundA : BackGroundB, aux[i].Available, aux[i].DescriptionID == QuestsInfo.finalQuest.DescriptionID);
+            item.GetComponent<DALVIVAN_QuestController>().SetUpQuest(currentQuests[i], i % 2 < 1 ? BackGroundA : BackGroundB, currentQuests[i].Available, currentQuests[i].DescriptionID == QuestsInfo.finalQuest.DescriptionID);
         }
 
         // The reset offer appears only when no quest is left to show. The listener is cleared
         // first so repeated refreshes do not stack ClickReset calls.
-        ResetPanel.SetActive(aux.Count == 0);
-        if (aux.Count == 0)
+        ResetPanel.SetActive(currentQuests.Count == 0);
+        if (currentQuests.Count == 0)
         {
             GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Quests:Reset:Showed");
         }
@@ -292,7 +292,7 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
         }
         // Fraction completed, e.g. 3 of 5 quests gives a bar target of 0.6. With zero quests this
         // divides 0 by 0.
-        animateBarRoutine = StartCoroutine(AnimateBar(((float)GetNumberOfQuestsCompleted() / (float)GetTotalNumberOfQuests())));
+        animateBarRoutine = StartCoroutine(AnimateBar(((float)GetNumberOfQuestsCompleted() / GetTotalNumberOfQuests())));
 
         TransformUtils.RecursiveFindChild(GeneralData.transform, "AmountText").GetComponent<TextMeshProUGUI>().text = GetNumberOfQuestsCompleted().ToString() + "/" + GetTotalNumberOfQuests().ToString();
 
@@ -458,11 +458,11 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
         g.SetActive(false);
     }
 
-    private IEnumerator RemoveQuest(GameObject g, float wait)
+    private IEnumerator RemoveQuest(GameObject questRow, float wait)
     {
         yield return new WaitForSeconds(wait);
         // Another claim's rebuild may have destroyed this row already.
-        var canvas = g != null ? g.GetComponent<CanvasGroup>() : null;
+        var canvas = questRow != null ? questRow.GetComponent<CanvasGroup>() : null;
         while (canvas != null && canvas.alpha > 0)
         {
             // Fades at 2 per second, about half a second from full alpha, then the whole list is
@@ -479,23 +479,23 @@ public class DALVIVAN_QuestsManager : MonoBehaviour, IListener
         Image image = FX_WhitePanel.GetComponent<Image>();
         image.color = Color.clear;
         // Color takes 0..1 components, so 255 clamps to white when rendered; Lerp toward it with
-        // aux above 1 is clamped and ends exactly on this colour, which ends the loop.
+        // fadeAmount above 1 is clamped and ends exactly on this colour, which ends the loop.
         Color color = new Color(255, 255, 255, 0.5f);
-        float aux = 0;
+        float fadeAmount = 0;
         // Fades in at 5 per second, refreshes the list while the screen is covered, then fades
         // back out.
         while (image.color != color)
         {
             yield return null;
-            aux += Time.deltaTime * 5;
-            image.color = Color.Lerp(Color.clear, color, aux);
+            fadeAmount += Time.deltaTime * 5;
+            image.color = Color.Lerp(Color.clear, color, fadeAmount);
         }
         UpdateQuestVisual();
         while (image.color != Color.clear)
         {
             yield return null;
-            aux -= Time.deltaTime * 5;
-            image.color = Color.Lerp(Color.clear, color, aux);
+            fadeAmount -= Time.deltaTime * 5;
+            image.color = Color.Lerp(Color.clear, color, fadeAmount);
         }
         FX_WhitePanel.SetActive(false);
     }
