@@ -47,14 +47,14 @@ public class DALVIVAN_TimeManager : MonoBehaviour
     {
         // Timestamps are saved as DateTime.ToBinary strings; a missing key or 0 means no stored
         // value.
-        long aux = PlayerPrefs.HasKey("lastDateUpdate") ? Convert.ToInt64(PlayerPrefs.GetString("lastDateUpdate")) : 0;
+        long savedStamp = PlayerPrefs.HasKey("lastDateUpdate") ? Convert.ToInt64(PlayerPrefs.GetString("lastDateUpdate")) : 0;
         // With no saved stamp the energy timer starts now, so a first run grants no offline
         // energy.
-        lastDateUpdate = aux != 0 ? DateTime.FromBinary(aux) : System.DateTime.Now;
+        lastDateUpdate = savedStamp != 0 ? DateTime.FromBinary(savedStamp) : System.DateTime.Now;
 
         if (PlayerPrefs.HasKey("lastDateUpdate"))
         {
-            Debug.Log("There is a value of last time stamp: " + aux);
+            Debug.Log("There is a value of last time stamp: " + savedStamp);
         }
         else
         {
@@ -65,21 +65,21 @@ public class DALVIVAN_TimeManager : MonoBehaviour
 
     private void SetUpFirstVideoUpdate()
     {
-        long auxFirst = PlayerPrefs.HasKey("firstVideoUpdate") ? Convert.ToInt64(PlayerPrefs.GetString("firstVideoUpdate")) : 0;
+        long savedStamp = PlayerPrefs.HasKey("firstVideoUpdate") ? Convert.ToInt64(PlayerPrefs.GetString("firstVideoUpdate")) : 0;
         // MinValue makes any elapsed-time check pass, so with nothing saved the video limit is
         // treated as expired.
-        lastVideoForEnergySeen = auxFirst != 0 ? DateTime.FromBinary(auxFirst) : DateTime.MinValue;
+        lastVideoForEnergySeen = savedStamp != 0 ? DateTime.FromBinary(savedStamp) : DateTime.MinValue;
         videoForEnergySeen = PlayerPrefs.GetInt("videoEnergySeen", 0);
     }
 
     private void SetUpVaultTimes()
     {
-        long aux = PlayerPrefs.HasKey("vaultBronze") ? Convert.ToInt64(PlayerPrefs.GetString("vaultBronze")) : 0;
-        vaultBronze = aux != 0 ? DateTime.FromBinary(aux) : DateTime.MinValue;
-        aux = PlayerPrefs.HasKey("vaultSilver") ? Convert.ToInt64(PlayerPrefs.GetString("vaultSilver")) : 0;
-        vaultSilver = aux != 0 ? DateTime.FromBinary(aux) : DateTime.MinValue;
-        aux = PlayerPrefs.HasKey("vaultGold") ? Convert.ToInt64(PlayerPrefs.GetString("vaultGold")) : 0;
-        vaultGold = aux != 0 ? DateTime.FromBinary(aux) : DateTime.MinValue;
+        long savedStamp = PlayerPrefs.HasKey("vaultBronze") ? Convert.ToInt64(PlayerPrefs.GetString("vaultBronze")) : 0;
+        vaultBronze = savedStamp != 0 ? DateTime.FromBinary(savedStamp) : DateTime.MinValue;
+        savedStamp = PlayerPrefs.HasKey("vaultSilver") ? Convert.ToInt64(PlayerPrefs.GetString("vaultSilver")) : 0;
+        vaultSilver = savedStamp != 0 ? DateTime.FromBinary(savedStamp) : DateTime.MinValue;
+        savedStamp = PlayerPrefs.HasKey("vaultGold") ? Convert.ToInt64(PlayerPrefs.GetString("vaultGold")) : 0;
+        vaultGold = savedStamp != 0 ? DateTime.FromBinary(savedStamp) : DateTime.MinValue;
 
         vaultBronzeWasBlocked = PlayerPrefs.GetInt("vaultBronzeWasBlocked", 0) == 1 ? true : false;
         vaultSilverWasBlocked = PlayerPrefs.GetInt("vaultSilverWasBlocked", 0) == 1 ? true : false;
@@ -88,9 +88,9 @@ public class DALVIVAN_TimeManager : MonoBehaviour
 
     private void SetUpQuestTime()
     {
-        long aux = PlayerPrefs.HasKey("questTime") ? Convert.ToInt64(PlayerPrefs.GetString("questTime")) : 0;
+        long savedStamp = PlayerPrefs.HasKey("questTime") ? Convert.ToInt64(PlayerPrefs.GetString("questTime")) : 0;
         // With no stored time the date differs from today, so the first CheckQuests resets quests.
-        questTime = aux != 0 ? DateTime.FromBinary(aux) : DateTime.MinValue;
+        questTime = savedStamp != 0 ? DateTime.FromBinary(savedStamp) : DateTime.MinValue;
         questsCompleted = PlayerPrefs.GetInt("questsCompleted", 0) == 1 ? true : false;
     }
 
@@ -104,21 +104,21 @@ public class DALVIVAN_TimeManager : MonoBehaviour
     public TimeSpan GetTimeToNextFuel()
     {
         DateTime now = System.DateTime.Now;
-        TimeSpan auxTime = now - lastDateUpdate;
+        TimeSpan elapsed = now - lastDateUpdate;
         // One energy point every 6 minutes; negative once a point is overdue.
-        return TimeSpan.FromMinutes(6) - auxTime;
+        return TimeSpan.FromMinutes(6) - elapsed;
     }
 
     private void CheckEnergy()
     {
         DateTime now = System.DateTime.Now;
-        TimeSpan auxTime = now - lastDateUpdate;
+        TimeSpan elapsed = now - lastDateUpdate;
         // Offline refill: e.g. 20 minutes away grants 3 points, clamped to the cap unless energy
         // already exceeds it.
-        if (auxTime.TotalMinutes > 6)
+        if (elapsed.TotalMinutes > 6)
         {
             // Give energy
-            AddEnergy((int)(auxTime.TotalMinutes / 6), false);
+            AddEnergy((int)(elapsed.TotalMinutes / 6), false);
 
             lastDateUpdate = System.DateTime.Now;
         }
@@ -131,10 +131,10 @@ public class DALVIVAN_TimeManager : MonoBehaviour
     private void CheckVideo()
     {
         DateTime now = System.DateTime.Now;
-        var auxTime = now - lastVideoForEnergySeen;
+        var elapsed = now - lastVideoForEnergySeen;
         // The video count resets once the configured hours have passed since the first video of
         // the window.
-        if (auxTime.TotalHours >= Constants.HOURS_VIDEO_ENERGY)
+        if (elapsed.TotalHours >= Constants.HOURS_VIDEO_ENERGY)
         {
             videoForEnergySeen = 0;
             lastVideoForEnergySeen = DateTime.MinValue;
@@ -168,10 +168,10 @@ public class DALVIVAN_TimeManager : MonoBehaviour
     {
         var today = questTime.Date;
         // The reset is at local midnight.
-        var auxReset = today.AddDays(1);
+        var resetTime = today.AddDays(1);
 
         var now = System.DateTime.Now;
-        return auxReset - now;
+        return resetTime - now;
     }
 
     public bool GetVaultBlock(int index)
