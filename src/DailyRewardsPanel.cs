@@ -105,10 +105,10 @@ public class DailyRewardsPanel : MonoBehaviour
     }
 
     public bool ClaimPending() {
-        string lastClaim = panelID + DALVIVAN_DailyRewardsManager.LAST_CLAIM_DATE_KEY;
+        string lastClaimKey = panelID + DALVIVAN_DailyRewardsManager.LAST_CLAIM_DATE_KEY;
         // The date is stored as the string form of DateTime.ToBinary; a missing key counts as
         // never claimed.
-        long lastClaimBinary = PlayerPrefs.HasKey(lastClaim) ? Convert.ToInt64(PlayerPrefs.GetString(lastClaim)) : 0;
+        long lastClaimBinary = PlayerPrefs.HasKey(lastClaimKey) ? Convert.ToInt64(PlayerPrefs.GetString(lastClaimKey)) : 0;
         // With no stored date, yesterday is used so a first claim is always pending.
         DateTime claimDate = lastClaimBinary != 0 ? DateTime.FromBinary(lastClaimBinary) : DateTime.Now.AddDays(-1);
 
