@@ -25,16 +25,16 @@ public class DamageCalculatorData
 	/// </summary>
 	public void CalculateDmg(GlobalVariables gv, int AttackDamage) {
 		//Get Characters
-		Character character1 = null;
-		Character character2 = null;
+		Character attacker = null;
+		Character defender = null;
 
 		if (ActualState == DamageCalculatorStates.A_TO_B) {
-			character1 = CharacterA;
-			character2 = CharacterB;
+			attacker = CharacterA;
+			defender = CharacterB;
 		}
 		else if(ActualState == DamageCalculatorStates.B_TO_A) {
-			character1 = CharacterB;
-			character2 = CharacterA;
+			attacker = CharacterB;
+			defender = CharacterA;
 		}
 		else {
 			//Non Character is attacking!
@@ -42,10 +42,10 @@ public class DamageCalculatorData
 		}
 
 		//Levels
-		damageValues.DamageLevel = (character1.Level - character2.Level) < 0 ? 0 : (character1.Level - character2.Level);
+		damageValues.DamageLevel = (attacker.Level - defender.Level) < 0 ? 0 : (attacker.Level - defender.Level);
 		// Attacker level 10 against defender 7 gives (3 + 10) times DamageLevelMultiplier. A lower
 		// attacker only adds its own level.
-		damageValues.DamageLevel += character1.Level;
+		damageValues.DamageLevel += attacker.Level;
 		damageValues.DamageLevel *= gv.DamageLevelMultiplier;
 
 		//Search Class
@@ -54,10 +54,10 @@ public class DamageCalculatorData
 
 		// The first relation naming the defender's class wins. With no match the fight is neutral
 		// and the factor is 1.0.
-		for (int i = 0; i < character1.Class.Relations.Count; i++) {
-			if (character1.Class.Relations[i].relatedClass == character2.Class.Name) {
-				damageValues.DamageInc = character1.Class.Relations[i].Multiplier;
-				relation = character1.Class.Relations[i].ActualRelation;
+		for (int i = 0; i < attacker.Class.Relations.Count; i++) {
+			if (attacker.Class.Relations[i].relatedClass == defender.Class.Name) {
+				damageValues.DamageInc = attacker.Class.Relations[i].Multiplier;
+				relation = attacker.Class.Relations[i].ActualRelation;
 				break;
 			}
 		}
@@ -70,10 +70,10 @@ public class DamageCalculatorData
 		else
 			damageValues.DamageInc = 1.0f;
 
-		damageValues.DamageCharacter = (int)(character1.Stats["Attack"] * damageValues.DamageInc) - (character2.Stats["Defense"] / gv.DefenseStatDivisor);
+		damageValues.DamageCharacter = (int)(attacker.Stats["Attack"] * damageValues.DamageInc) - (defender.Stats["Defense"] / gv.DefenseStatDivisor);
 
 		//Crits
-		int critBase = character1.Stats["Critical"] / 2;
+		int critBase = attacker.Stats["Critical"] / 2;
 		// critBase uses integer division, so Critical 9 gives 4. The roll is a float between
 		// critBase*DamageCritMultiplier and critBase, then truncated.
 		damageValues.DamageCrit = (int)Random.Range(critBase * gv.DamageCritMultiplier, critBase);
@@ -82,14 +82,14 @@ public class DamageCalculatorData
 		crit = damageValues.DamageCrit > (critBase - (critBase * gv.DamageCritMultiplier)) * 0.7f + (critBase * gv.DamageCritMultiplier);
 		
 		//Habilities
-		damageValues.DamageTotal = (int)((damageValues.DamageLevel + damageValues.DamageCrit + damageValues.DamageCharacter) * (float)(AttackDamage / 100.0f));
+		damageValues.DamageTotal = (int)((damageValues.DamageLevel + damageValues.DamageCrit + damageValues.DamageCharacter) * (AttackDamage / 100.0f));
 
 		//Health Left
-		damageValues.HealthLeft = character2.Stats["Health"] - damageValues.DamageTotal;
+		damageValues.HealthLeft = defender.Stats["Health"] - damageValues.DamageTotal;
 
 		// Uses the integer quotient plus one: Health 100 against DamageTotal 30 gives 3 + 1 = 4. A
 		// total of 0 or less never kills, which gives int.MaxValue.
-		damageValues.Turns = damageValues.DamageTotal > 0 ? Mathf.CeilToInt((character2.Stats["Health"] / damageValues.DamageTotal)) + 1 : int.MaxValue;
+		damageValues.Turns = damageValues.DamageTotal > 0 ? Mathf.CeilToInt((defender.Stats["Health"] / damageValues.DamageTotal)) + 1 : int.MaxValue;
 	}
 
 	public bool IsCrit()
