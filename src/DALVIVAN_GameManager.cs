@@ -286,8 +286,8 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 				actualGameState = GameState.IDDLE;
 				break;
 			case EVENT_TYPE.CHARACTER_DEATH:
-				DALVIVAN_CharacterController c2 = Sender.GetComponent < DALVIVAN_CharacterController > ();
-				deadCharacters.Add (c2);
+				DALVIVAN_CharacterController deadCharacter = Sender.GetComponent < DALVIVAN_CharacterController > ();
+				deadCharacters.Add (deadCharacter);
 				break;
 			case EVENT_TYPE.POSTURN:
 				DALVIVAN_PosturnInfo p = (DALVIVAN_PosturnInfo) Param;
@@ -517,13 +517,13 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 					}
 					// Defaults the player's target to the enemy with the lowest health. The first
 					// of several equal values is kept.
-					DALVIVAN_CharacterController aux = enemyCharacters[0];
+					DALVIVAN_CharacterController lowestHealthEnemy = enemyCharacters[0];
 					for (int i = 1; i < enemyCharacters.Count; i++) {
-						if (aux.GetHealth () > enemyCharacters[i].GetHealth ()) {
-							aux = enemyCharacters[i];
+						if (lowestHealthEnemy.GetHealth () > enemyCharacters[i].GetHealth ()) {
+							lowestHealthEnemy = enemyCharacters[i];
 						}
 					}
-					actualEnemy = aux;
+					actualEnemy = lowestHealthEnemy;
 					actualEnemy.ActivateScope (true);
 				} else {
 					foreach (DALVIVAN_CharacterController c in playerCharacters) {
@@ -741,10 +741,10 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 
 	#region ENDGAME  - - - - - - - - - - - - - - - - - - - - - - - - - - - - - -
 	private void EndGame () {
-		DALVIVAN_OnFightEnd data = new DALVIVAN_OnFightEnd () {
+		DALVIVAN_OnFightEnd fightEnd = new DALVIVAN_OnFightEnd () {
 			hardMode = DALVIVAN_PersistentDataManager.Instance.HardMode
 		};
-		DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_END_FIGHT, this, data);
+		DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_END_FIGHT, this, fightEnd);
 		if (actualGameState == GameState.PLAYER_WINS) {
 			// Stars depend on how much of the starting squad survives. Example: a squad of 3 with
 			// 2 left gives 2 stars. A squad of 4 needs all 4 for 3 stars, and 2 or fewer give 1
@@ -1045,13 +1045,13 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		}
 	}
 
-	private void CheckHabilityEffect (DALVIVAN_CharacterController sender, bool isEnemy = false) {
+	private void CheckHabilityEffect (DALVIVAN_CharacterController target, bool isEnemy = false) {
 		switch (actualHability.ActionType) {
 			case Hability.ActionEnum.ACTIVATE:
 			case Hability.ActionEnum.DEACTIVATE:
 				switch (actualHability.TargetToBoost) {
 					case Hability.TargetEnum.ENEMY:
-						sender.AddStatus (actualHability.StatusType,
+						target.AddStatus (actualHability.StatusType,
 						                  actualHability.TurnsWithBoost[actualHability.Level],
 						                  actualHability.BaseEffect[actualHability.Level], false);
 						break;
@@ -1104,7 +1104,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 			case Hability.ActionEnum.DECREASE:
 				switch (actualHability.TargetToBoost) {
 					case Hability.TargetEnum.ENEMY:
-						sender.AddBoost (actualHability.AttributeType,
+						target.AddBoost (actualHability.AttributeType,
 						                 actualHability.ActionType, actualHability.BaseEffect[actualHability.Level],
 						                 actualHability.TurnsWithBoost[actualHability.Level], false);
 						break;
@@ -1167,7 +1167,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 				changeScopeWhileAttack = true;
 				StartCoroutine (DoFXH1 ());
 			}
-			c.DoDamage (damagecalculator.damageValues.DamageTotal, useAnim, damagecalculator.IsCrit (), false, GetDealyForH1Hurt ());
+			c.DoDamage (damagecalculator.damageValues.DamageTotal, useAnim, damagecalculator.IsCrit (), false, GetDelayForH1Hurt ());
 			if (damagecalculator.IsCrit ()) {
 				DoScreenShakeCritic ();
 			}
@@ -1233,7 +1233,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 	/// Must stay in step with the delays in DoFXH1 so the hurt animation lines up with the hit.
 	/// RANGED_HUGE and unmatched types return 0.
 	/// </summary>
-	private float GetDealyForH1Hurt () {
+	private float GetDelayForH1Hurt () {
 		switch (actualHability.H1_FX) {
 			case Hability.H1_FX_TYPE.MELEE_BIG:
 				return data.GlobalVariablesCollection.DelayMeleeSlow;
@@ -1582,7 +1582,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 			DALVIVAN_EventManager.Instance.PostNotification (EVENT_TYPE.CHARACTER_IA_HABILITY_EXECUTE, this, null);
 			characterToCounter.DoAnim ("H1");
 			StartCoroutine (DoFXH1 ());
-			actualCharacter.DoDamage (damagecalculator.damageValues.DamageTotal, true, damagecalculator.IsCrit (), false, GetDealyForH1Hurt ());
+			actualCharacter.DoDamage (damagecalculator.damageValues.DamageTotal, true, damagecalculator.IsCrit (), false, GetDelayForH1Hurt ());
 			if (damagecalculator.IsCrit ()) {
 				DoScreenShakeCritic ();
 			}
@@ -1628,7 +1628,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		actualCharacter.AnimationDoubleAttack ();
 		yield return new WaitForSeconds (Constants.TRANSITION_STANDARD_TIME);
 		DALVIVAN_EventManager.Instance.PostNotification (EVENT_TYPE.CHARACTER_IA_HABILITY_EXECUTE, this, null);
-		c.DoDamage (damagecalculator.damageValues.DamageTotal, true, damagecalculator.IsCrit (), false, GetDealyForH1Hurt ());
+		c.DoDamage (damagecalculator.damageValues.DamageTotal, true, damagecalculator.IsCrit (), false, GetDelayForH1Hurt ());
 		if (damagecalculator.IsCrit ()) {
 			DoScreenShakeCritic ();
 		}
@@ -1640,7 +1640,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 			yield break;
 		}
 		DALVIVAN_EventManager.Instance.PostNotification (EVENT_TYPE.CHARACTER_IA_HABILITY_EXECUTE, this, null);
-		c.DoDamage (damagecalculator.damageValues.DamageTotal, true, damagecalculator.IsCrit (), false, GetDealyForH1Hurt ());
+		c.DoDamage (damagecalculator.damageValues.DamageTotal, true, damagecalculator.IsCrit (), false, GetDelayForH1Hurt ());
 		if (damagecalculator.IsCrit ()) {
 			DoScreenShakeCritic ();
 		}
@@ -1826,19 +1826,19 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		Transform selectedTransform = originTransform;
 		// Tilt direction depends on the side, with a random amount between smallAngle and
 		// smallAngle+angleAmplitude. Self and squad specials are not tilted.
-		float c = isEnemy ? (smallAngle + UnityEngine.Random.Range(0, angleAmplitude)) : 
+		float tiltAngle = isEnemy ? (smallAngle + UnityEngine.Random.Range(0, angleAmplitude)) : 
 		                    -(smallAngle + UnityEngine.Random.Range(0, angleAmplitude));
 		float addX = 0;
 		float addY = 0;
 		if (self) {
 			index = -1;
-			c = 0;
+			tiltAngle = 0;
 			addX = 0;
 			addY = speedSlowMovementY;
 		} else if (selfSquad) {
 			// Squad buffs use formation slots 4 to 7. Only slot 4, the skill user, drifts upward.
 			index += 4;
-			c = 0;
+			tiltAngle = 0;
 			addX = 0;
 			if (index == 4) {
 				addY = speedSlowMovementY;
@@ -1946,26 +1946,26 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		}
 
 		// Set after the sequence is built. OnComplete resets it to upright.
-		TransformUtils.RecursiveFindChild(character.transform, "Car").rotation = Quaternion.Euler(0, 0, c);
+		TransformUtils.RecursiveFindChild(character.transform, "Car").rotation = Quaternion.Euler(0, 0, tiltAngle);
 		character.UsingSpecialAttack(true);
 	}
 	#endregion
 
 	#region FX
 	private void UseFX(Hability.FX fx, Vector3 position, bool flip = false) {
-		float aux = flip ? 7 : -7;
-		float sl = flip ? 1.87f: -1.87f;
+		float propStartX = flip ? 7 : -7;
+		float shotOffsetX = flip ? 1.87f: -1.87f;
 		switch (fx) {
 			case Hability.FX.NONE:
 			case Hability.FX.MELEE:
 				break;
 			case Hability.FX.SMALL_SHOT:
 			case Hability.FX.MACHINE_GUN:
-				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Shot").gameObject, position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (sl,0,0), flip);
+				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Shot").gameObject, position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (shotOffsetX,0,0), flip);
 				break;
 			case Hability.FX.BIG_SHOT:
 			case Hability.FX.OBUS:
-				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Shot_Big").gameObject, position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (sl,0,0), flip);
+				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Shot_Big").gameObject, position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (shotOffsetX,0,0), flip);
 				break;
 			case Hability.FX.HEAL:
 				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Heal_WIP").gameObject,
@@ -1979,19 +1979,19 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Explosion").gameObject,
 				         position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (0, 0, 0), flip);
 				SpawnPropFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_TNT").gameObject,
-				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (aux, 0, 0), flip);
+				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (propStartX, 0, 0), flip);
 				break;
 			case Hability.FX.STUN_BOMB:
 				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Explosion").gameObject,
 				         position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (0, 0, 0), flip);
 				SpawnPropFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_StunBomb").gameObject,
-				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (aux, 0, 0), flip);
+				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (propStartX, 0, 0), flip);
 				break;
 			case Hability.FX.BLEED_BOMB:
 				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Explosion").gameObject,
 				         position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (0, 0, 0), flip);
 				SpawnPropFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_HemorrhageBomb").gameObject,
-				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (aux, 0, 0), flip);
+				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (propStartX, 0, 0), flip);
 				break;
 			case Hability.FX.EXPLOSION:
 				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Explosion").gameObject,
@@ -2001,13 +2001,13 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Explosion").gameObject,
 				         position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (0, 0, 0), flip);
 				SpawnPropFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_SkullBomb").gameObject,
-				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (aux, 0, 0), flip);
+				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (propStartX, 0, 0), flip);
 				break;
 			case Hability.FX.TORPEDO:
 				SpawnFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Explosion").gameObject,
 				         position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (0, 0, 0), flip);
 				SpawnPropFX (TransformUtils.RecursiveFindChild (FXs.transform, "UI_FX_Torpedo").gameObject,
-				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (aux, 0, 0), flip);
+				             position + Constants.GAMEPLAY_Z_OFFSET + new Vector3 (propStartX, 0, 0), flip);
 				break;
 		}
 	}
@@ -2029,7 +2029,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 	}
 
 	private void SpawnPropFX(GameObject prefab, Vector3 position, bool flip = false) {
-		float aux = flip ? -7 : 7;
+		float travelX = flip ? -7 : 7;
 		if (flip) {
 			prefab.transform.localScale = new Vector3(Mathf.Abs(prefab.transform.localScale.x) * -1, prefab.transform.localScale.y, prefab.transform.localScale.z);
 		} else {
@@ -2037,7 +2037,7 @@ public class DALVIVAN_GameManager : MonoBehaviour, IListener {
 		}
 		prefab.SetActive(true);
 		prefab.transform.position = position;
-		prefab.transform.DOMoveX(aux, 0.3f).SetRelative().OnComplete(delegate {
+		prefab.transform.DOMoveX(travelX, 0.3f).SetRelative().OnComplete(delegate {
 			prefab.SetActive(false);
 		});
 	}
