@@ -160,11 +160,8 @@ public class DALVIVAN_RewardsManager : MonoBehaviour, IListener
         PlayerLevelUpPanel.transform.RecursiveFindChild("2Hard").GetComponentInChildren<TextMeshProUGUI>().text = gv.PlayerLevelUpCutsTable[data.Player.Level - 1].HardCoin.ToString();
         PlayerLevelUpPanel.transform.RecursiveFindChild("4Fuel").GetComponentInChildren<TextMeshProUGUI>().text = gv.PlayerLevelUpCutsTable[data.Player.Level - 1].Energy.ToString();
 
-        // The scene name is copied into a local before the listener lambda captures it.
-        string ss = s;
-
         // A new listener is added each time this runs.
-        PlayerLevelUpPanel.GetComponentInChildren<Button>().onClick.AddListener(() => { ChangeToScene(ss); });
+        PlayerLevelUpPanel.GetComponentInChildren<Button>().onClick.AddListener(() => { ChangeToScene(s); });
 
         TopPanel.gameObject.SetActive(false);
     }
@@ -233,17 +230,17 @@ public class DALVIVAN_RewardsManager : MonoBehaviour, IListener
             s.Append(Fragment.DOScale(new Vector3(1f, 1f), .1f));
             StartCoroutine(FadeIn(Fragment.GetComponent<CanvasGroup>(), 0.2f));
 
-            var ff = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(fragment.Name);
-            var tf = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(fragment.Name);
+            var heldFragments = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(fragment.Name);
+            var neededFragments = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(fragment.Name);
             // A negative value from the player data is replaced by the manager's own figure before
             // it is used as the bar target.
-            if (tf < 0)
+            if (neededFragments < 0)
             {
-                tf = DALVIVAN_PersistentDataManager.Instance.FragmentsToUpgradeCharacter(fragment.Name);
+                neededFragments = DALVIVAN_PersistentDataManager.Instance.FragmentsToUpgradeCharacter(fragment.Name);
             }
 
             Fragment.RecursiveFindChild("Piece").GetComponent<Image>().sprite = fragment.Icon;
-            StartCoroutine(AnimateFill(Fragment.RecursiveFindChild("Fill").GetComponent<Image>(), Fragment.RecursiveFindChild("Text").GetComponent<TextMeshProUGUI>(), ff, tf, string.Empty, 0));
+            StartCoroutine(AnimateFill(Fragment.RecursiveFindChild("Fill").GetComponent<Image>(), Fragment.RecursiveFindChild("Text").GetComponent<TextMeshProUGUI>(), heldFragments, neededFragments, string.Empty, 0));
 
             // This resets the doubled-fragment flag each time the panel shows a fragment. The
             // rewarded video sets it again.
@@ -304,15 +301,15 @@ public class DALVIVAN_RewardsManager : MonoBehaviour, IListener
         }
     }
 
-    IEnumerator FadeIn(CanvasGroup c, float value)
+    IEnumerator FadeIn(CanvasGroup c, float duration)
     {
         c.alpha = 0;
-        float ii = value;
-        while (ii > 0)
+        float timeLeft = duration;
+        while (timeLeft > 0)
         {
-            ii -= Time.deltaTime;
-            // Alpha rises linearly from 0 to 1 over value seconds.
-            c.alpha = (value - ii) / value;
+            timeLeft -= Time.deltaTime;
+            // Alpha rises linearly from 0 to 1 over duration seconds.
+            c.alpha = (duration - timeLeft) / duration;
             yield return null;
         }
         // The last frame can push alpha past 1, so it is set to exactly 1.
@@ -324,12 +321,12 @@ public class DALVIVAN_RewardsManager : MonoBehaviour, IListener
         // The bar starts a third of the target below the final value, floored at 0, and climbs by
         // one hundredth of the target each frame. For example, a=50 and b=90 starts at 20 and
         // steps by 0.9, so it takes about 34 frames.
-        float i = Mathf.Max(0, a - (b / 3));
-        while (i < a)
+        float shown = Mathf.Max(0, a - (b / 3));
+        while (shown < a)
         {
-            i += (b / 100);
-            img.fillAmount = i / b;
-            txt.text = (int)i + "/" + b + sufix;
+            shown += (b / 100);
+            img.fillAmount = shown / b;
+            txt.text = (int)shown + "/" + b + sufix;
 
             switch (code)
             {
@@ -356,11 +353,11 @@ public class DALVIVAN_RewardsManager : MonoBehaviour, IListener
         // The count starts at three quarters of a and climbs by a/100 each frame. For example,
         // a=200 starts at 150 and steps by 2, taking 25 frames. When a is 0 the loop never runs
         // and only the final text is written.
-        float i = a - (a / 4);
-        while (i < a)
+        float shown = a - (a / 4);
+        while (shown < a)
         {
-            i += (a / 100);
-            txt.text = ((int)i).ToString() + sufix;
+            shown += (a / 100);
+            txt.text = ((int)shown).ToString() + sufix;
 
             switch (code)
             {
@@ -411,8 +408,7 @@ public class DALVIVAN_RewardsManager : MonoBehaviour, IListener
 
     Sprite GetFrameForObject(string key, PlayerData player)
     {
-        var list = DALVIVAN_PersistentDataManager.Instance.GetData().Objects;
-        foreach (var item in list)
+        foreach (var item in DALVIVAN_PersistentDataManager.Instance.GetData().Objects)
         {
             if (key == item.Name)
             {
@@ -436,15 +432,15 @@ public class DALVIVAN_RewardsManager : MonoBehaviour, IListener
                 //Sucesso
                 DALVIVAN_PersistentDataManager.Instance.GiveAnotherFragment();
                 var fragment = DALVIVAN_PersistentDataManager.Instance.GetFragment(DALVIVAN_PersistentDataManager.Instance.Fight.Prize.Fragment);
-                var ff = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(fragment.Name);
-                var tf = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(fragment.Name);
-                if (tf < 0)
+                var heldFragments = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(fragment.Name);
+                var neededFragments = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(fragment.Name);
+                if (neededFragments < 0)
                 {
-                    tf = DALVIVAN_PersistentDataManager.Instance.FragmentsToUpgradeCharacter(fragment.Name);
+                    neededFragments = DALVIVAN_PersistentDataManager.Instance.FragmentsToUpgradeCharacter(fragment.Name);
                 }
                 // The bar is rebuilt from the updated fragment count. No counter code is passed
                 // here, so this replay posts no counter events.
-                StartCoroutine(AnimateFill(Fragment.RecursiveFindChild("Fill").GetComponent<Image>(), Fragment.RecursiveFindChild("Text").GetComponent<TextMeshProUGUI>(), ff, tf, string.Empty));
+                StartCoroutine(AnimateFill(Fragment.RecursiveFindChild("Fill").GetComponent<Image>(), Fragment.RecursiveFindChild("Text").GetComponent<TextMeshProUGUI>(), heldFragments, neededFragments, string.Empty));
                 // The button is dimmed and disabled so the video reward is taken only once per
                 // screen.
                 UsedButton();
