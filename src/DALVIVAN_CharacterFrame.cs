@@ -121,7 +121,7 @@ public class DALVIVAN_CharacterFrame : MonoBehaviour
                 // expB is the total for the level, e.g. 30 gained with 70 still needed gives
                 // 30/100 and fill 0.3. The values are cached for ReCalculateBar.
                 expB = c.Experience + c.ExperienceToNextLevel;
-                ExperienceBar.fillAmount = (float)expA / (float)expB;
+                ExperienceBar.fillAmount = (float)expA / expB;
                 ExperienceText.text = expA + "/" + expB;
             }
             ExperienceBarComplete.SetActive(c.ExperienceToNextLevel == 0); //if this character is in max level show the complete tag
@@ -157,7 +157,7 @@ public class DALVIVAN_CharacterFrame : MonoBehaviour
     /// </summary>
     public void ReCalculateBar()
     {
-        ExperienceBar.fillAmount = (float)expA / (float)expB;
+        ExperienceBar.fillAmount = (float)expA / expB;
     }
 
     #region Metadata methods
@@ -204,14 +204,14 @@ public class DALVIVAN_CharacterFrame : MonoBehaviour
 
     public void AnimateExp()
     {
-        StartCoroutine(AnimateExpTourine());
+        StartCoroutine(AnimateExpRoutine());
     }
 
     /// <summary>
     /// Replays stored level-ups one by one, each bar filling in 25 frames, then fills the bar for
     /// the current level.
     /// </summary>
-    IEnumerator AnimateExpTourine()
+    IEnumerator AnimateExpRoutine()
     {
         LevelUpInfo info = character.levelUpInfo;
         bool firstLevelUp = true;
@@ -230,13 +230,13 @@ public class DALVIVAN_CharacterFrame : MonoBehaviour
                 float expLastLevel = info.LevelUps[0];
                 // Only the first level-up starts from the experience held before the fight; later
                 // ones start empty.
-                float aux = firstLevelUp ? info.LastExp : 0;
+                float shownLevelUpExp = firstLevelUp ? info.LastExp : 0;
                 firstLevelUp = false;
-                while (aux < expLastLevel)
+                while (shownLevelUpExp < expLastLevel)
                 {
-                    aux += expLastLevel / 25;
-                    ExperienceBar.fillAmount = aux / expLastLevel;
-                    ExperienceText.text = ((int)aux) + "/" + expLastLevel;
+                    shownLevelUpExp += expLastLevel / 25;
+                    ExperienceBar.fillAmount = shownLevelUpExp / expLastLevel;
+                    ExperienceText.text = ((int)shownLevelUpExp) + "/" + expLastLevel;
                     yield return null;
                 }
 
@@ -263,14 +263,14 @@ public class DALVIVAN_CharacterFrame : MonoBehaviour
 
         LevelText.text = character.Level.ToString();
         float totalExp = character.Experience + character.ExperienceToNextLevel;
-        float aux2 = 0;        
-        while (aux2 < character.Experience)
+        float shownExp = 0;        
+        while (shownExp < character.Experience)
         {
             // Steps by 1/25 of the total, so the last step can overshoot; the lines after the loop
             // set the exact value.
-            aux2 += totalExp / 25;
-            ExperienceBar.fillAmount = aux2 / totalExp;
-            ExperienceText.text = ((int)aux2) + "/" + totalExp;
+            shownExp += totalExp / 25;
+            ExperienceBar.fillAmount = shownExp / totalExp;
+            ExperienceText.text = ((int)shownExp) + "/" + totalExp;
             yield return null;
         }
         
