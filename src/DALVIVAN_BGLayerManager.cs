@@ -12,7 +12,7 @@ public class DALVIVAN_BGLayerManager : MonoBehaviour
     float speed;
     [SerializeField]
     bool isForeGround;
-    int currentGameObject;
+    int currentPiece;
     Vector3 keyPosition;
     float pieceWidth;
     float currentZ;
@@ -24,7 +24,7 @@ public class DALVIVAN_BGLayerManager : MonoBehaviour
             // Assumes the pieces are the same width and are laid out in order from the left.
             keyPosition = layerPieces[0].transform.position;
             pieceWidth = layerPieces[0].transform.GetComponent<Renderer>().bounds.size.x;
-            currentGameObject = 1;
+            currentPiece = 1;
             currentZ = isForeGround ? -1 : 0;
         }
     }
@@ -41,23 +41,23 @@ public class DALVIVAN_BGLayerManager : MonoBehaviour
             // When the current piece reaches x = -5, the piece before it jumps one width to the
             // right of the one two places back. With 3 pieces and current 1, piece 0 moves beside
             // piece 2.
-            if (layerPieces[currentGameObject].transform.position.x <= -5)
+            if (layerPieces[currentPiece].transform.position.x <= -5)
             {
-                int index1 = currentGameObject - 1;
-                int index2 = currentGameObject - 2;
-                if (index1 < 0)
+                int spentPiece = currentPiece - 1;
+                int rightmostPiece = currentPiece - 2;
+                if (spentPiece < 0)
                 {
-                    index1 += layerPieces.Length;
+                    spentPiece += layerPieces.Length;
                 }
-                if (index2 < 0)
+                if (rightmostPiece < 0)
                 {
-                    index2 += layerPieces.Length;
+                    rightmostPiece += layerPieces.Length;
                 }
-                layerPieces[index1].transform.position = layerPieces[index2].transform.position + new Vector3(pieceWidth, 0, 0);
-                currentGameObject++;
-                if (currentGameObject >= layerPieces.Length)
+                layerPieces[spentPiece].transform.position = layerPieces[rightmostPiece].transform.position + new Vector3(pieceWidth, 0, 0);
+                currentPiece++;
+                if (currentPiece >= layerPieces.Length)
                 {
-                    currentGameObject -= layerPieces.Length;
+                    currentPiece -= layerPieces.Length;
                 }
             }
         }
