@@ -157,7 +157,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 		characterData = new Character(character);
 
 		scn_Level.text = character.Level.ToString();
-		totalHealth = actualHealth = (float)character.Stats["Health"];
+		totalHealth = actualHealth = character.Stats["Health"];
 		scn_CharacterClass.sprite = character.Class.Icon;
 
 		//instantiates car for animations
@@ -366,9 +366,9 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 			// The scope pops in from double size, undershoots to 0.9, then settles at 1 over 0.3
 			// seconds in total.
 			scn_ScopeTarget.transform.localScale = new Vector3(2, 2, 1);
-			Sequence seq1 = DOTween.Sequence();
-			seq1.Append(scn_ScopeTarget.transform.DOScale(new Vector3(0.9f, 0.9f, 1), 0.15f));
-			seq1.Append(scn_ScopeTarget.transform.DOScale(Vector3.one, 0.15f));
+			Sequence seq = DOTween.Sequence();
+			seq.Append(scn_ScopeTarget.transform.DOScale(new Vector3(0.9f, 0.9f, 1), 0.15f));
+			seq.Append(scn_ScopeTarget.transform.DOScale(Vector3.one, 0.15f));
 
 			DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_SCOPE_ACTIVATED, this);
 		}
@@ -1054,10 +1054,10 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 
 		scn_ScopeTurn.gameObject.SetActive(true);
 		scn_ScopeTurn.transform.localScale = new Vector3(2, 2, 1);
-		Sequence seq1 = DOTween.Sequence();
-		seq1.Append(scn_ScopeTurn.transform.DOScale(new Vector3(2, 2, 1), 0.0f));
-		seq1.Append(scn_ScopeTurn.transform.DOScale(new Vector3(0.9f, 0.9f, 1), 0.15f));
-		seq1.Append(scn_ScopeTurn.transform.DOScale(Vector3.one, 0.15f));
+		Sequence scopeSeq = DOTween.Sequence();
+		scopeSeq.Append(scn_ScopeTurn.transform.DOScale(new Vector3(2, 2, 1), 0.0f));
+		scopeSeq.Append(scn_ScopeTurn.transform.DOScale(new Vector3(0.9f, 0.9f, 1), 0.15f));
+		scopeSeq.Append(scn_ScopeTurn.transform.DOScale(Vector3.one, 0.15f));
 
 		if (!isEnemy)
 		{
@@ -1138,14 +1138,14 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 		StartCoroutine(Flash(new Color(1, 1, 1, 0.4f), 9, 9));
 		float size = (useSFX ? 1.2f : 1f);
 		// During special attacks the text is shrunk by 1.2, matching the enlarged view.
-		StartCoroutine(InfoTextAnimation("<size=" + Constants.FX_FONT_SIZE / size + ">" + damage.ToString() + "</size>", Constants.DAMAGE_TEXT_COLOR, false));
+		StartCoroutine(InfoTextAnimation("<size=" + Constants.FX_FONT_SIZE / size + ">" + damage + "</size>", Constants.DAMAGE_TEXT_COLOR, false));
 	}
 
 	private void AnimationAttackSimpleCrit(string damage)
 	{
 		StartCoroutine(Flash(new Color(1, 1, 1, 0.4f), 4, 4));
 		float size = (useSFX ? 1.2f : 1f);
-		StartCoroutine(InfoTextAnimation("<size=" + Constants.FX_FONT_SIZE / size + ">" + damage.ToString() + "<size=" + Constants.FX_FONT_SIZE_SMALL / size + ">\nCritical Hit!</size></size>", Constants.CRITICAL_TEXT_COLOR));
+		StartCoroutine(InfoTextAnimation("<size=" + Constants.FX_FONT_SIZE / size + ">" + damage + "<size=" + Constants.FX_FONT_SIZE_SMALL / size + ">\nCritical Hit!</size></size>", Constants.CRITICAL_TEXT_COLOR));
 	}
 
 	private void AnimationBleed(string damage)
@@ -1154,7 +1154,7 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 			avatarAnimator.SetTrigger("Hurt");
 		StartCoroutine(Tint(Color.red, 8, 2));
 		float size = (useSFX ? 1.2f : 1f);
-		StartCoroutine(InfoTextAnimation("<size=" + Constants.FX_FONT_SIZE / size + ">" + damage.ToString() + "</size>" +
+		StartCoroutine(InfoTextAnimation("<size=" + Constants.FX_FONT_SIZE / size + ">" + damage + "</size>" +
 			"\n<size=" + Constants.FX_FONT_SIZE_LARGE / size + ">Bleed</size>", Constants.DAMAGE_TEXT_COLOR, false));
 	}
 
@@ -1441,15 +1441,15 @@ public class DALVIVAN_CharacterController : MonoBehaviour, IListener
 		seq.Append(Buff.transform.DOMoveY(-0.2f, 0.2f).SetRelative()).OnComplete(() => { layout.enabled = true; });
 	}
 
-	private IEnumerator FadeIn(Image i)
+	private IEnumerator FadeIn(Image image)
 	{
-		i.color = Color.clear;
-		float f = 0;
+		image.color = Color.clear;
+		float progress = 0;
 		// This relies on the clamped Lerp to reach white exactly, which takes about 0.25 seconds.
-		while (i.color != Color.white)
+		while (image.color != Color.white)
 		{
-			i.color = Color.Lerp(Color.clear, Color.white, f);
-			f += Time.deltaTime * 4;
+			image.color = Color.Lerp(Color.clear, Color.white, progress);
+			progress += Time.deltaTime * 4;
 
 			yield return null;
 		}
