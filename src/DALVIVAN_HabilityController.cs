@@ -14,7 +14,7 @@ public class DALVIVAN_HabilityController : MonoBehaviour, IPointerDownHandler, I
     [SerializeField]
     private DALVIVAN_HabilitiesPanelController habilityPanel;
     [SerializeField] private int index;
-    private bool interactable, pasive, endClick;
+    private bool interactable, pasive, isPressed;
     #endregion
 
     #region EventSystem methods
@@ -38,7 +38,7 @@ public class DALVIVAN_HabilityController : MonoBehaviour, IPointerDownHandler, I
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        endClick = false;
+        isPressed = false;
     }
 
     /// <summary>
@@ -47,8 +47,8 @@ public class DALVIVAN_HabilityController : MonoBehaviour, IPointerDownHandler, I
     private IEnumerator Click()
     {
         float delta = 0;
-        endClick = true;
-        while (endClick) {
+        isPressed = true;
+        while (isPressed) {
             delta += Time.unscaledDeltaTime;
             yield return null;
             // Once held past 0.5 s, HABILITY_ON_HOVER is posted again on every frame until
