@@ -14,13 +14,13 @@ public class DALVIVAN_Dash : MonoBehaviour
     public void DoDash()
     {
         // Saves the noise offset and puts it back after the punch ends.
-        float _delta = GetComponent<DALVIVAN_PerlinMovement>().delta;
+        float savedDelta = GetComponent<DALVIVAN_PerlinMovement>().delta;
 
         Sequence sq = DOTween.Sequence();
         // Punches 1.2 units left for 0.45 s, once every second after a one-second wait.
         sq.Join(this.transform.DOPunchPosition(Vector3.left * 1.2f,0.45f)).OnComplete(delegate ()
         {
-            GetComponent<DALVIVAN_PerlinMovement>().delta = _delta;
+            GetComponent<DALVIVAN_PerlinMovement>().delta = savedDelta;
         });
     }
 }
