@@ -36,7 +36,7 @@ public class DALVIVAN_AspectRatioManager : MonoBehaviour, IListener
     public void CheckScene()
     {
         Camera cam = Camera.main;
-        float windowaspect = (float)Screen.width / (float)Screen.height;
+        float windowaspect = (float)Screen.width / Screen.height;
 
         CheckUnsupportedRatios(cam, windowaspect);
 
@@ -396,7 +396,7 @@ public class DALVIVAN_AspectRatioManager : MonoBehaviour, IListener
     public int GetActualScale()
     {
         float scale = 16f / 9f;
-        float scalewidth = ((float)Screen.width / (float)Screen.height) / scale;
+        float scalewidth = ((float)Screen.width / Screen.height) / scale;
 
         if (scalewidth < 0.95f)
         {

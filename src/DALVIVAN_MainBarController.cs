@@ -105,7 +105,7 @@ public class DALVIVAN_MainBarController : MonoBehaviour, IListener
         TransformUtils.RecursiveFindChild(playerPanel.transform, "ButtonLevelUpText").GetComponent<TextMeshProUGUI>().text = data.GlobalVariablesCollection.LevelCutTable[data.Player.Level].Money.ToString();
         TransformUtils.RecursiveFindChild(playerPanel.transform, "FillText").GetComponent<TextMeshProUGUI>().text = data.Player.Experience + "/" + data.Player.ExpToLevelUp + " EXP";
         // If ExpToLevelUp is zero, the float division gives infinity or NaN rather than throwing.
-        TransformUtils.RecursiveFindChild(playerPanel.transform, "Fill Bar").GetComponent<Image>().fillAmount = (float)data.Player.Experience / (float)data.Player.ExpToLevelUp;
+        TransformUtils.RecursiveFindChild(playerPanel.transform, "Fill Bar").GetComponent<Image>().fillAmount = (float)data.Player.Experience / data.Player.ExpToLevelUp;
 
         // Clearing listeners first keeps repeated refreshes from stacking ClickLevelUp, which
         // would otherwise charge once per registration.
