@@ -53,27 +53,27 @@ public class DALVIVAN_AspectRatioManager : MonoBehaviour, IListener
     private void CheckUnsupportedRatios(Camera cam, float windowaspect)
     {
 
-        float scalewidth = 4f / 3f;
-        float horOrigin = 21f / 9f;//2.3333333f
+        float narrowestAspect = 4f / 3f;
+        float widestAspect = 21f / 9f;//2.3333333f
 
-        float scaleLeft = windowaspect / horOrigin;
-        float scaleHor = windowaspect / scalewidth;
+        float scaleToWidest = windowaspect / widestAspect;
+        float scaleToNarrowest = windowaspect / narrowestAspect;
 
-        if (scaleHor < 1.0f)
+        if (scaleToNarrowest < 1.0f)
         {
             Rect rect = cam.rect;
 
             rect.width = 1.0f;
-            rect.height = scaleHor;
+            rect.height = scaleToNarrowest;
             rect.x = 0;
-            rect.y = (1.0f - scaleHor) / 2.0f;
+            rect.y = (1.0f - scaleToNarrowest) / 2.0f;
 
             cam.rect = rect;
 
         }
-        else if (scaleLeft > 1.0f)
+        else if (scaleToWidest > 1.0f)
         {
-            float fixedscalex = 1.0f / scaleLeft;
+            float fixedscalex = 1.0f / scaleToWidest;
 
             Rect rect = cam.rect;
 
