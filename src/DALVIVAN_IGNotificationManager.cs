@@ -209,24 +209,24 @@ public class DALVIVAN_IGNotificationManager : MonoBehaviour, IListener
         // Only the badge for the highest-priority alert type is lit: 0 for a new character, 1 for
         // fragments, 2 for an ability upgrade. The values are indices of child objects under
         // "Notification Labels Characters".
-        int i = -1;
+        int badgeIndex = -1;
         if (HasSenderOfType(IN_GAME_NOTIFICATION_TYPE.NEW_CHARACTER))
         {
-            i = 0;
+            badgeIndex = 0;
         }
         else if (HasSenderOfType(IN_GAME_NOTIFICATION_TYPE.FRAGMENT_UP))
         {
-            i = 1;
+            badgeIndex = 1;
         }
         else if (HasSenderOfType(IN_GAME_NOTIFICATION_TYPE.HABILITY_UP))
         {
-            i = 2;
+            badgeIndex = 2;
         }
 
-        if(i >= 0)
+        if(badgeIndex >= 0)
         {
             GameObject NotifCharacter = GameObject.Find("Notification Labels Characters");
-            NotifCharacter.transform.GetChild(i).gameObject.SetActive(true);
+            NotifCharacter.transform.GetChild(badgeIndex).gameObject.SetActive(true);
         }
 
         // The shop emphasis is shown at most once per session, and only after the tutorial is
@@ -237,7 +237,7 @@ public class DALVIVAN_IGNotificationManager : MonoBehaviour, IListener
 
             // Checks the three vault slots. The first slot that is blocked and has a watchable
             // video turns the emphasis on.
-            for (i = 0; i < 3; i++)
+            for (int i = 0; i < 3; i++)
             {
                 if (DALVIVAN_TimeManager.Instance.GetVaultBlock(i) && DALVIVAN_TimeManager.Instance.CanSeeVideoVault(i))
                 {
@@ -304,13 +304,13 @@ public class DALVIVAN_IGNotificationManager : MonoBehaviour, IListener
 
         return false;
     }
-    public bool HasCharacterHabilityAt(string Name, int i)
+    public bool HasCharacterHabilityAt(string Name, int habilityIndex)
     {
         foreach (DALVIVAN_IGNotificationSender sender in senders)
         {
             if (sender.Info.CharacterName == Name &&
                 sender.Info.Type == IN_GAME_NOTIFICATION_TYPE.HABILITY_UP &&
-                sender.Info.HabilityIndex == i)
+                sender.Info.HabilityIndex == habilityIndex)
             {
                 return true;
             }
