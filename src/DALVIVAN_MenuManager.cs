@@ -21,10 +21,6 @@ public class DALVIVAN_MenuManager : MonoBehaviour, IListener
     private bool hasCar;
     private Transform menuCar;
 
-    public DALVIVAN_MenuManager()
-    {
-    }
-
     void Start()
 	{
         hasCar = false;
@@ -50,14 +46,14 @@ public class DALVIVAN_MenuManager : MonoBehaviour, IListener
 		fadeElements = new List<CanvasGroup>();
 
         // Objects named "Main Bar" are left out so that the bar stays visible across fades.
-        GameObject[] fadeElements_minusBar = GameObject.FindGameObjectsWithTag("fadeWhenLevelUp");
-        for (int i = 0; i < fadeElements_minusBar.Length; i++){
-			if (fadeElements_minusBar[i].name != "Main Bar")
+        GameObject[] taggedObjects = GameObject.FindGameObjectsWithTag("fadeWhenLevelUp");
+        for (int i = 0; i < taggedObjects.Length; i++){
+			if (taggedObjects[i].name != "Main Bar")
             {
-                CanvasGroup auxCanvasGroup = fadeElements_minusBar[i].GetComponent<CanvasGroup>();
+                CanvasGroup canvasGroup = taggedObjects[i].GetComponent<CanvasGroup>();
 
-				if (auxCanvasGroup)
-				    fadeElements.Add(auxCanvasGroup);                               
+				if (canvasGroup)
+				    fadeElements.Add(canvasGroup);                               
             }
         }
 
@@ -153,37 +149,37 @@ public class DALVIVAN_MenuManager : MonoBehaviour, IListener
 
 	}
 
-	public void ChangeToScene(string s)
+	public void ChangeToScene(string sceneName)
 	{
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_CLICK_BUTTON_GENERIC, this);
         DALVIVAN_PersistentDataManager.Instance.fastStart = false;
-        StartCoroutine(FadeOut(s));
+        StartCoroutine(FadeOut(sceneName));
 	}
 
-    public void ChangeToMap(int i)
+    public void ChangeToMap(int chapterIndex)
     {
         DALVIVANEditorData data = DALVIVAN_PersistentDataManager.Instance.GetData();
 
         // An out-of-range chapter index is ignored with no feedback.
-        if (i < 0 || i >= data.Chapters.Count)
+        if (chapterIndex < 0 || chapterIndex >= data.Chapters.Count)
         {
             return;
         }
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_CLICK_BUTTON_GENERIC, this);
-        DALVIVAN_PersistentDataManager.Instance.Chapter = data.Chapters[i];
+        DALVIVAN_PersistentDataManager.Instance.Chapter = data.Chapters[chapterIndex];
         // Hard mode is on when the first fight of the chapter's last level has a result other than
         // LOSE. This assumes the chapter has at least one level and that level has at least one
         // fight.
-        DALVIVAN_PersistentDataManager.Instance.HardMode = (data.Chapters[i].Levels[data.Chapters[i].Levels.Count - 1].Fights[0].Result.Result != FightEndResultData.ResultType.LOSE);
+        DALVIVAN_PersistentDataManager.Instance.HardMode = (data.Chapters[chapterIndex].Levels[data.Chapters[chapterIndex].Levels.Count - 1].Fights[0].Result.Result != FightEndResultData.ResultType.LOSE);
         StartCoroutine(FadeOut("Map"));
     }
 
-	public void ChangeToSceneFromMainBar(int i)
+	public void ChangeToSceneFromMainBar(int mainBarKey)
 	{
         string scene = "Shop";
         // Every main-bar button leads to the Shop scene. The index is stored for the Shop scene to
         // read.
-        PlayerPrefs.SetInt("MainBarKey", i);
+        PlayerPrefs.SetInt("MainBarKey", mainBarKey);
 		PlayerPrefs.SetInt("FromMainBar", 1);
 		DALVIVAN_PersistentDataManager.Instance.fastStart = false;
 		StartCoroutine(FadeOut(scene));
