@@ -195,8 +195,8 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     /// This is the only overlay tracked. A new step overwrites it, and scene changes hide it.
     /// </summary>
     private GameObject auxGameObject;
-    private Vector3 auxVector;
-    private Character auxCharacter;
+    private Vector3 enemyStartPosition;
+    private Character removedCharacter;
     private bool flagAction;
     
     private void Start(){
@@ -221,10 +221,10 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         ActualProtocol ++;
         // Moving past F7 lands on Count, which marks completion. Both keys are written before the
         // next step runs, so a relaunch resumes from the step just reached.
-        int auxInt = (ActualProtocol >= TutorialProtocol.Count)?1:0;
-        PlayerPrefs.SetInt("TutorialCompleted", auxInt);
+        int completed = (ActualProtocol >= TutorialProtocol.Count)?1:0;
+        PlayerPrefs.SetInt("TutorialCompleted", completed);
         PlayerPrefs.SetInt("LastTutorialProtocol", (int)ActualProtocol);
-        if(auxInt == 1){
+        if(completed == 1){
             // Energy is set to player level plus 59. For example, level 3 gives 62. After this the
             // component destroys itself, and OnDestroy logs the exit.
             DALVIVAN_PersistentDataManager.Instance.GetData().Player.Energy = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Level+ 59;
@@ -681,11 +681,11 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
                 }
             break;
             case(EVENT_TYPE.CHARACTER_FRAME_ONCLICK):
-                DALVIVAN_CharacterFrame temp = Sender.GetComponent<DALVIVAN_CharacterFrame>();
+                DALVIVAN_CharacterFrame frame = Sender.GetComponent<DALVIVAN_CharacterFrame>();
                 // The nested ifs have no braces. Only a click on a PARTY frame advances
                 // from B2, D1 or F4.
                 if(ActualProtocol == TutorialProtocol.B2 || ActualProtocol == TutorialProtocol.D1 || ActualProtocol == TutorialProtocol.F4)
-                if(temp.GetFrameType() == DALVIVAN_CharacterFrame.CharacterFrameType.PARTY){
+                if(frame.GetFrameType() == DALVIVAN_CharacterFrame.CharacterFrameType.PARTY){
                     AdvanceTutorial();
                     auxGameObject.transform.GetChild(1).gameObject.SetActive(false);
                     auxGameObject.transform.GetChild(2).gameObject.SetActive(true);
@@ -694,7 +694,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
                 // it to B3, D2 or F4a. The same click cannot pass both checks, because it needs a
                 // COLLECTION frame here and a PARTY frame above.
                 if(ActualProtocol == TutorialProtocol.B3 || ActualProtocol == TutorialProtocol.D2 || ActualProtocol == TutorialProtocol.F4a)
-                if(temp.GetFrameType() ==  DALVIVAN_CharacterFrame.CharacterFrameType.COLLECTION){
+                if(frame.GetFrameType() ==  DALVIVAN_CharacterFrame.CharacterFrameType.COLLECTION){
                     auxGameObject.transform.GetChild(2).gameObject.SetActive(false);
                     auxGameObject.transform.GetChild(3).gameObject.SetActive(true);
                     // The collection is hidden before advancing, so the next step starts with it
@@ -719,11 +719,11 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     /// Sets the multiplier on every enemy in every wave, then recomputes each enemy's stats from
     /// the global variables.
     /// </summary>
-    private void SetStatMultiplierToWave(FightData fight, float statMultiplier, GlobalVariables gv){
-        foreach(FightWave fw in fight.Waves){
-            foreach(Character c in fw.Enemies){
-                c.StatMultiplier = statMultiplier;
-                c.UpdateStats(gv);
+    private void SetStatMultiplierToWave(FightData fight, float statMultiplier, GlobalVariables globalVariables){
+        foreach(FightWave wave in fight.Waves){
+            foreach(Character enemy in wave.Enemies){
+                enemy.StatMultiplier = statMultiplier;
+                enemy.UpdateStats(globalVariables);
             }
         }
     }
@@ -754,9 +754,9 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         GameObject.Find("GameModeButton").SetActive(false);
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.START_PAUSE,this);
         Transform enemy = GameObject.Find("Dynamic").transform.GetChild(1);
-        auxVector = enemy.localPosition;
+        enemyStartPosition = enemy.localPosition;
         // The enemy is pushed 100 units to the right while the first hint shows. ProtocolA2 puts
-        // it back at the position saved in auxVector.
+        // it back at the position saved in enemyStartPosition.
         enemy.localPosition += Vector3.right*100;
         yield return new WaitForSeconds(Constants.DRIVE_TO_SCREEN_MARGIN_VALUE);
         auxGameObject = Instantiate(Canvases[0]);
@@ -773,7 +773,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         }
     }
     private IEnumerator ProtocolA2(){
-        GameObject.Find("Dynamic").transform.GetChild(1).localPosition = auxVector;
+        GameObject.Find("Dynamic").transform.GetChild(1).localPosition = enemyStartPosition;
         // The enemy is put back first, then driven on screen. The next panel waits out the drive
         // margin before it appears.
         GameObject.Find("Dynamic").transform.GetChild(1).GetComponent<DALVIVAN_CharacterController>().StartDriveToScreen();
@@ -835,14 +835,14 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "UnlockedCharacter");
         auxGameObject = Instantiate(Canvases[2]);
         CheckAspectRatio();
-        GameObject aux = GameObject.Find("Button Cool");
-        aux.SetActive(false);
+        GameObject buttonCool = GameObject.Find("Button Cool");
+        buttonCool.SetActive(false);
         // Text index 19 is used here; C6 and E4 use 20 and 21 on the same canvas.
         auxGameObject.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(19);
         auxGameObject.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
             auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
-            aux.SetActive(true);
+            buttonCool.SetActive(true);
         });
         auxGameObject.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolA6Actions());
@@ -885,8 +885,8 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         auxGameObject = Instantiate(Canvases[3]);
         auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().ChoseLevel();
-            auxCharacter = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters[2];
-            // The removed character is kept in auxCharacter. ProtocolB2A adds it back at the end
+            removedCharacter = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters[2];
+            // The removed character is kept in removedCharacter. ProtocolB2A adds it back at the end
             // of the list once PartySelection is open.
             DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters.RemoveAt(2); //aux para que no te ofrezca a otro en PartySelection
         });
@@ -906,7 +906,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         });
         CheckAspectRatio();
         // The character is added at the end of the list, not back at index 2.
-        DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters.Add(auxCharacter);
+        DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters.Add(removedCharacter);
     }
     private IEnumerator ProtocolB4(){
         // One tenth of a second lets the party screen settle after the click that caused this
@@ -938,18 +938,18 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitForSeconds(4.5f);
         auxGameObject = Instantiate(Canvases[1]);
         CheckAspectRatio();
-        GameObject g = TransformUtils.RecursiveFindChild(auxGameObject.transform, "TutorialArrow").gameObject;
-        g.SetActive(false);
+        GameObject arrow = TransformUtils.RecursiveFindChild(auxGameObject.transform, "TutorialArrow").gameObject;
+        arrow.SetActive(false);
         auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolB6Actions());
         });
         // The arrow stays hidden for 3 seconds, or until the Rewards scene is left.
-        float t = 3;
-        while(t > 0 && SceneManager.GetActiveScene().name == "Rewards"){
-            t-= Time.deltaTime;
+        float arrowDelay = 3;
+        while(arrowDelay > 0 && SceneManager.GetActiveScene().name == "Rewards"){
+            arrowDelay-= Time.deltaTime;
             yield return null;
         }
-        g.SetActive(true);
+        arrow.SetActive(true);
     }
     private IEnumerator ProtocolB6Actions(){
             AdvanceTutorial();
@@ -962,27 +962,27 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     private void PrepareProtocolC(){
         ActualProtocol = TutorialProtocol.C1;
         DALVIVAN_PersistentDataManager.Instance.GetData().Player.Energy = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Level+ 59;
-        DALVIVANEditorData d = DALVIVAN_PersistentDataManager.Instance.GetData();
+        DALVIVANEditorData data = DALVIVAN_PersistentDataManager.Instance.GetData();
         // The first ability is reset to level 0 so the player can improve it in C8.
-        d.Player.Characters[0].Habilities[0].Level = 0;                                                     
+        data.Player.Characters[0].Habilities[0].Level = 0;                                                     
         // Each item is topped up to an exact count of 1, 2, 2 and 2 by adding the target minus
         // what is held. If more is already held, the amount added is negative.
-        d.Player.Objects.AddObject(d.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[0], 
-                                                            1-d.Player.Objects.QuantityOf(d.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[0]));
-        d.Player.Objects.AddObject(d.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[1], 
-                                                            2-d.Player.Objects.QuantityOf(d.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[1]));
-        d.Player.Objects.AddObject(d.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[2], 
-                                                            2-d.Player.Objects.QuantityOf(d.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[2]));
-        d.Player.Objects.AddObject(d.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[3], 
-                                                            2-d.Player.Objects.QuantityOf(d.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[3]));
+        data.Player.Objects.AddObject(data.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[0], 
+                                                            1-data.Player.Objects.QuantityOf(data.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[0]));
+        data.Player.Objects.AddObject(data.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[1], 
+                                                            2-data.Player.Objects.QuantityOf(data.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[1]));
+        data.Player.Objects.AddObject(data.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[2], 
+                                                            2-data.Player.Objects.QuantityOf(data.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[2]));
+        data.Player.Objects.AddObject(data.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[3], 
+                                                            2-data.Player.Objects.QuantityOf(data.Player.Characters[0].Habilities[0].ObjectsToLevelUp[0].Keys[3]));
         // Soft currency is set to the starting constant plus the prizes of the two fights played
         // in A and B.
-        d.Player.SoftCoin = Constants.NG_SOFTCOIN + d.Chapters[0].Levels[0].Fights[0].Prize.SoftCoin + d.Chapters[d.Chapters.Count - 1].Levels[0].Fights[0].Prize.SoftCoin;
+        data.Player.SoftCoin = Constants.NG_SOFTCOIN + data.Chapters[0].Levels[0].Fights[0].Prize.SoftCoin + data.Chapters[data.Chapters.Count - 1].Levels[0].Fights[0].Prize.SoftCoin;
         DALVIVAN_PersistentDataManager.Instance.Squad.Clear();
-        DALVIVAN_PersistentDataManager.Instance.Squad.Add(d.Player.Characters[0]); 
-        DALVIVAN_PersistentDataManager.Instance.Squad.Add(d.Player.Characters[1]);
+        DALVIVAN_PersistentDataManager.Instance.Squad.Add(data.Player.Characters[0]); 
+        DALVIVAN_PersistentDataManager.Instance.Squad.Add(data.Player.Characters[1]);
         DALVIVAN_PersistentDataManager.Instance.HardMode = false;
-        DALVIVAN_PersistentDataManager.Instance.Chapter = d.Chapters[0];
+        DALVIVAN_PersistentDataManager.Instance.Chapter = data.Chapters[0];
         DALVIVAN_PersistentDataManager.Instance.Level = DALVIVAN_PersistentDataManager.Instance.Chapter.Levels[0];
         DALVIVAN_PersistentDataManager.Instance.Fight = DALVIVAN_PersistentDataManager.Instance.Level.Fights[0];
         DALVIVAN_PersistentDataManager.Instance.NextFight = DALVIVAN_PersistentDataManager.Instance.Fight;
@@ -1093,13 +1093,13 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "UnlockedCharacter");
         auxGameObject = Instantiate(Canvases[2]);
         CheckAspectRatio();
-        GameObject aux = GameObject.Find("Button Cool");
-        aux.SetActive(false);
+        GameObject buttonCool = GameObject.Find("Button Cool");
+        buttonCool.SetActive(false);
         auxGameObject.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(20);
         auxGameObject.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
             auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
-            aux.SetActive(true);
+            buttonCool.SetActive(true);
         });
         auxGameObject.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolC6Actions());
@@ -1313,13 +1313,13 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "UnlockedCharacter");
         auxGameObject = Instantiate(Canvases[2]);
         CheckAspectRatio();
-        GameObject aux = GameObject.Find("Button Cool");
-        aux.SetActive(false);
+        GameObject buttonCool = GameObject.Find("Button Cool");
+        buttonCool.SetActive(false);
         auxGameObject.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(21);
         auxGameObject.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
             auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
-            aux.SetActive(true);
+            buttonCool.SetActive(true);
         });
         auxGameObject.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolE4Actions());
@@ -1354,9 +1354,9 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         // the upgrade in F7.
         DALVIVAN_PersistentDataManager.Instance.Squad[1].SubRarity = 1;
         DALVIVAN_PersistentDataManager.Instance.Squad[1].Habilities[1].Activated = false;
-        DALVIVANEditorData d = DALVIVAN_PersistentDataManager.Instance.GetData();
+        DALVIVANEditorData data = DALVIVAN_PersistentDataManager.Instance.GetData();
         // Fragments of the second character are topped up to exactly 14 by adding the difference.
-        d.Player.Fragments.AddObject(d.Player.Characters[1].Name,14-d.Player.Fragments.QuantityOf(d.Player.Characters[1].Name));
+        data.Player.Fragments.AddObject(data.Player.Characters[1].Name,14-data.Player.Fragments.QuantityOf(data.Player.Characters[1].Name));
         // These fights are marked as lost, and one has its attempts cleared, so they show as not
         // yet won.
         DALVIVAN_PersistentDataManager.Instance.GetData().Chapters[0].Levels[0].Fights[1].Attempts = 0;
@@ -1370,9 +1370,9 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     }
     private IEnumerator ProtocolF1(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Map");
-        GameObject g = GameObject.Find("Button Nav Scene Back");
+        GameObject backButton = GameObject.Find("Button Nav Scene Back");
         GameObject.Find("Button AutoWin").SetActive(false);
-        g.SetActive(false);
+        backButton.SetActive(false);
         GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().SetUpDataFromLevel(2,false);
         auxGameObject = Instantiate(Canvases[18]);
         CheckAspectRatio();
@@ -1385,7 +1385,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             auxGameObject.transform.GetChild(2).gameObject.SetActive(true);
             // The back button is shown again only at the last map panel, so the player can leave
             // toward WorldSelection.
-            g.SetActive(true);
+            backButton.SetActive(true);
             AdvanceTutorial();  
         });
     }
@@ -1477,11 +1477,11 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             auxGameObject.transform.GetChild(1).gameObject.SetActive(false);            
             StartCoroutine(ProtocolF7Actions());
         });
-        GameObject g = GameObject.Find("Button Nav Scene Back");
-        g.SetActive(false);
+        GameObject backButton = GameObject.Find("Button Nav Scene Back");
+        backButton.SetActive(false);
         auxGameObject.GetComponentsInChildren<Button>(true)[2].onClick.AddListener(()=>{
             auxGameObject.SetActive(false);
-            g.SetActive(true);
+            backButton.SetActive(true);
             // The final advance reaches Count, which marks the tutorial finished and destroys this
             // component.
             AdvanceTutorial();
@@ -1502,8 +1502,8 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         // layout.
         yield return new WaitForFixedUpdate();
         DALVIVAN_LinearMovement[] linearMovementObjects = auxGameObject.GetComponentsInChildren<DALVIVAN_LinearMovement>(true);
-        foreach(var item in linearMovementObjects){ 
-            item.SetUp(); //Cambiar a horizontal o vertical
+        foreach(var linearMovement in linearMovementObjects){ 
+            linearMovement.SetUp(); //Cambiar a horizontal o vertical
         }    
     }
     private void OnDestroy() {
