@@ -115,8 +115,8 @@ public class DALVIVAN_MainBarController : MonoBehaviour, IListener
 
     void SetUpQuestButton(bool notification)
     {
-        // Hidden while the tutorial is unfinished, unless LastTutorialProtocol is 44.
-        if(PlayerPrefs.GetInt("TutorialCompleted", 0) == 0 && PlayerPrefs.GetInt("LastTutorialProtocol", 0) != 44)
+        // Hidden while the tutorial is unfinished, unless LastTutorialProtocol is Count.
+        if(PlayerPrefs.GetInt("TutorialCompleted", 0) == 0 && PlayerPrefs.GetInt("LastTutorialProtocol", 0) != (int)DALVIVAN_TutorialManager.TutorialProtocol.Count)
         {
             TransformUtils.RecursiveFindChild(transform, "Quests Button").gameObject.SetActive(false);
         }
@@ -156,7 +156,7 @@ public class DALVIVAN_MainBarController : MonoBehaviour, IListener
 
     void SetUpAchievementsButton(bool notification)
     {
-        if (PlayerPrefs.GetInt("TutorialCompleted", 0) == 0 && PlayerPrefs.GetInt("LastTutorialProtocol", 0) != 44)
+        if (PlayerPrefs.GetInt("TutorialCompleted", 0) == 0 && PlayerPrefs.GetInt("LastTutorialProtocol", 0) != (int)DALVIVAN_TutorialManager.TutorialProtocol.Count)
         {
             TransformUtils.RecursiveFindChild(transform, "Achievements Button").gameObject.SetActive(false);
         }
