@@ -105,7 +105,7 @@ public class DALVIVAN_MainBarController : MonoBehaviour, IListener
         TransformUtils.RecursiveFindChild(playerPanel.transform, "ButtonLevelUpText").GetComponent<TextMeshProUGUI>().text = data.GlobalVariablesCollection.LevelCutTable[data.Player.Level].Money.ToString();
         TransformUtils.RecursiveFindChild(playerPanel.transform, "FillText").GetComponent<TextMeshProUGUI>().text = data.Player.Experience + "/" + data.Player.ExpToLevelUp + " EXP";
         // If ExpToLevelUp is zero, the float division gives infinity or NaN rather than throwing.
-        TransformUtils.RecursiveFindChild(playerPanel.transform, "Fill Bar").GetComponent<Image>().fillAmount = (float)data.Player.Experience / (float)data.Player.ExpToLevelUp;
+        TransformUtils.RecursiveFindChild(playerPanel.transform, "Fill Bar").GetComponent<Image>().fillAmount = (float)data.Player.Experience / data.Player.ExpToLevelUp;
 
         // Clearing listeners first keeps repeated refreshes from stacking ClickLevelUp, which
         // would otherwise charge once per registration.
@@ -115,8 +115,8 @@ public class DALVIVAN_MainBarController : MonoBehaviour, IListener
 
     void SetUpQuestButton(bool notification)
     {
-        // Hidden while the tutorial is unfinished, unless LastTutorialProtocol is 44.
-        if(PlayerPrefs.GetInt("TutorialCompleted", 0) == 0 && PlayerPrefs.GetInt("LastTutorialProtocol", 0) != 44)
+        // Hidden while the tutorial is unfinished, unless LastTutorialProtocol is Count.
+        if(PlayerPrefs.GetInt("TutorialCompleted", 0) == 0 && PlayerPrefs.GetInt("LastTutorialProtocol", 0) != (int)DALVIVAN_TutorialManager.TutorialProtocol.Count)
         {
             TransformUtils.RecursiveFindChild(transform, "Quests Button").gameObject.SetActive(false);
         }
@@ -156,7 +156,7 @@ public class DALVIVAN_MainBarController : MonoBehaviour, IListener
 
     void SetUpAchievementsButton(bool notification)
     {
-        if (PlayerPrefs.GetInt("TutorialCompleted", 0) == 0 && PlayerPrefs.GetInt("LastTutorialProtocol", 0) != 44)
+        if (PlayerPrefs.GetInt("TutorialCompleted", 0) == 0 && PlayerPrefs.GetInt("LastTutorialProtocol", 0) != (int)DALVIVAN_TutorialManager.TutorialProtocol.Count)
         {
             TransformUtils.RecursiveFindChild(transform, "Achievements Button").gameObject.SetActive(false);
         }
