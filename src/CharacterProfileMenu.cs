@@ -241,13 +241,13 @@ public class CharacterProfileMenu : MonoBehaviour
 	private void SetUpGeneral()
 	{
 		SetUpUI();
-		GameObject gameObject = Object.Instantiate(character.Car, Vector3.zero, Quaternion.identity, CharacterInstance.transform);
-		gameObject.transform.localPosition = character.Car.transform.position;
-		GameObject gameObject2 = Object.Instantiate(character.Avatar);
-		gameObject2.transform.parent = TransformUtils.RecursiveFindChild(gameObject.transform, "Avatar");
-		gameObject2.transform.localScale = new Vector3(-1f, 1f, 1f);
-		gameObject2.transform.localPosition = new Vector3(0f, 0f, 0f);
-		DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.MENU_HAS_CAR, this, gameObject.transform);
+		GameObject car = Object.Instantiate(character.Car, Vector3.zero, Quaternion.identity, CharacterInstance.transform);
+		car.transform.localPosition = character.Car.transform.position;
+		GameObject avatar = Object.Instantiate(character.Avatar);
+		avatar.transform.parent = TransformUtils.RecursiveFindChild(car.transform, "Avatar");
+		avatar.transform.localScale = new Vector3(-1f, 1f, 1f);
+		avatar.transform.localPosition = new Vector3(0f, 0f, 0f);
+		DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.MENU_HAS_CAR, this, car.transform);
 	}
 
 	private void SetUpUI(bool buttonFunctionality = true)
@@ -258,7 +258,7 @@ public class CharacterProfileMenu : MonoBehaviour
 		TransformUtils.RecursiveFindChild(CharacterUIInstance.transform, "Character Name").GetComponent<TextMeshProUGUI>().text = character.Name;
 		// The total for the bar is gained plus remaining experience. For example, 30 gained with
 		// 70 to go fills 30/100 = 0.3.
-		TransformUtils.RecursiveFindChild(CharacterUIInstance.transform, "Fill").GetComponent<Image>().fillAmount = (float)character.Experience / (float)(character.ExperienceToNextLevel + character.Experience);
+		TransformUtils.RecursiveFindChild(CharacterUIInstance.transform, "Fill").GetComponent<Image>().fillAmount = (float)character.Experience / (character.ExperienceToNextLevel + character.Experience);
 		TransformUtils.RecursiveFindChild(CharacterUIInstance.transform, "Exp").GetComponent<TextMeshProUGUI>().text = character.Experience + "/" + (character.ExperienceToNextLevel + character.Experience) + " EXP";
 		CheckButtonLevelUp(buttonFunctionality);
 		MoneyToLevelUp.text = character.MoneyToNextLevel.ToString();
@@ -364,13 +364,13 @@ public class CharacterProfileMenu : MonoBehaviour
 
 	private void SetUpFragments()
 	{
-		int num = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(character.Name);
-		int num2 = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(character.Name);
+		int fragmentsOwned = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(character.Name);
+		int fragmentsNeeded = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(character.Name);
 		// A negative value from player data means no per-player amount is set, so the manager's
 		// default amount is used.
-		if (num2 < 0)
+		if (fragmentsNeeded < 0)
 		{
-			num2 = DALVIVAN_PersistentDataManager.Instance.FragmentsToUpgradeCharacter(character.Name);
+			fragmentsNeeded = DALVIVAN_PersistentDataManager.Instance.FragmentsToUpgradeCharacter(character.Name);
 		}
 		TransformUtils.RecursiveFindChild(Fragments.transform, "Piece").GetComponent<Image>().sprite = character.SmallIcon;
 		// At the top sub-rarity the upgrade and progress bar are hidden and fragment search is
@@ -384,14 +384,14 @@ public class CharacterProfileMenu : MonoBehaviour
 			PieceFinderSearch.SetActive(false);
 			hasFragmentsToUpgrade = false;
 		}
-		else if (num < num2)
+		else if (fragmentsOwned < fragmentsNeeded)
 		{
 			TransformUtils.RecursiveFindChild(Fragments.transform, "_Upgrade").gameObject.SetActive(false);
 			TransformUtils.RecursiveFindChild(Fragments.transform, "_MaxSub").gameObject.SetActive(false);
 			TransformUtils.RecursiveFindChild(Fragments.transform, "_Slider").gameObject.SetActive(true);
-			// Here num < num2 holds, so the fill ratio stays below 1.
-			TransformUtils.RecursiveFindChild(Fragments.transform, "Fill").GetComponent<Image>().fillAmount = (float)num / (float)num2;
-			TransformUtils.RecursiveFindChild(Fragments.transform, "Number").GetComponent<TextMeshProUGUI>().text = num + "/" + num2;
+			// Here fragmentsOwned < fragmentsNeeded holds, so the fill ratio stays below 1.
+			TransformUtils.RecursiveFindChild(Fragments.transform, "Fill").GetComponent<Image>().fillAmount = (float)fragmentsOwned / fragmentsNeeded;
+			TransformUtils.RecursiveFindChild(Fragments.transform, "Number").GetComponent<TextMeshProUGUI>().text = fragmentsOwned + "/" + fragmentsNeeded;
 			PieceFinder.onClick.RemoveAllListeners();
 			PieceFinder.onClick.AddListener(delegate
 			{
@@ -442,13 +442,11 @@ public class CharacterProfileMenu : MonoBehaviour
 		FX_UpgradeCharacter.SetActive(true);
 		SpriteRenderer[] avatarRenderers = CharacterInstance.GetComponentsInChildren<SpriteRenderer>();
 		MeshRenderer[] avatarMeshRenderers = CharacterInstance.GetComponentsInChildren<MeshRenderer>();
-		SpriteRenderer[] array = avatarRenderers;
-		foreach (SpriteRenderer spriteRenderer in array)
+		foreach (SpriteRenderer spriteRenderer in avatarRenderers)
 		{
 			spriteRenderer.material.SetColor("_BlendColor", Color.clear);
 		}
-		MeshRenderer[] array2 = avatarMeshRenderers;
-		foreach (MeshRenderer meshRenderer in array2)
+		foreach (MeshRenderer meshRenderer in avatarMeshRenderers)
 		{
 			meshRenderer.material.SetColor("_BlendColor", Color.clear);
 		}
@@ -457,15 +455,13 @@ public class CharacterProfileMenu : MonoBehaviour
 		float delta = 0f;
 		while (delta < 0.75f)
 		{
-			SpriteRenderer[] array3 = avatarRenderers;
-			foreach (SpriteRenderer spriteRenderer2 in array3)
+			foreach (SpriteRenderer spriteRenderer in avatarRenderers)
 			{
-				spriteRenderer2.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.75f));
+				spriteRenderer.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.75f));
 			}
-			MeshRenderer[] array4 = avatarMeshRenderers;
-			foreach (MeshRenderer meshRenderer2 in array4)
+			foreach (MeshRenderer meshRenderer in avatarMeshRenderers)
 			{
-				meshRenderer2.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.75f));
+				meshRenderer.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.75f));
 			}
 			delta += Time.deltaTime;
 			yield return null;
@@ -475,15 +471,13 @@ public class CharacterProfileMenu : MonoBehaviour
 		// avatarRenderers must hold at least one SpriteRenderer.
 		while (avatarRenderers[0].material.GetColor("_BlendColor") != Color.clear)
 		{
-			array = avatarRenderers;
-			foreach (SpriteRenderer spriteRenderer3 in array)
+			foreach (SpriteRenderer spriteRenderer in avatarRenderers)
 			{
-				spriteRenderer3.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.75f));
+				spriteRenderer.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.75f));
 			}
-			array2 = avatarMeshRenderers;
-			foreach (MeshRenderer meshRenderer3 in array2)
+			foreach (MeshRenderer meshRenderer in avatarMeshRenderers)
 			{
-				meshRenderer3.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.75f));
+				meshRenderer.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.75f));
 			}
 			delta -= Time.deltaTime;
 			yield return null;
@@ -523,14 +517,14 @@ public class CharacterProfileMenu : MonoBehaviour
 		improvingSubRarity = false;
 	}
 
-	private void SetUpHability(GameObject Instance, Hability hability, bool locked, int i)
+	private void SetUpHability(GameObject habilitySlot, Hability hability, bool locked, int i)
 	{
 		// The button's EventTrigger is added on the first call and reused by later ones, so a
 		// click fires one entry.
-		EventTrigger eventTrigger = Instance.GetComponent<EventTrigger>();
+		EventTrigger eventTrigger = habilitySlot.GetComponent<EventTrigger>();
 		if (eventTrigger == null)
 		{
-			eventTrigger = Instance.GetComponent<Button>().gameObject.AddComponent<EventTrigger>();
+			eventTrigger = habilitySlot.GetComponent<Button>().gameObject.AddComponent<EventTrigger>();
 		}
 		EventTrigger.Entry entry = new EventTrigger.Entry
 		{
@@ -543,18 +537,18 @@ public class CharacterProfileMenu : MonoBehaviour
 		});
 		eventTrigger.triggers.Clear();
 		eventTrigger.triggers.Add(entry);
-		Instance.GetComponent<Button>().interactable = !locked;
-		Instance.GetComponent<Image>().sprite = hability.Icon;
-		Instance.GetComponent<Image>().color = (locked ? new Color(0.39607844f, 0.40784314f, 0.44313726f) : Color.white);
+		habilitySlot.GetComponent<Button>().interactable = !locked;
+		habilitySlot.GetComponent<Image>().sprite = hability.Icon;
+		habilitySlot.GetComponent<Image>().color = (locked ? new Color(0.39607844f, 0.40784314f, 0.44313726f) : Color.white);
 		// Stored level L is shown as L+1, and the sixth level is shown as MAX.
-		TransformUtils.RecursiveFindChild(Instance.transform, "Level").GetComponent<TextMeshProUGUI>().text = ((hability.Level + 1 < 6) ? (hability.Level + 1).ToString() : "MAX");
-		TransformUtils.RecursiveFindChild(Instance.transform, "Level").gameObject.SetActive(!locked);
-		TransformUtils.RecursiveFindChild(Instance.transform, "Lock").gameObject.SetActive(locked);
+		TransformUtils.RecursiveFindChild(habilitySlot.transform, "Level").GetComponent<TextMeshProUGUI>().text = ((hability.Level + 1 < 6) ? (hability.Level + 1).ToString() : "MAX");
+		TransformUtils.RecursiveFindChild(habilitySlot.transform, "Level").gameObject.SetActive(!locked);
+		TransformUtils.RecursiveFindChild(habilitySlot.transform, "Lock").gameObject.SetActive(locked);
 	}
 
-	private void SetUpHabilityNotification(GameObject Instance, bool notification, bool isMaxLevel)
+	private void SetUpHabilityNotification(GameObject habilitySlot, bool notification, bool isMaxLevel)
 	{
-		TransformUtils.RecursiveFindChild(Instance.transform, "Notification").gameObject.SetActive(notification && !isMaxLevel);
+		TransformUtils.RecursiveFindChild(habilitySlot.transform, "Notification").gameObject.SetActive(notification && !isMaxLevel);
 	}
 
 	private void SelectHability(int index)
@@ -579,10 +573,9 @@ public class CharacterProfileMenu : MonoBehaviour
 	{
 		if (character.Habilities[index].Level < 5)
 		{
-			GameObject[] objects = Objects;
-			foreach (GameObject gameObject in objects)
+			foreach (GameObject objectSlot in Objects)
 			{
-				gameObject.SetActive(true);
+				objectSlot.SetActive(true);
 			}
 			ButtonImproveHability.gameObject.SetActive(true);
 			objectsAvailable = SetUpObjects(character.Habilities[index]);
@@ -595,10 +588,9 @@ public class CharacterProfileMenu : MonoBehaviour
 		else
 		{
 			ButtonImproveHability.gameObject.SetActive(false);
-			GameObject[] objects = Objects;
-			foreach (GameObject gameObject2 in objects)
+			foreach (GameObject objectSlot in Objects)
 			{
-				gameObject2.SetActive(false);
+				objectSlot.SetActive(false);
 			}
 			DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.IGN_HABILITY_MAX_LEVEL, this, new DALVIVAN_IGN_UpgradeHabilitySender(character, false, index));
 		}
@@ -608,7 +600,7 @@ public class CharacterProfileMenu : MonoBehaviour
 	{
 		// All four objects must be owned in the required amount, as counted by SetUpObjects, and
 		// the coins must cover the cost. The ability must also be active.
-		if (objectsAvailable == 4 && DALVIVAN_PersistentDataManager.Instance.GetData().Player.SoftCoin >= money && character.Habilities[index].Activated)
+		if (objectsAvailable == Constants.OBJ_PER_HABILITY_LEVEL_QUANTITY && DALVIVAN_PersistentDataManager.Instance.GetData().Player.SoftCoin >= money && character.Habilities[index].Activated)
 		{
 			ButtonImproveHability.interactable = true;
 			ButtonImproveHability.GetComponent<CanvasGroup>().alpha = 1f;
@@ -645,14 +637,14 @@ public class CharacterProfileMenu : MonoBehaviour
 		DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.UPDATE_MAIN_BAR_DATA, this, null);
 		DALVIVAN_PersistentDataManager.Instance.RemoveCurrency(ShopItemBase.ShopCoin.SOFTCOIN, money);
 		GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, "Softcoin", money, "Ability", "LevelUpC");
-		int num = 0;
+		int objectIndex = 0;
 		// Object quantities are matched to keys by their position, so both collections must keep
 		// the same order.
 		foreach (string key in character.Habilities[i].ObjectsToLevelUp[character.Habilities[i].Level].Keys)
 		{
-			int quantity = DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection.HabilityObjectInformation[character.Habilities[i].Tier].Levels[character.Habilities[i].Level].ObjectQuantity[num];
+			int quantity = DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection.HabilityObjectInformation[character.Habilities[i].Tier].Levels[character.Habilities[i].Level].ObjectQuantity[objectIndex];
 			DALVIVAN_PersistentDataManager.Instance.GetData().Player.Objects.RemoveObjects(key, quantity);
-			num++;
+			objectIndex++;
 		}
 		character.LevelUpHability(i);
 		ManageSetUpImproveButton(i);
@@ -694,19 +686,19 @@ public class CharacterProfileMenu : MonoBehaviour
 		// Each slot index is still looked up when clicked.
 		keysObjects = new Dictionary<GameObject, int>();
 		PlayerData player = DALVIVAN_PersistentDataManager.Instance.GetData().Player;
-		int num = 0;
-		for (int i = 0; i < 4; i++)
+		int objectsEnough = 0;
+		for (int i = 0; i < Constants.OBJ_PER_HABILITY_LEVEL_QUANTITY; i++)
 		{
 			// Assumes exactly four required objects for each ability level.
 			TransformUtils.RecursiveFindChild(Objects[i].transform, "Object").GetComponent<Image>().sprite = GetSpriteForKey(h.ObjectsToLevelUp[h.Level].Keys[i]);
 			TransformUtils.RecursiveFindChild(Objects[i].transform, "Holder").GetComponent<Image>().sprite = GetFrameForObject(h.ObjectsToLevelUp[h.Level].Keys[i], player);
-			int num2 = DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection.HabilityObjectInformation[h.Tier].Levels[h.Level].ObjectQuantity[i];
-			if (player.Objects.QuantityOf(h.ObjectsToLevelUp[h.Level].Keys[i]) >= num2)
+			int quantityNeeded = DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection.HabilityObjectInformation[h.Tier].Levels[h.Level].ObjectQuantity[i];
+			if (player.Objects.QuantityOf(h.ObjectsToLevelUp[h.Level].Keys[i]) >= quantityNeeded)
 			{
 				TransformUtils.RecursiveFindChild(Objects[i].transform, "Object").GetComponent<Image>().color = Color.white;
 				TransformUtils.RecursiveFindChild(Objects[i].transform, "Holder").GetComponent<Image>().color = Color.white;
 				TransformUtils.RecursiveFindChild(Objects[i].transform, "Search").gameObject.SetActive(false);
-				num++;
+				objectsEnough++;
 			}
 			else
 			{
@@ -714,7 +706,7 @@ public class CharacterProfileMenu : MonoBehaviour
 				TransformUtils.RecursiveFindChild(Objects[i].transform, "Holder").GetComponent<Image>().color = new Color(0.39607844f, 0.40784314f, 0.44313726f, 0.6f);
 				TransformUtils.RecursiveFindChild(Objects[i].transform, "Search").gameObject.SetActive(true);
 			}
-			TransformUtils.RecursiveFindChild(Objects[i].transform, "Number").GetComponent<TextMeshProUGUI>().text = player.Objects.QuantityOf(h.ObjectsToLevelUp[h.Level].Keys[i]) + "/" + num2;
+			TransformUtils.RecursiveFindChild(Objects[i].transform, "Number").GetComponent<TextMeshProUGUI>().text = player.Objects.QuantityOf(h.ObjectsToLevelUp[h.Level].Keys[i]) + "/" + quantityNeeded;
 			keysObjects.Add(Objects[i], i);
 			GameObject current = Objects[i];
 			Objects[i].GetComponent<Button>().onClick.RemoveAllListeners();
@@ -727,7 +719,7 @@ public class CharacterProfileMenu : MonoBehaviour
 				});
 			});
 		}
-		return num;
+		return objectsEnough;
 	}
 
 	/// <summary>
@@ -848,13 +840,11 @@ public class CharacterProfileMenu : MonoBehaviour
 		ButtonLevelUp.interactable = false;
 		SpriteRenderer[] avatarRenderers = CharacterInstance.GetComponentsInChildren<SpriteRenderer>();
 		MeshRenderer[] avatarMeshRenderers = CharacterInstance.GetComponentsInChildren<MeshRenderer>();
-		SpriteRenderer[] array = avatarRenderers;
-		foreach (SpriteRenderer spriteRenderer in array)
+		foreach (SpriteRenderer spriteRenderer in avatarRenderers)
 		{
 			spriteRenderer.material.SetColor("_BlendColor", Color.clear);
 		}
-		MeshRenderer[] array2 = avatarMeshRenderers;
-		foreach (MeshRenderer meshRenderer in array2)
+		foreach (MeshRenderer meshRenderer in avatarMeshRenderers)
 		{
 			meshRenderer.material.SetColor("_BlendColor", Color.clear);
 		}
@@ -864,15 +854,13 @@ public class CharacterProfileMenu : MonoBehaviour
 		float delta = 0f;
 		while (delta < 0.15f)
 		{
-			SpriteRenderer[] array3 = avatarRenderers;
-			foreach (SpriteRenderer spriteRenderer2 in array3)
+			foreach (SpriteRenderer spriteRenderer in avatarRenderers)
 			{
-				spriteRenderer2.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.15f));
+				spriteRenderer.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.15f));
 			}
-			MeshRenderer[] array4 = avatarMeshRenderers;
-			foreach (MeshRenderer meshRenderer2 in array4)
+			foreach (MeshRenderer meshRenderer in avatarMeshRenderers)
 			{
-				meshRenderer2.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.15f));
+				meshRenderer.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.15f));
 			}
 			delta += Time.deltaTime;
 			yield return null;
@@ -881,15 +869,13 @@ public class CharacterProfileMenu : MonoBehaviour
 		// is exactly Color.clear.
 		while (avatarRenderers[0].material.GetColor("_BlendColor") != Color.clear)
 		{
-			array = avatarRenderers;
-			foreach (SpriteRenderer spriteRenderer3 in array)
+			foreach (SpriteRenderer spriteRenderer in avatarRenderers)
 			{
-				spriteRenderer3.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.15f));
+				spriteRenderer.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.15f));
 			}
-			array2 = avatarMeshRenderers;
-			foreach (MeshRenderer meshRenderer3 in array2)
+			foreach (MeshRenderer meshRenderer in avatarMeshRenderers)
 			{
-				meshRenderer3.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.15f));
+				meshRenderer.material.SetColor("_BlendColor", Color.Lerp(Color.clear, Color.white, delta / 0.15f));
 			}
 			delta -= Time.deltaTime;
 			yield return null;
@@ -899,15 +885,13 @@ public class CharacterProfileMenu : MonoBehaviour
 		// Refreshes the UI without listeners once the effect ends, and the level-up button becomes
 		// active again if coins allow.
 		SetUpUI(false);
-		array = avatarRenderers;
-		foreach (SpriteRenderer spriteRenderer4 in array)
+		foreach (SpriteRenderer spriteRenderer in avatarRenderers)
 		{
-			spriteRenderer4.material.SetColor("_BlendColor", Color.clear);
+			spriteRenderer.material.SetColor("_BlendColor", Color.clear);
 		}
-		array2 = avatarMeshRenderers;
-		foreach (MeshRenderer meshRenderer4 in array2)
+		foreach (MeshRenderer meshRenderer in avatarMeshRenderers)
 		{
-			meshRenderer4.material.SetColor("_BlendColor", Color.clear);
+			meshRenderer.material.SetColor("_BlendColor", Color.clear);
 		}
 	}
 
