@@ -953,20 +953,20 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
         // The car card and car are shown together 1.44 seconds in.
         StartCoroutine(SetActiveAfterSeconds(CharacterSequence.gameObject, 1.44f));
 
-        GameObject carr = Instantiate(c.Car, Vector3.zero, Quaternion.identity, Car.transform);
+        GameObject car = Instantiate(c.Car, Vector3.zero, Quaternion.identity, Car.transform);
         // The car is placed at the prefab's own position, read from the prefab transform, but
         // applied as a local position under Car.
-        carr.transform.localPosition = c.Car.transform.position;
+        car.transform.localPosition = c.Car.transform.position;
 
-        GameObject carr2 = Instantiate(c.Avatar);
+        GameObject avatar = Instantiate(c.Avatar);
         // The avatar is parented under the car's "Avatar" child, mirrored on X and centred on it.
-        carr2.transform.parent = TransformUtils.RecursiveFindChild(carr.transform, "Avatar");
-        carr2.transform.localScale = new Vector3(-1, 1, 1);
-        carr2.transform.localPosition = new Vector3(0, 0, 0);
+        avatar.transform.parent = TransformUtils.RecursiveFindChild(car.transform, "Avatar");
+        avatar.transform.localScale = new Vector3(-1, 1, 1);
+        avatar.transform.localPosition = new Vector3(0, 0, 0);
 
-        carr.SetActive(false);
+        car.SetActive(false);
 
-        StartCoroutine(SetActiveAfterSeconds(carr, 1.44f));
+        StartCoroutine(SetActiveAfterSeconds(car, 1.44f));
 
 
 
