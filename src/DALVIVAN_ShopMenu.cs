@@ -230,12 +230,12 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
         // Fixed count of 3 assumes ITEM_VAULTS and the vault popups hold at least three entries.
         for (int i = 0; i < 3; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(0).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].SoftCoin.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(1).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].HardCoin.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(2).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].Energy.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(3).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].Tickets.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Bottom Resources").GetChild(0).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].MinFragmentQuantity.ToString() + "-" + ShopItems.ITEM_VAULTS[i].MaxFragmentQuantity.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popups.GetChild(i), "Bottom Resources").GetChild(1).GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[i].ObjectQuantity.ToString();
+            TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(0).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[i].SoftCoin.ToString();
+            TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(1).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[i].HardCoin.ToString();
+            TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(2).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[i].Energy.ToString();
+            TransformUtils.RecursiveFindChild(popups.GetChild(i), "Grid").GetChild(3).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[i].Tickets.ToString();
+            TransformUtils.RecursiveFindChild(popups.GetChild(i), "Bottom Resources").GetChild(0).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[i].MinFragmentQuantity.ToString() + "-" + ShopItems.ITEM_VAULTS[i].MaxFragmentQuantity.ToString();
+            TransformUtils.RecursiveFindChild(popups.GetChild(i), "Bottom Resources").GetChild(1).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[i].ObjectQuantity.ToString();
             // The popup buy button is hidden while the vault is still locked; Tick re-enables it
             // when time runs out.
             TransformUtils.RecursiveFindChild(popups.GetChild(i), "Buy Button").gameObject.SetActive(DALVIVAN_TimeManager.Instance.CanSeeVideoVault(i));
@@ -290,13 +290,13 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
         Transform scrollview = Panels.transform.GetChild(1).GetChild(1);
         for (int i = 0; i < ShopItems.CHARACTER_VAULTS.Length; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.CHARACTER_VAULTS[i].Cost.ToString();
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.CHARACTER_VAULTS[i].Cost.ToString();
         }
         scrollview = Panels.transform.GetChild(2);
         for (int i = 0; i < ShopItems.SOFTCOIN_PACKS.Length; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.SOFTCOIN_PACKS[i].Cost.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Coins Text").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.SOFTCOIN_PACKS[i].Quantity.ToString();
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.SOFTCOIN_PACKS[i].Cost.ToString();
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Coins Text").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.SOFTCOIN_PACKS[i].Quantity.ToString();
             // Pack 0 is the baseline the extra percentages are measured against, so it shows no
             // advisor badge.
             if (i == 0)
@@ -305,35 +305,35 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
             }
             else
             {
-                ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.SOFTCOIN_PACKS[i].GetExtraPercentage(ShopItems.SOFTCOIN_PACKS[0]).ToString() + "% EXTRA";
+                TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.SOFTCOIN_PACKS[i].GetExtraPercentage(ShopItems.SOFTCOIN_PACKS[0]).ToString() + "% EXTRA";
             }
         }
         // Hard coin packs are split into two rows: ids 0-2 in the first, ids 3-4 in the second.
         scrollview = Panels.transform.GetChild(3).GetChild(0);
         for (int i = 0; i < 3; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = Application.internetReachability == NetworkReachability.NotReachable ? ShopItems.HARDCOIN_PACKS[i].Cost.ToString() + " €" : IAPManager.instance.GetLocalizedPriceString(ShopItems.HARDCOIN_PACKS[i].Id);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Amount").GetComponent<TMPro.TextMeshProUGUI>()).text = ShopItems.HARDCOIN_PACKS[i].Quantity.ToString();
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = Application.internetReachability == NetworkReachability.NotReachable ? ShopItems.HARDCOIN_PACKS[i].Cost.ToString() + " €" : IAPManager.instance.GetLocalizedPriceString(ShopItems.HARDCOIN_PACKS[i].Id);
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Amount").GetComponent<TMPro.TextMeshProUGUI>().text = ShopItems.HARDCOIN_PACKS[i].Quantity.ToString();
         }
         scrollview = Panels.transform.GetChild(3).GetChild(1);
         for (int i = 0; i < 2; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = Application.internetReachability == NetworkReachability.NotReachable ? ShopItems.HARDCOIN_PACKS[i + 3].Cost.ToString() + " €" : IAPManager.instance.GetLocalizedPriceString(ShopItems.HARDCOIN_PACKS[i + 3].Id);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Amount").GetComponent<TMPro.TextMeshProUGUI>()).text = ShopItems.HARDCOIN_PACKS[i + 3].Quantity.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.HARDCOIN_PACKS[i + 3].GetExtraPercentage(ShopItems.HARDCOIN_PACKS[0]).ToString() + "% EXTRA";
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = Application.internetReachability == NetworkReachability.NotReachable ? ShopItems.HARDCOIN_PACKS[i + 3].Cost.ToString() + " €" : IAPManager.instance.GetLocalizedPriceString(ShopItems.HARDCOIN_PACKS[i + 3].Id);
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Amount").GetComponent<TMPro.TextMeshProUGUI>().text = ShopItems.HARDCOIN_PACKS[i + 3].Quantity.ToString();
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.HARDCOIN_PACKS[i + 3].GetExtraPercentage(ShopItems.HARDCOIN_PACKS[0]).ToString() + "% EXTRA";
         }
         scrollview = Panels.transform.GetChild(4);
         for (int i = 0; i < ShopItems.ENERGY_PACKS.Length; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ENERGY_PACKS[i].Cost.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Energy Text").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ENERGY_PACKS[i].Quantity.ToString();
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ENERGY_PACKS[i].Cost.ToString();
+            TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Energy Text").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ENERGY_PACKS[i].Quantity.ToString();
             if (i == 0)
             {
                 TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Advisor").gameObject.SetActive(false);
             }
             else
             {
-                ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ENERGY_PACKS[i].GetExtraPercentage(ShopItems.ENERGY_PACKS[0]).ToString() + "% EXTRA";
+                TransformUtils.RecursiveFindChild(scrollview.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ENERGY_PACKS[i].GetExtraPercentage(ShopItems.ENERGY_PACKS[0]).ToString() + "% EXTRA";
             }
         }
     }
@@ -404,45 +404,45 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
         Transform popUps_CharacterVault = PopUps.transform.GetChild(1);
         for (int i = 0; i < 3; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_CharacterVault.GetChild(i), "Amount").GetComponent<TMPro.TextMeshProUGUI>()).text = ShopItems.CHARACTER_VAULTS[i].Fragments.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_CharacterVault.GetChild(i), "Buy Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.CHARACTER_VAULTS[i].Cost.ToString();
+            TransformUtils.RecursiveFindChild(popUps_CharacterVault.GetChild(i), "Amount").GetComponent<TMPro.TextMeshProUGUI>().text = ShopItems.CHARACTER_VAULTS[i].Fragments.ToString();
+            TransformUtils.RecursiveFindChild(popUps_CharacterVault.GetChild(i), "Buy Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.CHARACTER_VAULTS[i].Cost.ToString();
         }
 
         Transform popUps_SoftCoin = PopUps.transform.GetChild(2);
         for (int i = 0; i < 3; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_SoftCoin.GetChild(i), "Buy Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.SOFTCOIN_PACKS[i].Cost.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_SoftCoin.GetChild(i), "Amount").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.SOFTCOIN_PACKS[i].Quantity.ToString();
+            TransformUtils.RecursiveFindChild(popUps_SoftCoin.GetChild(i), "Buy Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.SOFTCOIN_PACKS[i].Cost.ToString();
+            TransformUtils.RecursiveFindChild(popUps_SoftCoin.GetChild(i), "Amount").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.SOFTCOIN_PACKS[i].Quantity.ToString();
             if (i == 0)
             {
                 TransformUtils.RecursiveFindChild(popUps_SoftCoin.GetChild(i), "Advisor").gameObject.SetActive(false);
             }
             else
             {
-                ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_SoftCoin.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.SOFTCOIN_PACKS[i].GetExtraPercentage(ShopItems.SOFTCOIN_PACKS[0]).ToString() + "% EXTRA";
+                TransformUtils.RecursiveFindChild(popUps_SoftCoin.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.SOFTCOIN_PACKS[i].GetExtraPercentage(ShopItems.SOFTCOIN_PACKS[0]).ToString() + "% EXTRA";
             }
         }
 
         Transform popUps_HardCoin = PopUps.transform.GetChild(3);
         for (int i = 0; i < 5; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Buy Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = Application.internetReachability == NetworkReachability.NotReachable ? ShopItems.HARDCOIN_PACKS[i].Cost.ToString() + " €" : IAPManager.instance.GetLocalizedPriceString(ShopItems.HARDCOIN_PACKS[i].Id);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Amount").GetComponent<TMPro.TextMeshProUGUI>()).text = ShopItems.HARDCOIN_PACKS[i].Quantity.ToString();
+            TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Buy Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = Application.internetReachability == NetworkReachability.NotReachable ? ShopItems.HARDCOIN_PACKS[i].Cost.ToString() + " €" : IAPManager.instance.GetLocalizedPriceString(ShopItems.HARDCOIN_PACKS[i].Id);
+            TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Amount").GetComponent<TMPro.TextMeshProUGUI>().text = ShopItems.HARDCOIN_PACKS[i].Quantity.ToString();
 
             // Only hard coin packs 3 and 4 show the advisor badge, matching the second row of the
             // panel; text is still set for all five.
             TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Advisor").gameObject.SetActive(i > 2);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.HARDCOIN_PACKS[i].GetExtraPercentage(ShopItems.HARDCOIN_PACKS[0]).ToString() + "% EXTRA";
+            TransformUtils.RecursiveFindChild(popUps_HardCoin.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.HARDCOIN_PACKS[i].GetExtraPercentage(ShopItems.HARDCOIN_PACKS[0]).ToString() + "% EXTRA";
         }
         Transform popUps_Fuel = PopUps.transform.GetChild(4);
         for (int i = 0; i < ShopItems.ENERGY_PACKS.Length; i++)
         {
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Buy Button").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ENERGY_PACKS[i].Cost.ToString();
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Amount").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ENERGY_PACKS[i].Quantity.ToString();
+            TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Buy Button").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ENERGY_PACKS[i].Cost.ToString();
+            TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Amount").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ENERGY_PACKS[i].Quantity.ToString();
 
             // Fuel pack 0 is the baseline, so its advisor stays hidden.
             TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Advisor").gameObject.SetActive(i > 0);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ENERGY_PACKS[i].GetExtraPercentage(ShopItems.ENERGY_PACKS[0]).ToString() + "% EXTRA";
+            TransformUtils.RecursiveFindChild(popUps_Fuel.GetChild(i), "Advisor").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ENERGY_PACKS[i].GetExtraPercentage(ShopItems.ENERGY_PACKS[0]).ToString() + "% EXTRA";
         }
     }
     #endregion
@@ -787,11 +787,11 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
 
         Transform ObjectSequence = VaultAnimations.transform.GetChild(0).GetChild(1);
         ObjectSequence.gameObject.SetActive(true);
-        ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(ObjectSequence, "1Soft").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[sender.Id].SoftCoin.ToString();
-        ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(ObjectSequence, "2Hard").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[sender.Id].HardCoin.ToString();
-        ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(ObjectSequence, "3Cards").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[sender.Id].Tickets.ToString();
-        ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(ObjectSequence, "4Fuel").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[sender.Id].Energy.ToString();
-        ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(ObjectSequence, "5ItemContainer").GetComponentInChildren<TMPro.TextMeshProUGUI>()).text = ShopItems.ITEM_VAULTS[sender.Id].ObjectQuantity.ToString();
+        TransformUtils.RecursiveFindChild(ObjectSequence, "1Soft").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[sender.Id].SoftCoin.ToString();
+        TransformUtils.RecursiveFindChild(ObjectSequence, "2Hard").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[sender.Id].HardCoin.ToString();
+        TransformUtils.RecursiveFindChild(ObjectSequence, "3Cards").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[sender.Id].Tickets.ToString();
+        TransformUtils.RecursiveFindChild(ObjectSequence, "4Fuel").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[sender.Id].Energy.ToString();
+        TransformUtils.RecursiveFindChild(ObjectSequence, "5ItemContainer").GetComponentInChildren<TMPro.TextMeshProUGUI>().text = ShopItems.ITEM_VAULTS[sender.Id].ObjectQuantity.ToString();
         // Reads ObjectBought, so the reward must have been granted before this runs.
         TransformUtils.RecursiveFindChild(ObjectSequence, "5ItemContainer").GetChild(0).GetComponent<Image>().sprite = DALVIVAN_PersistentDataManager.Instance.ObjectBought.Icon;
 
@@ -828,10 +828,10 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
                 // the bar updates after the opening animation.
                 float endFill = quantity / (float)frags;
                 StartCoroutine(SetFillAfterSeconds(TransformUtils.RecursiveFindChild(CharacterSequence, "Fill").GetComponent<Image>(), endFill, 3));
-                ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>()).text = quantity + "/" + frags;
+                TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>().text = quantity + "/" + frags;
             }
 
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>()).text = "+" + DALVIVAN_PersistentDataManager.Instance.FragmentBoughtQuantity.ToString();
+            TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>().text = "+" + DALVIVAN_PersistentDataManager.Instance.FragmentBoughtQuantity.ToString();
         }
         else if (DALVIVAN_PersistentDataManager.Instance.CanPlayerUpgradeCharacter(c))
         {
@@ -839,12 +839,12 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
             Button buttonContinue = TransformUtils.RecursiveFindChild(TransformUtils.RecursiveFindChild(CharacterSequence, "FragmentBar_Upgrade"), "Button").GetComponent<Button>();
             buttonContinue.onClick.RemoveAllListeners();
             buttonContinue.onClick.AddListener(UnlockCharacter);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>()).text = "+" + DALVIVAN_PersistentDataManager.Instance.FragmentBoughtQuantity.ToString();
+            TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>().text = "+" + DALVIVAN_PersistentDataManager.Instance.FragmentBoughtQuantity.ToString();
         }
         else
         {
             CharacterSequence = VaultAnimations.transform.GetChild(0).GetChild(2).GetChild(1);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>()).text = "";
+            TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>().text = "";
             int quantity = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(c.Name);
             int frags = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(c.Name);
 
@@ -854,7 +854,7 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
             float endFill = quantity / (float)frags;
 
             StartCoroutine(SetFillAfterSeconds(TransformUtils.RecursiveFindChild(CharacterSequence, "Fill").GetComponent<Image>(), endFill, 3.5f));
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>()).text = quantity + "/" + frags;
+            TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>().text = quantity + "/" + frags;
         }
 
         CharacterSequence.gameObject.SetActive(true);
@@ -869,7 +869,7 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
 
         }
 
-        ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Text Character Name").GetComponent<TMPro.TextMeshProUGUI>()).text = c.Name;
+        TransformUtils.RecursiveFindChild(CharacterSequence, "Text Character Name").GetComponent<TMPro.TextMeshProUGUI>().text = c.Name;
         TransformUtils.RecursiveFindChild(CharacterSequence, "Piece").GetComponent<Image>().sprite = c.SmallIcon;
         TransformUtils.RecursiveFindChild(CharacterSequence, "Button Continue").GetComponent<Button>().onClick.RemoveAllListeners();
         TransformUtils.RecursiveFindChild(CharacterSequence, "Button Continue").GetComponent<Button>().onClick.AddListener(ReturnToNormalItemVault);
@@ -908,10 +908,10 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
                     frags = c.Rarity.FragmentsToLevelUp[0];
                 float endFill = quantity / (float)frags;
                 StartCoroutine(SetFillAfterSeconds(TransformUtils.RecursiveFindChild(CharacterSequence, "Fill").GetComponent<Image>(), endFill, 3));
-                ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>()).text = quantity + "/" + frags;
+                TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>().text = quantity + "/" + frags;
             }
 
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>()).text = "+" + DALVIVAN_PersistentDataManager.Instance.FragmentBoughtQuantity.ToString();
+            TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>().text = "+" + DALVIVAN_PersistentDataManager.Instance.FragmentBoughtQuantity.ToString();
         }
         else if (DALVIVAN_PersistentDataManager.Instance.CanPlayerUpgradeCharacter(c))
         {
@@ -919,12 +919,12 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
             Button buttonContinue = TransformUtils.RecursiveFindChild(TransformUtils.RecursiveFindChild(CharacterSequence, "FragmentBar_Upgrade"), "Button").GetComponent<Button>();
             buttonContinue.onClick.RemoveAllListeners();
             buttonContinue.onClick.AddListener(UpgradeCharacter);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>()).text = "+" + DALVIVAN_PersistentDataManager.Instance.FragmentBoughtQuantity.ToString();
+            TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>().text = "+" + DALVIVAN_PersistentDataManager.Instance.FragmentBoughtQuantity.ToString();
         }
         else
         {
             CharacterSequence = VaultAnimations.transform.GetChild(1).GetChild(1).GetChild(1);
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>()).text = "";
+            TransformUtils.RecursiveFindChild(CharacterSequence, "Text Fragments").GetComponent<TMPro.TextMeshProUGUI>().text = "";
             int quantity = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Fragments.QuantityOf(c.Name);
             int frags = DALVIVAN_PersistentDataManager.Instance.GetData().Player.FragmentsToUpgradeCharacter(c.Name);
 
@@ -935,12 +935,12 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
             float endFill = quantity / (float)frags;
 
             StartCoroutine(SetFillAfterSeconds(TransformUtils.RecursiveFindChild(CharacterSequence, "Fill").GetComponent<Image>(), endFill, 3.5f));
-            ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>()).text = quantity + "/" + frags;
+            TransformUtils.RecursiveFindChild(CharacterSequence, "Number").GetComponent<TMPro.TextMeshProUGUI>().text = quantity + "/" + frags;
         }
 
         CharacterSequence.gameObject.SetActive(true);
 
-        ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Text Character Name").GetComponent<TMPro.TextMeshProUGUI>()).text = c.Name;
+        TransformUtils.RecursiveFindChild(CharacterSequence, "Text Character Name").GetComponent<TMPro.TextMeshProUGUI>().text = c.Name;
         TransformUtils.RecursiveFindChild(CharacterSequence, "Piece").GetComponent<Image>().sprite = c.SmallIcon;
         TransformUtils.RecursiveFindChild(CharacterSequence, "Button Continue").GetComponent<Button>().onClick.RemoveAllListeners();
         TransformUtils.RecursiveFindChild(CharacterSequence, "Button Continue").GetComponent<Button>().onClick.AddListener(ReturnToNormalCharacterVault);
@@ -981,7 +981,7 @@ public class DALVIVAN_ShopMenu : MonoBehaviour, IListener
 
             stars.transform.GetChild(i).GetComponent<Image>().sprite = c.Rarity.Star;
         }
-        ((TMPro.TMP_Text)TransformUtils.RecursiveFindChild(CharacterSequence, "Player Name Text").GetComponent<TMPro.TextMeshProUGUI>()).text = c.Name;
+        TransformUtils.RecursiveFindChild(CharacterSequence, "Player Name Text").GetComponent<TMPro.TextMeshProUGUI>().text = c.Name;
         TransformUtils.RecursiveFindChild(CharacterSequence, "Badge").GetComponent<Image>().sprite = c.Class.Badge;
     }
     #endregion
