@@ -49,7 +49,7 @@ public class Character {
 		//Basic info
 		this.Name = Name;
 		this.Class = Class;
-		BaseStats = new int[5];
+		BaseStats = new int[Constants.STATS_QUANTITY];
 		StatMultiplier = 1;
 		Stats = new CharacterStatsDictionary() {
 			{"Health", 0}, {"Attack", 0}, {"Defense", 0}, {"Speed", 0}, {"Critical", 0}
@@ -300,7 +300,7 @@ public class Character {
 		// example, Level 10, combined subrarity 3, top max level 50, 5 subrarities and multiplier
 		// 1 give (10+60)/(50+100)*100, which is 46.
 		Power = (int)(((Level + 20 * (SubRarity + Rarity.MinimumSubRarity)) /
-				((float)gv.SubRarityMaxLevel[gv.SubRarityMaxLevel.Length - 1] + (float)(20*gv.SubRarityQuantity))) * 100 * StatMultiplier
+				((float)gv.SubRarityMaxLevel[gv.SubRarityMaxLevel.Length - 1] + 20*gv.SubRarityQuantity)) * 100 * StatMultiplier
 			);	
 	}
 

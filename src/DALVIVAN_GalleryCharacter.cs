@@ -70,7 +70,7 @@ public class DALVIVAN_GalleryCharacter : MonoBehaviour
             HasPieces = fragmentQuantity >= fragmentQuantityTotal; //set if this character have enough fragmentes
 
             // A total of 0 gives NaN or infinity for the fill.
-            FragmentBarImage.fillAmount = (float)fragmentQuantity / (float)fragmentQuantityTotal;
+            FragmentBarImage.fillAmount = (float)fragmentQuantity / fragmentQuantityTotal;
             FragmentBarText.text = fragmentQuantity + "/" + fragmentQuantityTotal;
         }            
         else

@@ -52,7 +52,7 @@ public class EvolutionCurve
 			for (int level = 0; level < levelRange; level++) {
 				// Time is normalised to 0..1 across the level range. With 50 levels, level 49 maps
 				// to 1.0.
-				kSub[level] = new Keyframe((float)level / (float)(levelRange - 1), (float)EvolutionStats[stat, subRarity, level]);
+				kSub[level] = new Keyframe((float)level / (levelRange - 1), EvolutionStats[stat, subRarity, level]);
 			}
 			kList.Add(kSub);
 		}

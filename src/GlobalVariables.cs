@@ -462,8 +462,7 @@ public class GlobalVariables
     {
         // Scales money by the row's experience-to-money ratio. With Money 50 and Experience 100,
         // 20 money gives 40 experience. The row's Money must not be 0.
-        float temp = ((float)money / (float)LevelCutTable[level].Money) * (float)LevelCutTable[level].Experience;
-        return Mathf.RoundToInt(temp);
+        return Mathf.RoundToInt((float)money / LevelCutTable[level].Money * LevelCutTable[level].Experience);
     }
 
     /// <summary>
