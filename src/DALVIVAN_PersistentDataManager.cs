@@ -707,7 +707,7 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
         if (hab.Level >= 5)
             return false;
         int countEnough = 0;
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < Constants.OBJ_PER_HABILITY_LEVEL_QUANTITY; ++i)
         {
             int objectsNeeded = data.GlobalVariablesCollection.HabilityObjectInformation[hab.Tier].Levels[hab.Level].ObjectQuantity[i];
             int objectsHave = data.Player.Objects.QuantityOf(hab.ObjectsToLevelUp[hab.Level].Keys[i]);
@@ -717,7 +717,7 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
                 countEnough++;
             }
         }
-        return countEnough >= 4;
+        return countEnough >= Constants.OBJ_PER_HABILITY_LEVEL_QUANTITY;
     }
     #endregion
 
@@ -1244,8 +1244,8 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
 
     public void UpgradeBoughtCharacter()
     {
-        List<Character> Characers = data.Player.Characters;
-        Characers.Sort((cX, cY) => {
+        List<Character> characters = data.Player.Characters;
+        characters.Sort((cX, cY) => {
             if (cX.Level > cY.Level) return -1;
             else if (cX.Level < cY.Level) return 1;
                 
@@ -1254,7 +1254,7 @@ public class DALVIVAN_PersistentDataManager : MonoBehaviour
             return 0;
         });
         GalleryCharacterAvailable.Clear();
-        foreach (Character c in Characers)
+        foreach (Character c in characters)
         {
             GalleryCharacterAvailable.Add(c);
             if (CharacterBought.Name == c.Name)
