@@ -236,17 +236,17 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
         {
             case EVENT_TYPE.CHARACTER_FRAME_ONCLICK:
                 //get who sent the event
-                DALVIVAN_CharacterFrame q = Sender.GetComponent<DALVIVAN_CharacterFrame>();
+                DALVIVAN_CharacterFrame frame = Sender.GetComponent<DALVIVAN_CharacterFrame>();
 
-                switch (q.GetFrameType())
+                switch (frame.GetFrameType())
                 {
                     case DALVIVAN_CharacterFrame.CharacterFrameType.PARTY:
-                        ClickParty(q);
+                        ClickParty(frame);
                         break;
                     case DALVIVAN_CharacterFrame.CharacterFrameType.ENEMY:
                         break;
                     case DALVIVAN_CharacterFrame.CharacterFrameType.COLLECTION:
-                        ClickCollection(q);
+                        ClickCollection(frame);
                         break;
                     default:
                         break;
@@ -258,7 +258,7 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
         }
     }
 
-    void ClickParty(DALVIVAN_CharacterFrame q)
+    void ClickParty(DALVIVAN_CharacterFrame frame)
     {
         // The first click on a party slot only slides in the collection. The same click can still
         // remove that slot's character below.
@@ -281,7 +281,7 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
 
        }
 
-        lastIndexParty = q.GetIndex();
+        lastIndexParty = frame.GetIndex();
         // The last remaining member cannot be removed, so a squad never drops to zero.
         if (squadCount > 1 && !PartyPanel[lastIndexParty].GetIsEmpty())
         {
@@ -294,13 +294,13 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.ON_CLICK_PARTY_REMOVE_CHARACTER, this);
         }
     }
-    void ClickCollection(DALVIVAN_CharacterFrame q)
+    void ClickCollection(DALVIVAN_CharacterFrame frame)
     {
         // The index is within the whole collection: slot index plus six per page. An empty slot
         // past the end is ignored.
-        if (q.GetIndex() + page * 6 >= data.Player.Characters.Count) return;
+        if (frame.GetIndex() + page * 6 >= data.Player.Characters.Count) return;
         if (squadCount >= 4) return;
-        if (DALVIVAN_PersistentDataManager.Instance.Squad.Contains(data.Player.Characters[q.GetIndex() + page*6])) return;
+        if (DALVIVAN_PersistentDataManager.Instance.Squad.Contains(data.Player.Characters[frame.GetIndex() + page*6])) return;
 
         // party is not full
         if (squadCount < 4)
@@ -314,8 +314,8 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
                 if (PartyPanel[i].GetIsEmpty())
                 {
                     added = true;
-                    PartyPanel[i].SetUpFromCharacter(data.Player.Characters[q.GetIndex() + page * 6]);
-                    DALVIVAN_PersistentDataManager.Instance.Squad[i] = data.Player.Characters[q.GetIndex() + page * 6];
+                    PartyPanel[i].SetUpFromCharacter(data.Player.Characters[frame.GetIndex() + page * 6]);
+                    DALVIVAN_PersistentDataManager.Instance.Squad[i] = data.Player.Characters[frame.GetIndex() + page * 6];
 
                     CheckSelectedCharacters();
                     squadCount++;
@@ -349,15 +349,15 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
 
     void CheckSelectedCharacters()
     {
-        foreach (DALVIVAN_CharacterFrame q in CollectionPanel)
+        foreach (DALVIVAN_CharacterFrame frame in CollectionPanel)
         {
-            if (!q.GetIsEmpty() && DALVIVAN_PersistentDataManager.Instance.Squad.Contains(q.GetCharacter()))
+            if (!frame.GetIsEmpty() && DALVIVAN_PersistentDataManager.Instance.Squad.Contains(frame.GetCharacter()))
             {
-                q.SetSelectedCollection(false);
+                frame.SetSelectedCollection(false);
             }
             else
             {
-                q.SetSelectedCollection(true);
+                frame.SetSelectedCollection(true);
             }
         }
     }
