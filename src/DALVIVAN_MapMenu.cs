@@ -433,19 +433,19 @@ public class DALVIVAN_MapMenu : MonoBehaviour {
         
 		// The reload buttons that are visible now are recorded before SetUpAttemptData runs,
 		// because it changes which buttons are active.
-		GameObject aux = levelInfo.transform.RecursiveFindChild ("Button ReloadHard").gameObject;
-        if (aux.activeSelf){
-            fadeOutElements.Add(aux.GetComponent<CanvasGroup>());
+		GameObject reloadButton = levelInfo.transform.RecursiveFindChild ("Button ReloadHard").gameObject;
+        if (reloadButton.activeSelf){
+            fadeOutElements.Add(reloadButton.GetComponent<CanvasGroup>());
         }
 
-		aux = levelInfo.transform.RecursiveFindChild ("Button ReloadVideo").gameObject;
-        if (aux.activeSelf){
-            fadeOutElements.Add(aux.GetComponent<CanvasGroup>());
+		reloadButton = levelInfo.transform.RecursiveFindChild ("Button ReloadVideo").gameObject;
+        if (reloadButton.activeSelf){
+            fadeOutElements.Add(reloadButton.GetComponent<CanvasGroup>());
         }
 
-		aux = levelInfo.transform.RecursiveFindChild ("Button ReloadHard (1)").gameObject;
-        if (aux.activeSelf){
-            fadeOutElements.Add(aux.GetComponent<CanvasGroup>());
+		reloadButton = levelInfo.transform.RecursiveFindChild ("Button ReloadHard (1)").gameObject;
+        if (reloadButton.activeSelf){
+            fadeOutElements.Add(reloadButton.GetComponent<CanvasGroup>());
         }
 
         SetUpAttemptData();
