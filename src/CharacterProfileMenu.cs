@@ -142,8 +142,8 @@ public class CharacterProfileMenu : MonoBehaviour
 	{
 		// Clears the per-character state. Reset also runs when the player moves to another
 		// character.
-		canLevelUp = (canSubrarityUp = false);
-		counterLevelUp = (counterHabilityUp = (counterSubrarityUp = 0));
+		canLevelUp = canSubrarityUp = false;
+		counterLevelUp = counterHabilityUp = counterSubrarityUp = 0;
 		keys = new Dictionary<GameObject, int>();
 		keysObjects = new Dictionary<GameObject, int>();
 		character = DALVIVAN_PersistentDataManager.Instance.GalleryCharacter;
@@ -203,7 +203,7 @@ public class CharacterProfileMenu : MonoBehaviour
 		StatText[2].text = character.Stats["Health"].ToString();
 		StatText[3].text = character.Stats["Speed"].ToString();
 		StatText[4].text = character.Stats["Critical"].ToString();
-		Character nextCharacter = new Character(this.character);
+		Character nextCharacter = new Character(character);
 		// Levels a copy of the character by exactly its remaining experience to preview the next
 		// level, so the shown character is left unchanged. int.MaxValue is passed as the cap so
 		// this preview is not held back.
@@ -214,8 +214,8 @@ public class CharacterProfileMenu : MonoBehaviour
 		StatTextNextLevel[2].text = nextCharacter.Stats["Health"].ToString();
 		StatTextNextLevel[3].text = nextCharacter.Stats["Speed"].ToString();
 		StatTextNextLevel[4].text = nextCharacter.Stats["Critical"].ToString();
-		DescriptionBadge.sprite = this.character.Class.Badge;
-		switch (this.character.Class.Name)
+		DescriptionBadge.sprite = character.Class.Badge;
+		switch (character.Class.Name)
 		{
 		case "Berserk":
 			DescriptionText.text = LocalizationTexts.BERSERK_DESCRIPTION;
@@ -727,8 +727,7 @@ public class CharacterProfileMenu : MonoBehaviour
 	/// </summary>
 	private Sprite GetSpriteForKey(string key)
 	{
-		ObjectData[] objects = DALVIVAN_PersistentDataManager.Instance.GetData().Objects.ToArray();
-		foreach (ObjectData objectData in objects)
+		foreach (ObjectData objectData in DALVIVAN_PersistentDataManager.Instance.GetData().Objects.ToArray())
 		{
 			if (key == objectData.Name)
 			{
@@ -740,8 +739,7 @@ public class CharacterProfileMenu : MonoBehaviour
 
 	private Sprite GetFrameForObject(string key, PlayerData player)
 	{
-		ObjectData[] objects = DALVIVAN_PersistentDataManager.Instance.GetData().Objects.ToArray();
-		foreach (ObjectData objectData in objects)
+		foreach (ObjectData objectData in DALVIVAN_PersistentDataManager.Instance.GetData().Objects.ToArray())
 		{
 			if (key == objectData.Name)
 			{
