@@ -21,15 +21,15 @@ public class DALVIVAN_UnlockedCharacterManager : MonoBehaviour
     {
         // Reads the character chosen before this scene loads; every later step assumes it is set.
         Character character = DALVIVAN_PersistentDataManager.Instance.UnlockedCharacter;
-        GameObject instance = Instantiate(character.Car, Vector3.zero, Quaternion.identity, CharacterInstance.transform);
+        GameObject car = Instantiate(character.Car, Vector3.zero, Quaternion.identity, CharacterInstance.transform);
         // The prefab's own world position becomes the local offset under the holder, so the car
         // keeps its authored placement.
-        instance.transform.localPosition = character.Car.transform.position;
+        car.transform.localPosition = character.Car.transform.position;
 
         GameObject avatar = Instantiate(character.Avatar);
         // The avatar is mounted on the car's child named "Avatar", so the car prefab must contain
         // one.
-        avatar.transform.parent = TransformUtils.RecursiveFindChild(instance.transform, "Avatar");
+        avatar.transform.parent = TransformUtils.RecursiveFindChild(car.transform, "Avatar");
         // Mirrored on X so the avatar faces the opposite way from its prefab.
         avatar.transform.localScale = new Vector3(-1, 1, 1);
         avatar.transform.localPosition = new Vector3(0, 0, 0);
