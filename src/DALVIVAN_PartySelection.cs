@@ -173,19 +173,19 @@ public class DALVIVAN_PartySelection : MonoBehaviour, IListener
     List<Character> GetEnemiesInLevel()
     {
         List<Character> res = new List<Character>();
-        List<string> revision = new List<string>();
+        List<string> seenNames = new List<string>();
         // Fights[0] is the normal fight, Fights[1] the hard one.
-        int difficultyver = DALVIVAN_PersistentDataManager.Instance.HardMode ? 1 : 0;
-        FightData fight = DALVIVAN_PersistentDataManager.Instance.Level.Fights[difficultyver];
+        int fightIndex = DALVIVAN_PersistentDataManager.Instance.HardMode ? 1 : 0;
+        FightData fight = DALVIVAN_PersistentDataManager.Instance.Level.Fights[fightIndex];
 
         foreach (FightWave wave in fight.Waves)
         {
             foreach (Character enemy in wave.Enemies)
             {
                 // Each enemy name appears once even when it shows up in several waves.
-                if (!revision.Contains(enemy.Name))
+                if (!seenNames.Contains(enemy.Name))
                 {
-                    revision.Add(enemy.Name);
+                    seenNames.Add(enemy.Name);
                     // Copies are passed to the frames, so the level's own enemy data is not
                     // touched.
                     res.Add(new Character(enemy));
