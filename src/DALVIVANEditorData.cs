@@ -74,13 +74,13 @@ public class DALVIVANEditorData {
     /// twice, and keys with no match are skipped.
     /// </summary>
     public List<ObjectData> GetObjectsByStrings (List<string> keys) {
-        List<ObjectData> retorno = new List<ObjectData>();
+        List<ObjectData> matches = new List<ObjectData>();
         foreach (string s in keys) {
             foreach (ObjectData obj in Objects) {
-                if (obj.Name == s) retorno.Add(obj);
+                if (obj.Name == s) matches.Add(obj);
             }
         }
 
-        return retorno;
+        return matches;
     }
 }
