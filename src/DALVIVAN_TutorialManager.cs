@@ -194,7 +194,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     /// <summary>
     /// This is the only overlay tracked. A new step overwrites it, and scene changes hide it.
     /// </summary>
-    private GameObject auxGameObject;
+    private GameObject tutorialCanvas;
     private Vector3 enemyStartPosition;
     private Character removedCharacter;
     private bool flagAction;
@@ -663,11 +663,11 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
                     // Advancing first starts ProtocolA4 before the A3 hint is hidden.
                     case TutorialProtocol.A3:
                         AdvanceTutorial();
-                        auxGameObject.transform.GetChild(2).gameObject.SetActive(false);
+                        tutorialCanvas.transform.GetChild(2).gameObject.SetActive(false);
                         break;
                     case TutorialProtocol.A4:
                         AdvanceTutorial();
-                        auxGameObject.transform.GetChild(3).gameObject.SetActive(false);
+                        tutorialCanvas.transform.GetChild(3).gameObject.SetActive(false);
                         // This unblocks the scopes that ProtocolA4 blocked while the hint was
                         // waiting for this ability.
                         GameObject.Find("GameManager").GetComponent<DALVIVAN_GameManager>().BlockScopes(false);
@@ -675,7 +675,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
                     case TutorialProtocol.D4:
                         // In D4 the hint is hidden before advancing. The Fight step has no
                         // coroutine of its own until D5 starts waiting for Rewards.
-                        auxGameObject.SetActive(false);
+                        tutorialCanvas.SetActive(false);
                         AdvanceTutorial();
                         break;
                 }
@@ -687,16 +687,16 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
                 if(ActualProtocol == TutorialProtocol.B2 || ActualProtocol == TutorialProtocol.D1 || ActualProtocol == TutorialProtocol.F4)
                 if(frame.GetFrameType() == DALVIVAN_CharacterFrame.CharacterFrameType.PARTY){
                     AdvanceTutorial();
-                    auxGameObject.transform.GetChild(1).gameObject.SetActive(false);
-                    auxGameObject.transform.GetChild(2).gameObject.SetActive(true);
+                    tutorialCanvas.transform.GetChild(1).gameObject.SetActive(false);
+                    tutorialCanvas.transform.GetChild(2).gameObject.SetActive(true);
                 }
                 // This check reads ActualProtocol after the block above may already have advanced
                 // it to B3, D2 or F4a. The same click cannot pass both checks, because it needs a
                 // COLLECTION frame here and a PARTY frame above.
                 if(ActualProtocol == TutorialProtocol.B3 || ActualProtocol == TutorialProtocol.D2 || ActualProtocol == TutorialProtocol.F4a)
                 if(frame.GetFrameType() ==  DALVIVAN_CharacterFrame.CharacterFrameType.COLLECTION){
-                    auxGameObject.transform.GetChild(2).gameObject.SetActive(false);
-                    auxGameObject.transform.GetChild(3).gameObject.SetActive(true);
+                    tutorialCanvas.transform.GetChild(2).gameObject.SetActive(false);
+                    tutorialCanvas.transform.GetChild(3).gameObject.SetActive(true);
                     // The collection is hidden before advancing, so the next step starts with it
                     // closed.
                     GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_PartySelection>().HideCollection();
@@ -707,8 +707,8 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             case(EVENT_TYPE.CHANGE_SCENE):
                 // Any scene change hides the current overlay, so hints do not carry over into the
                 // next scene.
-                if(auxGameObject != null)
-                    auxGameObject.SetActive(false);
+                if(tutorialCanvas != null)
+                    tutorialCanvas.SetActive(false);
             break;
             default:
             break;
@@ -759,9 +759,9 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         // it back at the position saved in enemyStartPosition.
         enemy.localPosition += Vector3.right*100;
         yield return new WaitForSeconds(Constants.DRIVE_TO_SCREEN_MARGIN_VALUE);
-        auxGameObject = Instantiate(Canvases[0]);
+        tutorialCanvas = Instantiate(Canvases[0]);
         CheckAspectRatio();
-        Button[] buttons = auxGameObject.GetComponentsInChildren<Button>(true);
+        Button[] buttons = tutorialCanvas.GetComponentsInChildren<Button>(true);
         for(int i = 0; i < buttons.Length; i ++){
             var currentButton = buttons[i];
             currentButton.onClick.AddListener(()=>{
@@ -778,13 +778,13 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         // margin before it appears.
         GameObject.Find("Dynamic").transform.GetChild(1).GetComponent<DALVIVAN_CharacterController>().StartDriveToScreen();
         yield return new WaitForSeconds(Constants.DRIVE_TO_SCREEN_MARGIN_VALUE);
-        auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+        tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.START_PAUSE,this);
     }
     private IEnumerator ProtocolA3(){
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.END_PAUSE,this);
         yield return new WaitForSeconds(Constants.TRANSITION_STANDARD_TIME);
-        auxGameObject.transform.GetChild(2).gameObject.SetActive(true);
+        tutorialCanvas.transform.GetChild(2).gameObject.SetActive(true);
     }
     private IEnumerator ProtocolA4(){
         DALVIVAN_PersistentDataManager.Instance.Squad[0].Habilities[1].Activated = true;
@@ -799,7 +799,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.END_PAUSE,this);
         GameObject.Find("GameManager").GetComponent<DALVIVAN_GameManager>().BlockScopes(true);
         yield return new WaitForSeconds(Constants.TRANSITION_STANDARD_TIME);
-        auxGameObject.transform.GetChild(3).gameObject.SetActive(true);    
+        tutorialCanvas.transform.GetChild(3).gameObject.SetActive(true);    
         // Enemy stats are raised from 0.1 to 0.55 of normal once the player has been shown the
         // ability.
         SetStatMultiplierToWave(GameObject.Find("GameManager").GetComponent<DALVIVAN_GameManager>().GetActualFight(),0.55f, DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection);
@@ -808,16 +808,16 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Rewards");
         GameObject.Find("Button Retry").gameObject.SetActive(false);
         yield return new WaitForSeconds(4.5f);
-        auxGameObject = Instantiate(Canvases[1]);
+        tutorialCanvas = Instantiate(Canvases[1]);
         CheckAspectRatio();
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_RewardsManager>().ChangeToScene();   
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
         });
         // Passing true includes inactive children, so index 1 is the second button in hierarchy
         // order, even while its panel is hidden.
-        auxGameObject.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
             StartCoroutine(ProtocolA5Actions());
         });
     }
@@ -829,27 +829,27 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             // The character shown on the unlock screen is the player's second character.
             DALVIVAN_PersistentDataManager.Instance.UnlockedCharacter = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters[1];
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "UnlockedCharacter"});
-            auxGameObject.SetActive(false);   
+            tutorialCanvas.SetActive(false);   
     }
     private IEnumerator ProtocolA6(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "UnlockedCharacter");
-        auxGameObject = Instantiate(Canvases[2]);
+        tutorialCanvas = Instantiate(Canvases[2]);
         CheckAspectRatio();
         GameObject buttonCool = GameObject.Find("Button Cool");
         buttonCool.SetActive(false);
         // Text index 19 is used here; C6 and E4 use 20 and 21 on the same canvas.
-        auxGameObject.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(19);
-        auxGameObject.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
+        tutorialCanvas.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(19);
+        tutorialCanvas.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);            
             buttonCool.SetActive(true);
         });
-        auxGameObject.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolA6Actions());
         });
         // Child 1 is hidden only after its listener has been attached. It is shown again once the
         // first panel is dismissed.
-        auxGameObject.transform.GetChild(1).gameObject.SetActive(false);
+        tutorialCanvas.transform.GetChild(1).gameObject.SetActive(false);
     }
     private IEnumerator ProtocolA6Actions(){
             AdvanceTutorial();
@@ -857,7 +857,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             // Chapter is reset to the first chapter, because A used the last one.
             DALVIVAN_PersistentDataManager.Instance.Chapter = DALVIVAN_PersistentDataManager.Instance.GetData().Chapters[0];
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "Map"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
 
 //B
@@ -882,8 +882,8 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         SetStatMultiplierToWave(DALVIVAN_PersistentDataManager.Instance.Fight, 0.65f, DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection);
         GameObject.Find("Button Nav Scene Back").SetActive(false);
         GameObject.Find("Button AutoWin").SetActive(false);
-        auxGameObject = Instantiate(Canvases[3]);
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas = Instantiate(Canvases[3]);
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().ChoseLevel();
             removedCharacter = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters[2];
             // The removed character is kept in removedCharacter. ProtocolB2A adds it back at the end
@@ -898,10 +898,10 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "PartySelection");
         GameObject.Find("Button Nav Scene Back").SetActive(false);
         GameObject.Find("Button Play").SetActive(false);
-        auxGameObject = Instantiate(Canvases[4]);
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+        tutorialCanvas = Instantiate(Canvases[4]);
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
             AdvanceTutorial();
         });
         CheckAspectRatio();
@@ -923,24 +923,24 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         GameObject.Find("PauseButton").SetActive(false);
         GameObject.Find("GameModeButton").SetActive(false);
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.START_PAUSE,this);
-        auxGameObject = Instantiate(Canvases[5]);
+        tutorialCanvas = Instantiate(Canvases[5]);
         CheckAspectRatio();
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             AdvanceTutorial();
         });    
     }
     private IEnumerator ProtocolB6(){
         // The Fight overlay is hidden and the pause is lifted before the wait for Rewards begins.
-        auxGameObject.SetActive(false);
+        tutorialCanvas.SetActive(false);
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.END_PAUSE,this);
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Rewards");
         GameObject.Find("Button Retry").gameObject.SetActive(false);
         yield return new WaitForSeconds(4.5f);
-        auxGameObject = Instantiate(Canvases[1]);
+        tutorialCanvas = Instantiate(Canvases[1]);
         CheckAspectRatio();
-        GameObject arrow = TransformUtils.RecursiveFindChild(auxGameObject.transform, "TutorialArrow").gameObject;
+        GameObject arrow = TransformUtils.RecursiveFindChild(tutorialCanvas.transform, "TutorialArrow").gameObject;
         arrow.SetActive(false);
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolB6Actions());
         });
         // The arrow stays hidden for 3 seconds, or until the Rewards scene is left.
@@ -955,7 +955,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "MainMenu"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
 
 //C
@@ -996,15 +996,15 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
         // Enemy stats run at 0.7 for the fight started from SearchItems in C3.
         SetStatMultiplierToWave(DALVIVAN_PersistentDataManager.Instance.Fight, 0.7f, DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection);
-        auxGameObject = Instantiate(Canvases[6]);
+        tutorialCanvas = Instantiate(Canvases[6]);
         CheckAspectRatio();
         // Without true, only active buttons are listed, so index 0 is the visible first panel's
         // button.
-        auxGameObject.GetComponentsInChildren<Button>()[0].onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+        tutorialCanvas.GetComponentsInChildren<Button>()[0].onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
         }); 
-        auxGameObject.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
             StartCoroutine(ProtocolC1Actions());
         });
     }
@@ -1012,11 +1012,11 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "CharacterProfile"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolC2(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "CharacterProfile");
-        auxGameObject = Instantiate(Canvases[7]);        
+        tutorialCanvas = Instantiate(Canvases[7]);        
         CheckAspectRatio();
         GameObject.Find("Button Nav Scene Back").SetActive(false);
         // This advances straight away. The profile overlay has no button, and C3 waits for
@@ -1026,30 +1026,30 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     private IEnumerator ProtocolC3(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "SearchItems");
         GameObject.Find("Button Nav Scene Back").SetActive(false);
-        auxGameObject = Instantiate(Canvases[8]);
+        tutorialCanvas = Instantiate(Canvases[8]);
         CheckAspectRatio();
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(ProtocolC3Actions1);
-        auxGameObject.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(ProtocolC3Actions1);
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
             StartCoroutine(ProtocolC3Actions2());
         });
     }
     private void ProtocolC3Actions1(){
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
     }
     private IEnumerator ProtocolC3Actions2(){
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "Fight"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
 
     private IEnumerator ProtocolC4(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Fight");
         GameObject.Find("PauseButton").SetActive(false);
-        auxGameObject = Instantiate(Canvases[9]);
+        tutorialCanvas = Instantiate(Canvases[9]);
         CheckAspectRatio();
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(ProtocolC4Actions);
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(ProtocolC4Actions);
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.START_PAUSE,this);
         // This advances while paused. C5 then waits for the Rewards scene.
         AdvanceTutorial();  
@@ -1058,27 +1058,27 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.END_PAUSE,this);
         // The game mode is switched when the hint is dismissed, which also ends the pause.
         GameObject.Find("GameManager").GetComponent<DALVIVAN_GameManager>().ChangeGameMode();
-        auxGameObject.SetActive(false);
+        tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolC5(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Rewards");
         GameObject.Find("Button Retry").gameObject.SetActive(false);
         yield return new WaitForSeconds(4f);
-        auxGameObject = Instantiate(Canvases[10]);
+        tutorialCanvas = Instantiate(Canvases[10]);
         CheckAspectRatio();
-        auxGameObject.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);            
         });
-        auxGameObject.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_RewardsManager>().ChangeToScene();
             // The step advances on this second button. The third button only changes scene, so
             // ProtocolC5Actions does not advance again.
             AdvanceTutorial();
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(false);            
-            auxGameObject.transform.GetChild(2).gameObject.SetActive(true);   
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(false);            
+            tutorialCanvas.transform.GetChild(2).gameObject.SetActive(true);   
         });       
-        auxGameObject.GetComponentsInChildren<Button>(true)[2].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[2].onClick.AddListener(()=>{
             StartCoroutine(ProtocolC5Actions());
         });    
     }
@@ -1087,45 +1087,45 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             DALVIVAN_PersistentDataManager.Instance.UnlockedCharacter = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters[2];
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "UnlockedCharacter"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolC6(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "UnlockedCharacter");
-        auxGameObject = Instantiate(Canvases[2]);
+        tutorialCanvas = Instantiate(Canvases[2]);
         CheckAspectRatio();
         GameObject buttonCool = GameObject.Find("Button Cool");
         buttonCool.SetActive(false);
-        auxGameObject.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(20);
-        auxGameObject.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
+        tutorialCanvas.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(20);
+        tutorialCanvas.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);            
             buttonCool.SetActive(true);
         });
-        auxGameObject.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolC6Actions());
         });
-        auxGameObject.transform.GetChild(1).gameObject.SetActive(false);
+        tutorialCanvas.transform.GetChild(1).gameObject.SetActive(false);
     }
     private IEnumerator ProtocolC6Actions(){
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "SearchItems"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolC7(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "SearchItems");
-        auxGameObject = Instantiate(Canvases[11]);
+        tutorialCanvas = Instantiate(Canvases[11]);
         CheckAspectRatio();
         AdvanceTutorial();
     }
     private IEnumerator ProtocolC8(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "CharacterProfile");
-        auxGameObject = Instantiate(Canvases[12]);
+        tutorialCanvas = Instantiate(Canvases[12]);
         CheckAspectRatio();
-        auxGameObject.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
             StartCoroutine(ProtocolC8Actions1());
         }); 
-        auxGameObject.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
             StartCoroutine(ProtocolC8Actions2());
         });
     }
@@ -1133,21 +1133,21 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             // Presses the improve button for ability 0 on the player's behalf. The next panel
             // appears 1.5 seconds later.
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<CharacterProfileMenu>().PressImproveHability(0);
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
             yield return new WaitForSeconds(1.5f);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
     }
     private IEnumerator ProtocolC8Actions2(){
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "MainMenu"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolC9(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
-        auxGameObject = Instantiate(Canvases[13]);
+        tutorialCanvas = Instantiate(Canvases[13]);
         CheckAspectRatio();
-        auxGameObject.GetComponentInChildren<Button>(true).onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentInChildren<Button>(true).onClick.AddListener(()=>{
             StartCoroutine(ProtocolC9Actions());
         });
     }
@@ -1155,12 +1155,12 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "Map"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolC10(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Map");
-        auxGameObject = Instantiate(Canvases[3]);
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas = Instantiate(Canvases[3]);
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().ChoseLevel();
         });
         CheckAspectRatio();
@@ -1193,10 +1193,10 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         GameObject.Find("Button Nav Scene Back").SetActive(false);
         GameObject.Find("Button Play").SetActive(false);
         // Canvas indices follow the canvas numbers in the enum descriptions. Index 14 is not used.
-        auxGameObject = Instantiate(Canvases[15]);
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+        tutorialCanvas = Instantiate(Canvases[15]);
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
             AdvanceTutorial();
         });
         CheckAspectRatio();
@@ -1218,16 +1218,16 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         // The hint appears after 4.2 standard transitions plus the drive margin. D4 then advances
         // when an ability fires.
         yield return new WaitForSeconds(Constants.TRANSITION_STANDARD_TIME*4.2f+ Constants.DRIVE_TO_SCREEN_MARGIN_VALUE);
-        auxGameObject = Instantiate(Canvases[16]);
+        tutorialCanvas = Instantiate(Canvases[16]);
         CheckAspectRatio();
     }
     private IEnumerator ProtocolD5(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Rewards");
         GameObject.Find("Button Retry").gameObject.SetActive(false);
         yield return new WaitForSeconds(4.5f);
-        auxGameObject = Instantiate(Canvases[1]);
+        tutorialCanvas = Instantiate(Canvases[1]);
         CheckAspectRatio();
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolD5Actions());
         });
     }
@@ -1235,12 +1235,12 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "Map"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolD6(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Map");
-        auxGameObject = Instantiate(Canvases[3]);
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas = Instantiate(Canvases[3]);
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().ChoseLevel();
         });
         CheckAspectRatio();
@@ -1277,7 +1277,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     private IEnumerator ProtocolE1(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "PartySelection");
         GameObject.Find("Button Nav Scene Back").SetActive(false);
-        auxGameObject = Instantiate(Canvases[17]);
+        tutorialCanvas = Instantiate(Canvases[17]);
         CheckAspectRatio();
         // Enemy stats run at 0.65 for the third level's fight.
         SetStatMultiplierToWave(DALVIVAN_PersistentDataManager.Instance.Fight, 0.65f, DALVIVAN_PersistentDataManager.Instance.GetData().GlobalVariablesCollection);
@@ -1292,11 +1292,11 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "Rewards");
         GameObject.Find("Button Retry").gameObject.SetActive(false);
         yield return new WaitForSeconds(4.5f);
-        auxGameObject = Instantiate(Canvases[1]);
+        tutorialCanvas = Instantiate(Canvases[1]);
         CheckAspectRatio();
         // The arrow under the first child is hidden for this reward screen.
-        TransformUtils.RecursiveFindChild(auxGameObject.transform.GetChild(0), "TutorialArrow").gameObject.SetActive(false);
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        TransformUtils.RecursiveFindChild(tutorialCanvas.transform.GetChild(0), "TutorialArrow").gameObject.SetActive(false);
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolE3Actions());
         });
     }
@@ -1307,30 +1307,30 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "UnlockedCharacter"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolE4(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "UnlockedCharacter");
-        auxGameObject = Instantiate(Canvases[2]);
+        tutorialCanvas = Instantiate(Canvases[2]);
         CheckAspectRatio();
         GameObject buttonCool = GameObject.Find("Button Cool");
         buttonCool.SetActive(false);
-        auxGameObject.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(21);
-        auxGameObject.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
+        tutorialCanvas.GetComponentInChildren<DALVIVAN_LocalizationText>().SetText(21);
+        tutorialCanvas.transform.GetChild(0).GetComponentInChildren<Button>().onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);            
             buttonCool.SetActive(true);
         });
-        auxGameObject.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas.transform.GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(()=>{
             StartCoroutine(ProtocolE4Actions());
         });
-        auxGameObject.transform.GetChild(1).gameObject.SetActive(false);
+        tutorialCanvas.transform.GetChild(1).gameObject.SetActive(false);
     }
     private IEnumerator ProtocolE4Actions(){
             AdvanceTutorial();
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "Map"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
 
 //F
@@ -1374,15 +1374,15 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         GameObject.Find("Button AutoWin").SetActive(false);
         backButton.SetActive(false);
         GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().SetUpDataFromLevel(2,false);
-        auxGameObject = Instantiate(Canvases[18]);
+        tutorialCanvas = Instantiate(Canvases[18]);
         CheckAspectRatio();
-        auxGameObject.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);            
         });
-        auxGameObject.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(false);            
-            auxGameObject.transform.GetChild(2).gameObject.SetActive(true);
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(false);            
+            tutorialCanvas.transform.GetChild(2).gameObject.SetActive(true);
             // The back button is shown again only at the last map panel, so the player can leave
             // toward WorldSelection.
             backButton.SetActive(true);
@@ -1392,8 +1392,8 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     private IEnumerator ProtocolF2(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "WorldSelection");
         GameObject.Find("Button Nav Scene Back").SetActive(false);
-        auxGameObject = Instantiate(Canvases[19]);
-        auxGameObject.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{ 
+        tutorialCanvas = Instantiate(Canvases[19]);
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{ 
             // The world object is found by its instantiated clone name.
             GameObject.Find("world(Clone)").GetComponent<WorldController>().PostLoadWorld(true);
         });
@@ -1405,7 +1405,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         GameObject.Find("Button Nav Scene Back").SetActive(false);
         TransformUtils.RecursiveFindChild(GameObject.Find("Level Panel").transform, "Button AutoWin").gameObject.SetActive(false);
         GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_MapMenu>().SetUpDataFromLevel(0,false); // Para que se libere la misión del comienzo
-        auxGameObject = Instantiate(Canvases[20]);
+        tutorialCanvas = Instantiate(Canvases[20]);
         CheckAspectRatio();
         AdvanceTutorial();
     }
@@ -1413,10 +1413,10 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "PartySelection");
         GameObject.Find("Button Nav Scene Back").SetActive(false);
         GameObject.Find("Button Play").SetActive(false);
-        auxGameObject = Instantiate(Canvases[21]);
-        auxGameObject.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+        tutorialCanvas = Instantiate(Canvases[21]);
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
             AdvanceTutorial();
         });
         CheckAspectRatio();
@@ -1440,14 +1440,14 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
         GameObject.Find("Button Continue").SetActive(false);
         GameObject.Find("Character Piece Holder").SetActive(false);
         yield return new WaitForSeconds(4.5f);
-        auxGameObject = Instantiate(Canvases[22]);
+        tutorialCanvas = Instantiate(Canvases[22]);
         CheckAspectRatio();
-        auxGameObject.GetComponentInChildren<Button>().onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentInChildren<Button>().onClick.AddListener(()=>{
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<DALVIVAN_RewardsManager>().ChangeToScene();   
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);
         });
-        auxGameObject.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
             // This advances before the scene changes, as the other actions do, so F7 is already
             // waiting for CharacterProfile.
             AdvanceTutorial();
@@ -1460,27 +1460,27 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
             DALVIVAN_PersistentDataManager.Instance.GalleryCharacter = DALVIVAN_PersistentDataManager.Instance.GetData().Player.Characters[1];
             yield return null;
             DALVIVAN_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE,this, new DALVIVAN_ChangeSceneSender{sceneName = "CharacterProfile"});
-            auxGameObject.SetActive(false);
+            tutorialCanvas.SetActive(false);
     }
     private IEnumerator ProtocolF7(){
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == "CharacterProfile");
-        auxGameObject = Instantiate(Canvases[23]);
+        tutorialCanvas = Instantiate(Canvases[23]);
         CheckAspectRatio();
-        auxGameObject.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
-            auxGameObject.transform.GetChild(0).gameObject.SetActive(false);
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(true);            
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(()=>{
+            tutorialCanvas.transform.GetChild(0).gameObject.SetActive(false);
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(true);            
         });
-        auxGameObject.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[1].onClick.AddListener(()=>{
             // The sub-rarity upgrade is triggered for the player. The last panel shows 4.5 seconds
             // later.
             GameObject.Find("MenuManager(NotSingleton)").GetComponent<CharacterProfileMenu>().UpgradeSubRarity();
-            auxGameObject.transform.GetChild(1).gameObject.SetActive(false);            
+            tutorialCanvas.transform.GetChild(1).gameObject.SetActive(false);            
             StartCoroutine(ProtocolF7Actions());
         });
         GameObject backButton = GameObject.Find("Button Nav Scene Back");
         backButton.SetActive(false);
-        auxGameObject.GetComponentsInChildren<Button>(true)[2].onClick.AddListener(()=>{
-            auxGameObject.SetActive(false);
+        tutorialCanvas.GetComponentsInChildren<Button>(true)[2].onClick.AddListener(()=>{
+            tutorialCanvas.SetActive(false);
             backButton.SetActive(true);
             // The final advance reaches Count, which marks the tutorial finished and destroys this
             // component.
@@ -1489,7 +1489,7 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     }
     private IEnumerator ProtocolF7Actions(){
         yield return new WaitForSeconds(4.5f);
-        auxGameObject.transform.GetChild(2).gameObject.SetActive(true);    
+        tutorialCanvas.transform.GetChild(2).gameObject.SetActive(true);    
     }
     //Things that every canvas needs
     private void CheckAspectRatio(){
@@ -1497,11 +1497,11 @@ public class DALVIVAN_TutorialManager : MonoBehaviour, IListener
     }
     private IEnumerator CheckAspectRatioCoroutine(){
         // A negative scale factor matches width (0). Anything else matches height (1).
-        auxGameObject.GetComponent<CanvasScaler>().matchWidthOrHeight = actualScaleFactor < 0?0:1;
+        tutorialCanvas.GetComponent<CanvasScaler>().matchWidthOrHeight = actualScaleFactor < 0?0:1;
         // Waits one physics step so the scaler's new match applies before movements read the
         // layout.
         yield return new WaitForFixedUpdate();
-        DALVIVAN_LinearMovement[] linearMovementObjects = auxGameObject.GetComponentsInChildren<DALVIVAN_LinearMovement>(true);
+        DALVIVAN_LinearMovement[] linearMovementObjects = tutorialCanvas.GetComponentsInChildren<DALVIVAN_LinearMovement>(true);
         foreach(var linearMovement in linearMovementObjects){ 
             linearMovement.SetUp(); //Cambiar a horizontal o vertical
         }    
