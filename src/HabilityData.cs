@@ -76,7 +76,7 @@ public class Hability
             TurnsWithBoost[i] = 1;
         }
 
-        // With HABILITY_LEVEL_QUANTITY of 5 this builds 4 entries numbered 0 to 3.
+        // With HABILITY_LEVEL_QUANTITY of 6 this builds 5 entries numbered 0 to 4.
         ObjectsToLevelUp = new ObjectTypeLevelUp[Constants.HABILITY_LEVEL_QUANTITY-1];
 
         for (int i = 0; i < Constants.HABILITY_LEVEL_QUANTITY-1; i++)
