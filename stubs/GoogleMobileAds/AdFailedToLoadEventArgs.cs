@@ -1,0 +1,9 @@
+// Stand-in for Google Mobile Ads' AdFailedToLoadEventArgs (GoogleMobileAds.Api), which only the unused IAdLoaderClient fragment in src/ names: a declaration so it compiles.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+    }
+}
