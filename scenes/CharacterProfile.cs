@@ -100,7 +100,7 @@ public static partial class Scenes
     // searchable) and the improve button, which the menu wires through its EventTrigger.
     private static void ProfileSkills(CharacterProfileMenu menu, Transform content)
     {
-        GameObject[] habilities = new GameObject[5];
+        GameObject[] habilities = new GameObject[Constants.HABILITY_QUANTITY];
         for (int i = 0; i < habilities.Length; i++)
         {
             habilities[i] = Build.Button("Ability", content).gameObject;
@@ -120,7 +120,7 @@ public static partial class Scenes
         Build.Set(skill, "Description", Build.Text("Description", info.transform));
         Build.Set(menu, "SkillPanel", info);
 
-        GameObject[] objects = new GameObject[4];
+        GameObject[] objects = new GameObject[Constants.OBJ_PER_HABILITY_LEVEL_QUANTITY];
         for (int i = 0; i < objects.Length; i++)
         {
             objects[i] = Build.Button("Object Slot", content).gameObject;

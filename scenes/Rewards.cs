@@ -21,7 +21,7 @@ public static partial class Scenes
         }
         Build.Set(rewards, "Stars", stars);
 
-        DALVIVAN_CharacterFrame[] frames = Frames("Character Frame", 4, Build.Obj("Characters", panel).transform);
+        DALVIVAN_CharacterFrame[] frames = Frames("Character Frame", PartyFrames, Build.Obj("Characters", panel).transform);
         Build.Set(rewards, "Characters", System.Array.ConvertAll(frames, f => f.transform));
 
         Transform data = RewardPart("Data Panel", panel);
