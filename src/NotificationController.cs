@@ -79,11 +79,11 @@ public class NotificationController : MonoBehaviour
             PlayerData data = DALVIVAN_PersistentDataManager.Instance.GetData().Player;
             // Missing fuel is the cap, Level + 59, minus current fuel; each point takes 6 minutes,
             // e.g. level 1 with 40 fuel gives 20 points, a 120-minute delay.
-            int timeToEnergyRefill = (data.Level + 59) - data.Energy;
-            if(timeToEnergyRefill > 0)
+            int missingEnergy = (data.Level + 59) - data.Energy;
+            if(missingEnergy > 0)
             {
-                Debug.Log("[Notification] Energy notification set for: " + System.TimeSpan.FromMinutes(timeToEnergyRefill *6).ToString());
-                SendNotification(NOTIFICATION_MSG_ENERGY_FULL, System.TimeSpan.FromMinutes(timeToEnergyRefill * 6));
+                Debug.Log("[Notification] Energy notification set for: " + System.TimeSpan.FromMinutes(missingEnergy *6).ToString());
+                SendNotification(NOTIFICATION_MSG_ENERGY_FULL, System.TimeSpan.FromMinutes(missingEnergy * 6));
             }
 
             // MaxValue marks "no vault pending"; the three vaults are checked and the shortest
